@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Negating the projection's x axis renders this camera mirrored left to right.
+/// </summary>
+public class FlipCamera : MonoBehaviour {
+
+	#region ENGINE FUNCTIONS
+	
+	void Start () 
+	{
+		Matrix4x4 m = GetComponent<Camera>().projectionMatrix;
+		m *= Matrix4x4.Scale(new Vector3(-1,1,1));
+		GetComponent<Camera>().projectionMatrix = m;
+	} //Start
+	
+	#endregion ENGINE FUNCTIONS
+}

@@ -1,0 +1,7 @@
+public enum TransformReturnType {
+    /// <summary>
+    /// Local is zero, the default when no value is assigned.
+    /// </summary>
+    Local,
+    World
+};
