@@ -312,7 +312,7 @@ public class BallMinigameManager : MonoBehaviour
 			// minutes, Knight 4 minutes, and any other setting 8 minutes, taken from m_timeLimits
 			// by m_timeSequenceCount minus 1.
 			switch (GameData.instance.GetDifficultySetting ()) {
-			case DifficultySetting.JediPadawan:
+			case DifficultySetting.Padawan:
 				m_timeSequenceCount = 1;
 				setDifficulty (0);
 				// The timer ticks once a second, starting at 21 seconds, the same moment the timer
@@ -465,7 +465,7 @@ public class BallMinigameManager : MonoBehaviour
 			//	TRIGGER CONGRATULATIONS
 			CancelInvoke ("timerRun");
 			switch (GameData.instance.GetDifficultySetting ()) {
-			case DifficultySetting.JediPadawan:
+			case DifficultySetting.Padawan:
 				m_minigameSoundManager.PlayGameplayClipAtIndex (7, 0.0f, 0.25f, 1.0f, false, -1, true);
 				break;
 			case DifficultySetting.JediKnight:

@@ -129,7 +129,7 @@ public class CallbacksManagerTitleScreen : MonoBehaviour
 		TitleScreenController.Instance.FadeOutCanvas (1f, delegate {
 			TitleScreenController.Instance.m_isMoviePlaying = true;
 
-			if (GameData.instance.GetDifficultySetting () == DifficultySetting.Hard) {
+			if (GameData.instance.GetDifficultySetting () == DifficultySetting.JediMaster) {
 				SoundManager.instance.StopBGMSources ();
                 Handheld.PlayFullScreenMovie ("yoda_full_intro.mp4", Color.black, GameData.instance.IsFirstTimeMinigameAllDifficulty(Minigames.TrainingRemote1) ? 
                     FullScreenMovieControlMode.Hidden : FullScreenMovieControlMode.CancelOnInput);		// Full Yoda intro video when for first time game

@@ -78,7 +78,7 @@ public class CrystalCave : MonoBehaviour {
         m_chosenCrystal = m_chosen.GetComponent<Crystal>();
         //In which difficulty?
         int difficultyColor = Constants.CRYSTAL_COLORS.Length;
-        if (GameData.instance.GetDifficultySetting() == DifficultySetting.Youngling) {
+        if (GameData.instance.GetDifficultySetting() == DifficultySetting.Padawan) {
             difficultyColor = 3;
         } else if (GameData.instance.GetDifficultySetting() == DifficultySetting.JediKnight) {
             difficultyColor = 4;

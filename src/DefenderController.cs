@@ -3,19 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Clash poses of the defender's lightsaber; changeClashState only accepts them while the game
-/// state is Lightsaber, and lightsaberBehavior picks the per-frame motion for each.
-/// </summary>
-public enum DefenderClashState
-{
-    REST,
-    CLASHING,
-    CLASHING_LOSE,
-    PUSH,
-    CLASHING_WIN
-}
-
-/// <summary>
 /// Drives the player's side: pushes or returns thrown ForceObjects while force is in use, applies
 /// damage when one gets past, and poses the lightsaber during the duel. Start registers its
 /// callbacks with VaderGameController, so that controller must already exist.
@@ -501,7 +488,7 @@ public class DefenderController : MonoBehaviour
         HoloMirrorCombiner.instance.DoDistortionPulse(0.2f, 0.0f, 50.0f, 0.15f);
 
         // The red vignette only plays while the game state is before Won in the enum order.
-        if(VaderGameController.Instance.GetState()<VaderGameState.Won)
+        if(VaderGameController.Instance.GetState()<VaderGameState.Win)
         {
             StartCoroutine(PlayRedEffect());
         }
@@ -518,7 +505,7 @@ public class DefenderController : MonoBehaviour
         }
         m_bLightsaberIsEnabled = true;
         m_tLightSaber.gameObject.SetActive(true);
-        m_lightsaberBlade.Ignition();
+        m_lightsaberBlade.Ignition(true);
     }
 
     /// <summary>
@@ -617,17 +604,17 @@ public class DefenderController : MonoBehaviour
                 StartCoroutine(rotateToAngle(m_clashingRotations[rnd], .5f));
                 break;
 
-            case DefenderClashState.CLASHING_LOSE:
+            case DefenderClashState.CLASH_LOSE:
                 StartCoroutine(moveToPoint(m_clashLosePos, 0.2f, false));
                 StartCoroutine(rotateToAngle(m_clashLoseRot, 0.2f));
                 break;
 
-            case DefenderClashState.PUSH:
+            case DefenderClashState.CLASH_ATTACK:
                 StartCoroutine(moveToPoint(m_pushPos, 0.5f, false));
                 StartCoroutine(rotateToAngle(m_pushRot, .5f));
                 break;
 
-            case DefenderClashState.CLASHING_WIN:
+            case DefenderClashState.CLASH_WIN:
                 StartCoroutine(moveToPoint(m_clashWinPos, 0.25f, false));
                 StartCoroutine(rotateToAngle(m_clashWinRot, 0.25f));
                 break;
@@ -717,14 +704,14 @@ public class DefenderController : MonoBehaviour
                
                 break;
 
-            case DefenderClashState.CLASHING_LOSE:
+            case DefenderClashState.CLASH_LOSE:
                 break;
 
-            case DefenderClashState.PUSH:
+            case DefenderClashState.CLASH_ATTACK:
                 sineWaveMovement();
                 break;
 
-            case DefenderClashState.CLASHING_WIN:
+            case DefenderClashState.CLASH_WIN:
                 if (m_lightsaberShakeDelay >= m_lightsaberShakeDelayTimer)
                 {
                     lightsaberShake(40f);

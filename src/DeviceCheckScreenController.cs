@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using ThinkGearWrapper.Tools;
 using System.Collections.Generic;
 
 public class DeviceCheckScreenController : TouchHandler {

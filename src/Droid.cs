@@ -296,7 +296,7 @@ public class Droid : MonoBehaviour
                 // it is already playing.
                 m_animator.CrossFade(m_fireAnimationName, 0.1f, -1, 0.0f);
                 break;
-            case (DROID_STATE.FLYBACK):
+            case (DROID_STATE.DOWN):
                 m_animator.CrossFade(m_flybackAnimationName, 0.01f, -1, 0.0f);
                 break;
             case (DROID_STATE.DELAY):

@@ -118,7 +118,7 @@ public class DroidMinigameController : MonoBehaviour {
 		case 3:
 			// On JediPadawan the game is won after waves 0 to 2; on JediKnight it is won at case
 			// 6, after waves 0 to 5.
-			if (GameData.instance.GetDifficultySetting () == DifficultySetting.JediPadawan) {
+			if (GameData.instance.GetDifficultySetting () == DifficultySetting.Padawan) {
 				winMinigame ();
 				break;
 			}

@@ -162,7 +162,7 @@ public class EmperorDefenderLightsaber : MonoBehaviour
                 break;
             // The delay timer only counts until it reaches the delay, then shaking runs every
             // frame until the state changes.
-            case EmperorDefenderState.Clash:
+            case EmperorDefenderState.DeflectClash:
                 if (m_lightsaberShakeDelayTimer >= m_lightsaberShakeDelay)
                 {
                     lightsaberShake(40.0f);
@@ -172,9 +172,9 @@ public class EmperorDefenderLightsaber : MonoBehaviour
                     m_lightsaberShakeDelayTimer += Time.deltaTime;
                 }
                 break;
-            case EmperorDefenderState.Damage:
+            case EmperorDefenderState.DeflectLose:
                 break;
-            case EmperorDefenderState.Deflect:
+            case EmperorDefenderState.DeflectWin:
                 if (m_lightsaberShakeDelayTimer >= m_lightsaberShakeDelay)
                 {
                     lightsaberShake(30.0f);
@@ -209,7 +209,7 @@ public class EmperorDefenderLightsaber : MonoBehaviour
                 StartCoroutine(moveToPoint(m_idleDefensivePosition, 0.75f));
                 StartCoroutine(rotateToAngle(m_idleDefensiveRotation, 0.75f));
                 break;
-            case EmperorDefenderState.Clash:
+            case EmperorDefenderState.DeflectClash:
                 // The chosen index is kept so LightningManager can aim the deflected bolt at the
                 // matching baked set; 0, 1 and 2 map to sets 1, 2 and 3.
                 int x = Random.Range(0, m_clashPositions.Length);
@@ -217,11 +217,11 @@ public class EmperorDefenderLightsaber : MonoBehaviour
                 StartCoroutine(moveToPoint(m_clashPositions[x], 0.5f));
                 StartCoroutine(rotateToAngle(m_clashRotations[x], 0.5f));
                 break;
-            case EmperorDefenderState.Damage:
+            case EmperorDefenderState.DeflectLose:
                 StartCoroutine(moveToPoint(m_deflectLosePosition, 0.5f));
                 StartCoroutine(rotateToAngle(m_deflectLoseRotation, 0.5f));
                 break;
-            case EmperorDefenderState.Deflect:
+            case EmperorDefenderState.DeflectWin:
                 StartCoroutine(moveToPoint(m_deflectWinPosition, 0.5f));
                 StartCoroutine(rotateToAngle(m_deflectWinRotation, 0.5f));
                 break;

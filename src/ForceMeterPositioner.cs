@@ -48,7 +48,7 @@ public class ForceMeterPositioner : MonoBehaviour {
 			return;
 		}
 
-		if (m_droid.droidType == DroidType.B1_BATTLE) {
+		if (m_droid.droidType == DroidType.B1_DROID) {
 			// Exactly -20 counts as left, but that case already returned above.
 			if (localPos.x > m_middlePos) {
 				localPos.x = m_rightB1Pos;

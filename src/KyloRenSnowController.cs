@@ -1,5 +1,4 @@
 using UnityEngine;
-using HoloToolkit.Unity;
 
 /// <summary>
 /// Drives snow by overwriting every live particle's velocity each frame with one shared direction.

@@ -75,7 +75,7 @@ public class LightSaberAssembly : MonoBehaviour {
     /// GameData.instance must already exist and its difficulty setting must be a valid index into
     /// ASSEMBLY_MINDWAVE_BASE at that moment.
     /// </summary>
-    private readonly int m_baseLevel = Constants.ASSEMBLY_MINDWAVE_BASE[ GameData.instance.GetDifficultySetting() ];
+    private readonly int m_baseLevel = Constants.ASSEMBLY_MINDWAVE_BASE[ (int)GameData.instance.GetDifficultySetting() ];
 
     [SerializeField]
     [Header("LSAssembly")]

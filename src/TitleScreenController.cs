@@ -221,7 +221,7 @@ public class TitleScreenController : TouchHandler
 		{
 			if(GameData.instance.GetProgressForDifficulty (l_difficulty) > 0)
 			{
-				if(l_difficulty != DifficultySetting.JediEasy)
+				if(l_difficulty != DifficultySetting.Padawan)
 				{
 					StartCoroutine(returningPhrasePlay());
 				}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.MindWaveUnity;
 
 public class VaderAnimationController : MonoBehaviour
 {

@@ -346,7 +346,7 @@ public class XWingController : MonoBehaviour {
 	IEnumerator endOfGameCoroutine() {
 		yield return new WaitForSeconds(1f);
 		m_minigameSoundManager.StopSFXAlternateSource(0);
-		if( GameData.instance.GetDifficultySetting() == DifficultySetting.DIFFICULTY_EASY ) {
+		if( GameData.instance.GetDifficultySetting() == DifficultySetting.Padawan ) {
 			// On easy, Random.Range with ints excludes the upper bound, so this picks clip 3 or 4.
 			m_minigameSoundManager.PlayGameplayClipAtIndex(Random.Range(3,5), 0f, 0.3f, 1f, false, -1, true);
 		}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Crystal colours; the values index Constants.CRYSTAL_COLORS.
+/// </summary>
+public enum CaveCrystalColor
+{
+	White,
+	Blue,
+	Green,
+	Silver,
+	Purple
+}
