@@ -10,7 +10,7 @@ using UnityEngine.UI;
 // The host's commands, one a line (see Execute); tests drive the same ones.
 public static class Commands {
 	public const float Frame = 1f / 30f;
-	const int MaxDepth = 2;
+	const int MaxDepth = 1;
 
 	// Runs one command and prints a one-line ack ("ok <command> (t=<simulated s>)" or "error: ...");
 	// `show` prints the scene before its ack. Returns false on quit.
@@ -32,7 +32,12 @@ public static class Commands {
 					Touch(TouchPhase.Ended, 4 * l_step);
 					Frames(3);
 					break;
-				case "press": Press(l_w[1], l_w.Length > 2 ? l_w[2] : null); Frames(3); break;
+				case "press":
+					string l_target = l_w.Length > 1 ? l_w[1] : "";
+					string l_parg = l_arg.Substring(l_target.Length).Trim();
+					Press(l_target, l_parg.Length > 0 ? l_parg : null);
+					Frames(3);
+					break;
 				case "type":
 					InputField l_field = InputField.focused;
 					if (l_field == null) throw new InvalidOperationException("no active input field");

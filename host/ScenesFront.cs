@@ -39,10 +39,10 @@ public static partial class Scenes {
 		// The menu ring, its options ring and its difficulty ring (label colours read indices 3-5).
 		Transform l_m = Make("Menu", null).transform;
 		MenuEntry l_start = Entry("ActStart", l_m, "MENU_START", MenuType.Activatable, l_cb.ActStart);
-		MenuEntry l_options = Entry("Options", l_m, "MENU_OPTIONS", MenuType.Parent);
+		MenuEntry l_options = Entry("Options", l_m, "MENU_SETTINGS", MenuType.Parent);
 		MenuEntry l_difficulty = Entry("Difficulty", l_m, "MENU_DIFFICULTY", MenuType.Parent);
-		MenuEntry l_users = Entry("ActUserSelection", l_m, "MENU_SWITCHUSER", MenuType.Activatable, l_cb.ActUserSelection);
-		Ring(l_start, Entry("ActViewProgress", l_m, "MENU_VIEWPROGRESS", MenuType.Activatable, l_cb.ActViewProgress),
+		MenuEntry l_users = Entry("ActUserSelection", l_m, "MENU_USERS", MenuType.Activatable, l_cb.ActUserSelection);
+		Ring(l_start, Entry("ActViewProgress", l_m, "MENU_PROGRESS", MenuType.Activatable, l_cb.ActViewProgress),
 			l_options, l_difficulty, Entry("ActCredits", l_m, "MENU_CREDITS", MenuType.Activatable, l_cb.ActCredits), l_users);
 		string[] l_onOff = { "MENU_ON", "MENU_OFF" };
 		MenuEntry l_bgm = Toggle("ToggleBGM", l_m, "MENU_MUSIC", l_onOff, () => l_cb.ToggleBGM(true), () => l_cb.ToggleBGM(false));
@@ -51,7 +51,7 @@ public static partial class Scenes {
 		MenuEntry l_language = Toggle("ToggleLanguage", l_m, "MENU_LANGUAGE", new[] { "LANGUAGE_ENGLISH", "LANGUAGE_FRENCH", "LANGUAGE_SPANISH" },
 			() => l_cb.ToggleLanguage(0), () => l_cb.ToggleLanguage(1), () => l_cb.ToggleLanguage(2));
 		MenuEntry l_optionsBack = Entry("OptionsBack", l_m, "MENU_BACK", MenuType.Parent, l_cb.SaveSettings);
-		Ring(l_bgm, l_sfx, l_hud, l_language, Entry("ToggleScreenView", l_m, "MENU_VIEWMODE", MenuType.Activatable, l_cb.ToggleScreenView),
+		Ring(l_bgm, l_sfx, l_hud, l_language, Entry("ToggleScreenView", l_m, "MENUMODE_STANDARD", MenuType.Activatable, l_cb.ToggleScreenView),
 			Entry("ActDeleteData", l_m, "MENU_DELETEDATA", MenuType.Activatable, l_cb.ActDeleteData),
 			Entry("ActResetAll", l_m, "MENU_RESETALL", MenuType.Activatable, l_cb.ActResetAll), l_optionsBack);
 		MenuEntry l_padawan = Entry("Padawan", l_m, "RANK_PADAWAN", MenuType.Activatable, () => l_cb.SelectDifficulty(0), 3);
@@ -73,7 +73,7 @@ public static partial class Scenes {
 
 		Transform l_c = Canvas();
 		CanvasGroup l_titleCanvas = Panel("TitleCanvas", l_c, null);
-		l_title.m_menuLabel = Label("", l_titleCanvas.transform, "MenuLabel");
+		l_title.m_menuLabel = Label(TextLocalization.Get(l_start.m_locKey), l_titleCanvas.transform, "MenuLabel");
 		CanvasGroup l_user = Panel("UserPanel", l_c, "Select a profile");
 		l_title.m_userTexts = Many<Text>(5, "User", l_user.transform);
 		l_title.m_userTexts[0].text = "Guest";

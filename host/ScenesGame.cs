@@ -10,7 +10,7 @@ public static partial class Scenes {
 		"LightsaberParts", "LightsaberAssembly", "DroidArmy", "Dagobah", "Vader", "Emperor", "BB8", "KyloRen", "BackToTitle" };
 	static readonly string[] s_titleCards = { "TITLECARD_TRAINING1", "TITLECARD_TRAINING2", "TITLECARD_TRAINING3", "TITLECARD_TRAINING4A",
 		"TITLECARD_CAVE", "TITLECARD_PARTS", "TITLECARD_ASSEMBLY", "TITLECARD_DROIDARMY", "TITLECARD_DAGOBAH", "TITLECARD_VADER",
-		"TITLECARD_EMPEROR", "TITLECARD_BB8", "TITLECARD_KYLOREN", "MENU_BACKTOTITLE" };
+		"TITLECARD_EMPEROR", "TITLECARD_BB8", "TITLECARD_KYLOREN", "MENU_EXIT" };
 
 	static void GameScreen() {
 		GameObject l_cam = Cameras(true);
