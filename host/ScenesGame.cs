@@ -57,8 +57,11 @@ public static partial class Scenes {
 		Kids(l_end.GetComponent<EndOfGameController>(), "m_completion", "m_unlockedLabel", "m_unlockedName", "m_instruction", "m_menu",
 			"m_jediLogo", "m_backdrop");
 		l_end.SetActive(false);
-		GameObject l_credits = Make("CreditsCanvas", l_hud);
-		CreditsController l_creditsCtl = Credits(l_credits.transform);
+		// The controller wakes with the scene (the headset check reads CreditsController.instance);
+		// its list is what rolls in.
+		CreditsController l_creditsCtl = Credits(l_hud);
+		l_creditsCtl.enabled = false;
+		GameObject l_credits = l_creditsCtl.transform.GetChild(0).gameObject;
 		l_credits.SetActive(false);
 		Set(l_main, "m_touchController", l_touch,
 			"m_menuLabelCenter", Label("", l_mainCanvas.transform, "MenuLabel Center"),
@@ -102,6 +105,8 @@ public static partial class Scenes {
 		HealthUIController l_health = Add<HealthUIController>("HealthUI", l_hud);
 		Add<Image>("FGBar", l_health.transform);
 		GameObject l_noMindwave = Make("NoMindwavePanel", l_hud, typeof(MindwaveDisconnectionController));
+		ThinkgearSignalController l_signal = Add<ThinkgearSignalController>("SignalLight", l_hud, typeof(Image));
+		Set(l_signal, "m_signalImage", l_signal.GetComponent<Image>());
 		Set(l_ui, "m_screenFader", Add<Image>("ScreenFader", l_hud), "m_fadingText", Label("", l_hud, "FadingText"),
 			"m_mindwaveBar", l_bar, "m_mindwaveBarGroup", l_barGroup, "m_mindwaveBarMark", Make("Mark", l_bar.transform),
 			"m_levelProgress", l_progress, "m_trainingBallHUD", l_ballHud, "m_healthUI", l_health,

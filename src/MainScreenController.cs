@@ -152,7 +152,7 @@ public class MainScreenController : TouchHandler
         for (int i = 2; i <= 13; ++i)
         {
             iterator = iterator.m_next;
-            iterator.m_menuType = (IsMenuEntryLocked(i)) ? MenuType.Locked : MenuType.Activatable;
+            iterator.m_menuType = (!debugUnlockAll && IsMenuEntryLocked(i)) ? MenuType.Locked : MenuType.Activatable;
             iterator.m_menuIndex = i;
         }
         
