@@ -589,7 +589,6 @@ public class BallMinigameManager : MonoBehaviour
 		// Lives drop on every miss in every stage, but reaching zero ends only the TR4 endless
 		// round.
 		if (m_livesRemaining <= 0 && currentMinigame == Minigames.TrainingRemote4) {
-			GameData.instance.WonMinigame (Minigames.TrainingRemote4);
 			UIController.Instance.FadeScreenToColor (Color.black, 0.5f, 0f);
 			Invoke ("EndlessGameOver", 0.5f);
 		}
