@@ -46,7 +46,7 @@ public class BallController : MonoBehaviour
 
 	void Update()
 	{
-		if (!m_bAbleToMove || Time.timeScale == 0)
+		if (!m_bAbleToMove)
 		{
 			return;
 		}
