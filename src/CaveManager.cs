@@ -159,17 +159,18 @@ public class CaveManager : MonoBehaviour {
     /// call. m_willReachEnd is the value from the previous call.
     /// </summary>
     public void SetNextFork(bool p_bLeft, bool p_willReachEnd = false) {
+        Fork frk;
         //Handles the buffer.
         FreeForkBuffer();
         FreeEndCaveBuffer();
 
         //Stops the fog and enable the Holo layer.
         if(p_bLeft) {
-            Fork frk = m_extraForks[0].GetComponent<Fork>();
+            frk = m_extraForks[0].GetComponent<Fork>();
             frk.StopFog();
             frk.SwitchLayerSettings(true);
         } else if(!m_willReachEnd) {
-            Fork frk = m_extraForks[1].GetComponent<Fork>();
+            frk = m_extraForks[1].GetComponent<Fork>();
             frk.StopFog();
             frk.SwitchLayerSettings(true);
         }
@@ -223,7 +224,7 @@ public class CaveManager : MonoBehaviour {
         SetupFork(m_currentFork, m_extraForks[1], false);
 
         //Starts the fog and turn off the Holo layer.
-        Fork frk = m_extraForks[0].GetComponent<Fork>();
+        frk = m_extraForks[0].GetComponent<Fork>();
         frk.StartFog();
         frk.SwitchLayerSettings(false);
 
