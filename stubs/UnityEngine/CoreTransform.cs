@@ -115,6 +115,7 @@ namespace UnityEngine
 			position = point + l_q * (position - point);
 			rotation = l_q * rotation;
 		}
+		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }   // old overload: world axis through itself, radians
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>Brings the lightsaber assembly minigame in under its "LightsaberAssembly-Container"
+/// object (made by MainScreenController), passes touches to it and takes it down again in
+/// ExitScreen (the container's end takes everything the minigame made).</summary>
+public class LightSaberAssemblyScreenLoader : TouchHandler
+{
+	GameObject m_minigame;
+
+	void Awake()
+	{
+		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/LightsaberAssembly"), transform);
+	}
+
+	/// <summary>A tap skips the intro once this minigame has been played before.</summary>
+	public override void TapToSelect()
+	{
+		LightSaberAssembly l_game = LightSaberAssembly.instance;
+		if (l_game != null && l_game.bIsIntroPlaying && !GameData.instance.isFirstPlayMinigame())
+		{
+			l_game.cancelIntro();
+		}
+	}
+}
