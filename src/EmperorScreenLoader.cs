@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>Brings the Emperor minigame in under its "Emperor-Container" object (made by
+/// MainScreenController), passes touches to it and takes it down again in ExitScreen.</summary>
+public class EmperorScreenLoader : TouchHandler
+{
+	GameObject m_minigame;
+
+	void Awake()
+	{
+		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/Emperor"), transform);
+		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.Emperor);
+	}
+
+	/// <summary>A tap skips the intro once this minigame has been played before.</summary>
+	public override void TapToSelect()
+	{
+		EmperorController l_game = EmperorController.instance;
+		if (l_game != null && l_game.bIsIntroPlaying && !GameData.instance.isFirstPlayMinigame())
+		{
+			l_game.cancelIntro();
+		}
+	}
+
+	/// <summary>Stops the minigame's sounds and hides the health bar.</summary>
+	public override void ExitScreen()
+	{
+		SoundManager.instance.StopAllSFX();
+		SoundManager.instance.StopBGMSources();
+		UIController.Instance.ToggleHealthUI(false);
+	}
+}
