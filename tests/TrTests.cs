@@ -46,6 +46,7 @@ public class TrTests
 	{
 		for (int i = 0; i < p_seconds && Time.timeScale > 0; i++)
 			TestGame.Do("attention " + p_attention(), "wait 1");
+		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 
 	[Fact]
