@@ -51,9 +51,25 @@ public static partial class Scenes {
 		MenuEntry l_language = Toggle("ToggleLanguage", l_m, "MENU_LANGUAGE", new[] { "LANGUAGE_ENGLISH", "LANGUAGE_FRENCH", "LANGUAGE_SPANISH" },
 			() => l_cb.ToggleLanguage(0), () => l_cb.ToggleLanguage(1), () => l_cb.ToggleLanguage(2));
 		MenuEntry l_optionsBack = Entry("OptionsBack", l_m, "MENU_BACK", MenuType.Parent, l_cb.SaveSettings);
+		// The debug settings' own ring: On/Off toggles and the difficulty of the current profile.
+		MenuEntry[] l_debug = {
+			Toggle("ToggleUnlockAll", l_m, "MENU_DEBUG_UNLOCKALL", l_onOff, () => l_cb.ToggleUnlockAll(true), () => l_cb.ToggleUnlockAll(false)),
+			Toggle("ToggleMindwave", l_m, "MENU_DEBUG_MINDWAVE", l_onOff, () => l_cb.ToggleMindwave(true), () => l_cb.ToggleMindwave(false)),
+			Toggle("ToggleShowMindwaveUI", l_m, "MENU_DEBUG_SHOWVALUES", l_onOff, () => l_cb.ToggleShowMindwaveUI(true), () => l_cb.ToggleShowMindwaveUI(false)),
+			Toggle("ToggleMindwaveDisconnectUI", l_m, "MENU_DEBUG_DISCONNECTUI", l_onOff, () => l_cb.ToggleMindwaveDisconnectUI(true),
+				() => l_cb.ToggleMindwaveDisconnectUI(false)),
+			Toggle("ToggleBallMove", l_m, "MENU_DEBUG_BALLMOVE", l_onOff, () => l_cb.ToggleBallMove(true), () => l_cb.ToggleBallMove(false)),
+			Toggle("ToggleEditDifficulty", l_m, "MENU_DIFFICULTY", new[] { "RANK_PADAWAN", "RANK_JEDI", "RANK_MASTER" },
+				() => l_cb.ToggleEditDifficulty(0), () => l_cb.ToggleEditDifficulty(1), () => l_cb.ToggleEditDifficulty(2)),
+			Entry("DebugBack", l_m, "MENU_BACK", MenuType.Parent, l_cb.SaveSettings) };
+		Ring(l_debug);
+		MenuEntry l_debugMenu = Entry("Debug", l_m, "MENU_DEBUG", MenuType.Parent);
+		l_debugMenu.m_child = l_debug[0];
+		l_debug[6].m_child = l_debugMenu;
 		Ring(l_bgm, l_sfx, l_hud, l_language, Entry("ToggleScreenView", l_m, "MENUMODE_STANDARD", MenuType.Activatable, l_cb.ToggleScreenView),
 			Entry("ActDeleteData", l_m, "MENU_DELETEDATA", MenuType.Activatable, l_cb.ActDeleteData),
-			Entry("ActResetAll", l_m, "MENU_RESETALL", MenuType.Activatable, l_cb.ActResetAll), l_optionsBack);
+			Entry("ActResetAll", l_m, "MENU_RESETALL", MenuType.Activatable, l_cb.ActResetAll), l_debugMenu,
+			Entry("About", l_m, "MENU_ABOUT", MenuType.Activatable, l_cb.AboutForceTrainerII), l_optionsBack);
 		MenuEntry l_padawan = Entry("Padawan", l_m, "RANK_PADAWAN", MenuType.Activatable, () => l_cb.SelectDifficulty(0), 3);
 		MenuEntry l_difficultyBack = Entry("DifficultyBack", l_m, "MENU_BACK", MenuType.Parent);
 		Ring(l_padawan, Entry("Jedi", l_m, "RANK_JEDI", MenuType.Activatable, () => l_cb.SelectDifficulty(1), 4),
@@ -67,16 +83,19 @@ public static partial class Scenes {
 		LocalizationManager l_loc = l_go.GetComponent<LocalizationManager>();
 		l_loc.m_menuEntries = l_m.GetComponentsInChildren<MenuEntry>(true);
 		l_loc.m_toggleSelections = l_m.GetComponentsInChildren<ToggleSelections>(true);
-		l_loc.m_texts = new TextLocalize[0];
 		Set(l_title, "m_bgm", l_bgm.GetComponent<ToggleSelections>(), "m_sfx", l_sfx.GetComponent<ToggleSelections>(),
-			"m_hud", l_hud.GetComponent<ToggleSelections>(), "m_currentLanguage", l_language.GetComponent<ToggleSelections>());
+			"m_hud", l_hud.GetComponent<ToggleSelections>(), "m_currentLanguage", l_language.GetComponent<ToggleSelections>(),
+			"m_debugUnlockAll", l_debug[0].GetComponent<ToggleSelections>(), "m_debugUseMindwave", l_debug[1].GetComponent<ToggleSelections>(),
+			"m_debugShowMindwaveValues", l_debug[2].GetComponent<ToggleSelections>(), "m_debugMindwaveDisconnectUI", l_debug[3].GetComponent<ToggleSelections>(),
+			"m_debugBallMove", l_debug[4].GetComponent<ToggleSelections>(), "m_debugDifficulty", l_debug[5].GetComponent<ToggleSelections>());
 
 		Transform l_c = Canvas();
 		CanvasGroup l_titleCanvas = Panel("TitleCanvas", l_c, null);
 		l_title.m_menuLabel = Label(TextLocalization.Get(l_start.m_locKey), l_titleCanvas.transform, "MenuLabel");
-		CanvasGroup l_user = Panel("UserPanel", l_c, "Select a profile");
+		CanvasGroup l_user = Panel("UserPanel", l_c, "PROFILE_SELECT");
 		l_title.m_userTexts = Many<Text>(5, "User", l_user.transform);
-		l_title.m_userTexts[0].text = "Guest";
+		l_title.m_userTexts[0].text = "PROFILE_GUEST";
+		l_title.m_userTexts[0].gameObject.AddComponent<TextLocalize>();
 		l_title.m_userTextInputFields = Many<InputField>(4, "NameInput", l_user.transform);
 		CanvasGroup l_holoCenter = Panel("ProgressHoloCenter", l_c, null);
 		CanvasGroup l_standard = Panel("ProgressStandard", l_c, null);
@@ -85,14 +104,14 @@ public static partial class Scenes {
 		l_title.m_trainingRemote = new[] { Label("", l_holoCenter.transform, "Remote"), Label("", l_standard.transform, "Remote") };
 		l_title.m_rank = new[] { Label("", l_holoCenter.transform, "Rank"), Label("", l_standard.transform, "Rank") };
 		CanvasGroup l_general = Panel("GeneralCanvas", l_c, null);
-		l_title.m_switchViewText = Label("", l_general.transform, "SwitchView");
+		l_title.m_switchViewText = Label(TextLocalization.Get("MENUMODE_STANDARD"), l_general.transform, "SwitchView");
 		CanvasGroup l_credits = Panel("CreditsPanel", l_c, null);
 		CreditsController l_creditsCtl = Credits(l_credits.transform);
 		l_creditsCtl.enabled = false;
-		Set(l_title, "m_noMindwaveCanvasGroup", Panel("NoMindwave", l_c, "Connect your headset"),
+		Set(l_title, "m_noMindwaveCanvasGroup", Panel("NoMindwave", l_c, "DEVICE_NO_HEADSET"),
 			"m_userCanvasGroup", l_user,
 			"m_usersBlockerPanel", Panel("UsersBlocker", l_c, null),
-			"m_placeOnBasePanel", Panel("PlaceOnBasePanel", l_c, "Place the device on its base, then tap"),
+			"m_placeOnBasePanel", Panel("PlaceOnBasePanel", l_c, "DEVICE_PLACE_ON_BASE"),
 			"m_titleCanvasGroup", l_titleCanvas,
 			"m_creditsCanvasGroup", l_credits,
 			"m_progressPanelHoloCanvasCenter", l_holoCenter,
@@ -105,6 +124,7 @@ public static partial class Scenes {
 		Kids(l_title, "m_swImage", "m_menuSpotlight", "m_crystalHolderHolo", "m_crystalHolderStandard", "m_lightsaberHolderHolo",
 			"m_lightsaberHolderStandard", "m_partsHolderHolo", 4, "m_partsHolderStandard", 4);
 
+		l_loc.m_texts = l_c.GetComponentsInChildren<TextLocalize>(true);
 		Cursor l_cursor = Add<Cursor>("Cursor", l_c);
 		Set(l_cursor, "m_cam", l_cam.GetComponent<Camera>(), "m_rtCursorPanelCanvas", l_c, "m_rtCursor", Add<Image>("CursorImage", l_c).transform);
 	}
