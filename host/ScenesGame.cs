@@ -16,6 +16,7 @@ public static partial class Scenes {
 		GameObject l_cam = Cameras(true);
 		l_cam.AddComponent<FlipCamera>();
 		Kids(Add<RootCameraHolderController>("RootCameraHolder", null), "m_tBobPivot", "m_tLookPivot");
+		Make("Directional Light", null, typeof(Light));
 		TouchController l_touch = Add<TouchController>("TouchController", null);
 		Sound(null, 30);
 		GameObject l_projection = Make("HologramProjection", null, typeof(MeshRenderer), typeof(HoloProjectionEffect));

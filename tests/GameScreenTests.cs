@@ -46,6 +46,7 @@ public class GameScreenTests
 		Assert.Contains("text \"Exit\"", TestGame.Do("swipe right", "swipe right", "wait 1", "show"));
 		TestGame.Do("tap", "wait 3");
 		Assert.Equal("TitleScreen", Engine.CurrentScene);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -54,10 +55,10 @@ public class GameScreenTests
 		ToMenu("press CallbacksManagerTitleScreen.ToggleUnlockAll true");
 		for (int l_i = 0; l_i < s_containers.Length; l_i++)
 		{
-			string l_shown = TestGame.Do("tap", "wait 10", "show");
+			TestGame.Do("tap", "wait 10");
 			Assert.Equal((Minigames)(l_i + 1), GameData.instance.currentMinigame);
 			Assert.NotNull(GameObject.Find(s_containers[l_i]).GetComponent<TouchHandler>());
-			Assert.Equal(l_i < 4, l_shown.Contains("text \"Passes\""));
+			Assert.Equal(l_i < 4, GameObject.Find("TrainingBallHUD") != null);
 			TestGame.Do("press MainScreenController.SwitchToMainScreen", "wait 3");
 			Assert.Null(GameObject.Find(s_containers[l_i]));
 			Assert.True(MainScreenController.Instance.m_bInMenu);
@@ -69,7 +70,8 @@ public class GameScreenTests
 	public void PauseFreezesTimeAndAudioUntilTapped()
 	{
 		ToMenu();
-		PlayFirst();
+		// Pause is refused while the screen fades in.
+		TestGame.Do("tap", "wait 8");
 		SoundManager.instance.StartBGM();
 		string l_paused = TestGame.Do("press MainScreenController.PauseGame", "wait 1", "show");
 		Assert.Contains("text \"Paused - tap to resume\"", l_paused);
@@ -79,6 +81,7 @@ public class GameScreenTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(SoundManager.instance.m_bgmBase.isPlaying);
 		Assert.False(MainScreenController.Instance.IsPaused());
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -99,6 +102,7 @@ public class GameScreenTests
 		TestGame.Do("tap", "wait 5");
 		Assert.Equal(DifficultySetting.JediKnight, GameData.instance.GetDifficultySetting());
 		Assert.True(MainScreenController.Instance.m_bInMenu);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -112,6 +116,7 @@ public class GameScreenTests
 		Assert.True(CreditsController.instance.creditsActive);
 		Assert.DoesNotContain("text \"Credits\"", TestGame.Do("tap", "wait 3", "show"));
 		Assert.True(MainScreenController.Instance.m_bInMenu);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -128,6 +133,7 @@ public class GameScreenTests
 		Assert.False(ThinkGearData.Instance.bIsTurnedOff);
 		TestGame.Do("wait 2");
 		Assert.Equal(Constants.SIGNAL_COLORS[0], l_light.color);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -159,6 +165,7 @@ public class GameScreenTests
 		TestGame.Do("press MainScreenController.SwitchToMainScreen", "wait 3");
 		Assert.Equal(Color.clear, UIController.Instance.GetScreenColor());
 		Assert.Equal(Color.black, l_holo.m_lightColor);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -179,5 +186,6 @@ public class GameScreenTests
 		l_screen.SendMessage("OnApplicationPause", false);
 		TestGame.Do("wait 1");
 		Assert.Equal("DeviceCheckScreen", Engine.CurrentScene);
+		Assert.Empty(Engine.Errors);
 	}
 }
