@@ -8,7 +8,8 @@ public class CaveTests
 	static void EnterCave(int p_meditation)
 	{
 		TestGame.Start("GameScreen");
-		TestGame.Do("wait 3", "meditation " + p_meditation, "press CallbacksManagerMainScreen.ActCrystalCave");
+		UnityThinkGear.StartStream(); // as the device check screen left it
+		TestGame.Do("signal 0", "wait 3", "meditation " + p_meditation, "press CallbacksManagerMainScreen.ActCrystalCave");
 	}
 
 	[Fact]
@@ -22,6 +23,7 @@ public class CaveTests
 		Assert.Equal(l_cave.GetChosenCrystalColor(), l_gd.GetLightsaberColor());
 		Assert.True(MainScreenController.Instance.IsEndOfGame());
 		Assert.Equal(Minigames.LightsaberParts, l_gd.currentMinigame);
+		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 
 	[Fact]
@@ -46,5 +48,6 @@ public class CaveTests
 		Assert.Equal((int)CaveCrystalColor.White, l_cave.GetChosenCrystalComponent().m_crystalColorIndex);
 		Assert.Equal(0, GameData.instance.GetWinCount((int)Minigames.CrystalCave));
 		Assert.False(MainScreenController.Instance.IsEndOfGame());
+		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 }
