@@ -26,6 +26,8 @@ public static class TestGame
 		ThinkGearDevice.Wobble = 1;
 		Scenes.Register();
 		Engine.LoadScene(p_scene);
+		// The device check starts the headset's stream; later scenes find it running.
+		if (p_scene != "DeviceCheckScreen") UnityThinkGear.StartStream();
 	}
 
 	// Runs host commands; returns what they printed.
