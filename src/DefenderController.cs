@@ -692,7 +692,7 @@ public class DefenderController : MonoBehaviour
 
             case DefenderClashState.CLASHING:
                 // Shaking starts only after 0.5 s in the pose, counted by the timer below.
-                if (m_lightsaberShakeDelay >= m_lightsaberShakeDelayTimer)
+                if (m_lightsaberShakeDelayTimer >= m_lightsaberShakeDelay)
                 {
                     lightsaberShake(40f);
                 }
@@ -712,7 +712,7 @@ public class DefenderController : MonoBehaviour
                 break;
 
             case DefenderClashState.CLASH_WIN:
-                if (m_lightsaberShakeDelay >= m_lightsaberShakeDelayTimer)
+                if (m_lightsaberShakeDelayTimer >= m_lightsaberShakeDelay)
                 {
                     lightsaberShake(40f);
                 }
