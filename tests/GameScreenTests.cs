@@ -12,11 +12,10 @@ public class GameScreenTests
 		"LightsaberCrystal-Container", "LightsaberParts-Container", "LightsaberAssembly-Container", "DroidArmy-Container",
 		"Dagobah-Container", "Vader-Container", "Emperor-Container", "BB8-Container", "KyloRen-Container" };
 
-	// The title screen with a worn headset (the device check started its stream), then Start.
+	// The title screen with a worn headset, then Start.
 	static string ToMenu(params string[] p_onTitle)
 	{
 		TestGame.Start("TitleScreen");
-		UnityThinkGear.StartStream();
 		TestGame.Do("signal 0", "attention 50", "meditation 50", "wait 3");
 		TestGame.Do(p_onTitle);
 		return TestGame.Do("press CallbacksManagerTitleScreen.ActStart", "wait 6", "show");
