@@ -10,7 +10,10 @@ public class BB8ScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
+		// The rendering leaves the screen black; the scene fades in.
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.BB8);
+		UIController.Instance.FadeScreenToColor(Color.clear, 2f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/BB8"), transform);
 	}
 

@@ -11,7 +11,10 @@ public class KyloRenScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
+		// The rendering leaves the screen black; the scene fades in.
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.KyloRen);
+		UIController.Instance.FadeScreenToColor(Color.clear, 2f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/KyloRen"), transform);
 	}
 

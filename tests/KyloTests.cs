@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// The two extra challenges, reached from the game screen's ring menu by swiping back past its end.
+public class KyloTests
+{
+	static void Open(int p_swipes)
+	{
+		TestGame.Start("GameScreen");
+		TestGame.Do("signal 0", "attention 50", "wait 2");
+		for (int l_i = 0; l_i < p_swipes; l_i++) TestGame.Do("swipe right");
+		TestGame.Do("tap");
+	}
+
+	static string Completion() { return Object.FindObjectOfType<EndOfGameController>().m_completion.text; }
+
+	[Fact]
+	public void KyloRenLostWithoutFocusThenRetriedAndWon()
+	{
+		Open(2);
+		// After the 19 s intro, a focus over the pull threshold frees the saber; then low focus
+		// lets Kylo Ren pull it to his end.
+		TestGame.Do("wait 30", "attention 20", "wait 40");
+		Assert.True(MainScreenController.Instance.IsEndOfGame());
+		Assert.Equal(TextLocalization.Get("GAME_CHALLENGEFAILED"), Completion());
+		Assert.False(GameData.instance.GetExtraChallengesArray()[1]);
+
+		TestGame.Do("tap", "attention 50", "wait 30", "attention 85", "wait 120");
+		Assert.True(MainScreenController.Instance.IsEndOfGame());
+		Assert.Equal(TextLocalization.Get("GAME_CHALLENGECOMPLETE"), Completion());
+		Assert.True(GameData.instance.GetExtraChallengesArray()[1]);
+		TestGame.Do("tap", "wait 3");
+		Assert.Null(GameObject.Find("KyloRen-Container"));
+		Assert.True(MainScreenController.Instance.m_bInMenu);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void BB8LoadsAndExits()
+	{
+		Open(3);
+		TestGame.Do("wait 5");
+		BB8PlatformerController l_bb8 = Object.FindObjectOfType<BB8PlatformerController>();
+		Assert.Equal("BB8-Container", l_bb8.transform.parent.name);
+		// The droid's animator states play their sounds as it enters them.
+		foreach (string l_state in new[] { "Entrance", "Cheer", "Startled" })
+			l_bb8.GetComponent<Animator>().Play(l_state);
+		TestGame.Do("press MainScreenController.SwitchToMainScreen", "wait 3");
+		Assert.Null(GameObject.Find("BB8-Container"));
+		Assert.True(MainScreenController.Instance.m_bInMenu);
+		Assert.Equal(Minigames.BB8, GameData.instance.currentMinigame);
+		Assert.Empty(Engine.Errors);
+	}
+}
