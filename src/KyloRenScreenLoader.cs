@@ -8,9 +8,11 @@ using UnityEngine;
 public class KyloRenScreenLoader : TouchHandler
 {
 	GameObject m_minigame;
+	Color m_camerasBGColor;
 
 	void Awake()
 	{
+		m_camerasBGColor = CamerasController.Instance.GetFrontCamera().backgroundColor;
 		MainScreenController.Instance.SetLoadingAlpha(0f);
 		// The rendering leaves the screen black; the scene fades in.
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.KyloRen);
@@ -20,7 +22,7 @@ public class KyloRenScreenLoader : TouchHandler
 
 	/// <summary>
 	/// Stops the minigame's looping wind and hum sounds, unflips the screen and puts back the
-	/// cameras that the minigame moved.
+	/// cameras that the minigame moved and coloured.
 	/// </summary>
 	public override void ExitScreen()
 	{
@@ -28,5 +30,6 @@ public class KyloRenScreenLoader : TouchHandler
 		HoloMirrorCombiner.instance.ReverseFragScreen(false);
 		CamerasController.Instance.SetToInitPos();
 		HoloMirrorCombiner.instance.ResetSideCamerasPosition();
+		HoloMirrorCombiner.instance.SetHoloCamerasBGColor(m_camerasBGColor);
 	}
 }

@@ -43,7 +43,7 @@ public class KyloTests
 		TestGame.Do("wait 5");
 		BB8PlatformerController l_bb8 = Object.FindObjectOfType<BB8PlatformerController>();
 		Assert.Equal("BB8-Container", l_bb8.transform.parent.name);
-		// The droid's animator states play their sounds as it enters them.
+		// Entering the droid's animator states runs their sound hooks.
 		foreach (string l_state in new[] { "Entrance", "Cheer", "Startled" })
 			l_bb8.GetComponent<Animator>().Play(l_state);
 		TestGame.Do("press MainScreenController.SwitchToMainScreen", "wait 3");
