@@ -8,16 +8,21 @@ using UnityEngine;
 public class KyloRenScreenLoader : TouchHandler
 {
 	GameObject m_minigame;
+	Color m_camerasBGColor;
 
 	void Awake()
 	{
+		m_camerasBGColor = CamerasController.Instance.GetFrontCamera().backgroundColor;
+		MainScreenController.Instance.SetLoadingAlpha(0f);
+		// The rendering leaves the screen black; the scene fades in.
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.KyloRen);
+		UIController.Instance.FadeScreenToColor(Color.clear, 2f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/KyloRen"), transform);
 	}
 
 	/// <summary>
 	/// Stops the minigame's looping wind and hum sounds, unflips the screen and puts back the
-	/// cameras that the minigame moved.
+	/// cameras that the minigame moved and coloured.
 	/// </summary>
 	public override void ExitScreen()
 	{
@@ -25,5 +30,6 @@ public class KyloRenScreenLoader : TouchHandler
 		HoloMirrorCombiner.instance.ReverseFragScreen(false);
 		CamerasController.Instance.SetToInitPos();
 		HoloMirrorCombiner.instance.ResetSideCamerasPosition();
+		HoloMirrorCombiner.instance.SetHoloCamerasBGColor(m_camerasBGColor);
 	}
 }
