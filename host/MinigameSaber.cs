@@ -25,7 +25,6 @@ public static partial class Scenes {
 		GameObject l_root = Sound(null, 4).gameObject;
 		l_root.name = "LightsaberAssembly";
 		Transform l_points = Make("Positions", l_root.transform).transform;
-		l_points.SetSiblingIndex(0);
 		float[] l_x = { -3f, -1.5f, 0f, 0f, 1.5f, 3f };
 		for (int l_i = 0; l_i < 6; l_i++)
 			Make("Lift " + l_i, l_points).transform.localPosition = new Vector3(2f * l_i - 5f, 0f, 1f);
