@@ -4,11 +4,10 @@ using Xunit;
 // The lightsaber parts carrousel and the lightsaber assembly, started from the game screen's menu.
 public class SaberTests
 {
-	// The game screen with a streaming headset (the device check starts it) and a steady reading.
+	// The game screen, a steady reading, then the menu entry's button.
 	static void Play(string p_act)
 	{
 		TestGame.Start("GameScreen");
-		UnityThinkGear.StartStream();
 		TestGame.Do("signal 0", "attention 70", "wait 3", "press CallbacksManagerMainScreen." + p_act);
 	}
 
