@@ -9,6 +9,7 @@ public class DagobahScreenLoader : TouchHandler
 	void Awake()
 	{
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/Dagobah"), transform);
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 	}
 
 	/// <summary>A tap skips the intro once this minigame has been played before.</summary>

@@ -9,6 +9,7 @@ public class DroidArmyScreenLoader : TouchHandler
 	void Awake()
 	{
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/DroidArmy"), transform);
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 		UIController.Instance.ToggleHealthUI(true);
 	}
 
