@@ -77,7 +77,7 @@ public static class Constants
 	// Harmless shots before a real one: { min, max exclusive }.
 	public static readonly int[] DROIDARMY_DUMMYSHOTS_BD = { 1, 4 };
 	public static readonly int[] DROIDARMY_DUMMYSHOTS_SBD = { 1, 3 };
-	public static readonly int[] DROIDARMY_DUMMYSHOTS_DROIDEKA = { 0, 2 };
+	public static readonly int[] DROIDARMY_DUMMYSHOTS_DROIDEKA = { 1, 3 };
 
 	// Scoring actions of the Vader game: deflect, return, lightsaber.
 	public static readonly int[] VADER_ACTIONS_COUNT = { 4, 3, 3 };
