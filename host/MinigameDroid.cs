@@ -13,11 +13,10 @@ public static partial class Scenes {
 		Engine.RegisterPrefab("DroidArmy/Droideka", () => BuildDroid("Droideka", DroidType.DROIDEKA));
 	}
 
-	// Controller, player stats, the light it brightens (the game screen has none), its sounds (clips 0-45, six sources), three spawn points (the largest
+	// Controller, player stats, its sounds (clips 0-45, six sources), three spawn points (the largest
 	// wave) and the point the droids shoot at; the HUD with its health gauge.
 	static GameObject BuildDroidArmy() {
 		GameObject l_root = Make("DroidArmy", null, typeof(DroidMinigameController), typeof(DroidPlayerStats));
-		Make("Directional Light", l_root.transform, typeof(Light));
 		SoundManager l_sound = Sound(l_root.transform, 46);
 		Kids(l_sound, "m_alternateSources", 6);
 		l_root.GetComponent<DroidMinigameController>().m_minigameSoundManager = l_sound;
@@ -57,11 +56,10 @@ public static partial class Scenes {
 		return l_go;
 	}
 
-	// The light its end resets, the X-wing in the swamp (its model child, held at the top for 5 s to win), its sounds and the
+	// The X-wing in the swamp (its model child, held at the top for 5 s to win), its sounds and the
 	// water particles.
 	static GameObject BuildDagobah() {
 		GameObject l_root = Make("Dagobah", null);
-		Make("Directional Light", l_root.transform, typeof(Light));
 		XWingController l_xwing = Add<XWingController>("XWing", l_root.transform);
 		l_xwing.transform.localPosition = new Vector3(0f, -12f, 20f);
 		Make("XWingModel", l_xwing.transform, typeof(MeshRenderer));
