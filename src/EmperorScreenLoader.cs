@@ -8,6 +8,7 @@ public class EmperorScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/Emperor"), transform);
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.Emperor);
 	}

@@ -9,6 +9,7 @@ public class GameScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/TrainingRemote"), transform);
 		BallMinigameManager.instance.setMinigame(GameData.instance.currentMinigame);
 		// SelectRenderingForMinigame (in setMinigame) leaves the screen black; the ball fades in.

@@ -9,6 +9,7 @@ public class LightSaberAssemblyScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/LightsaberAssembly"), transform);
 	}
 

@@ -8,6 +8,7 @@ public class LightSaberPartsScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/LightsaberParts"), transform);
 	}
 

@@ -9,6 +9,7 @@ public class VaderScreenLoader : TouchHandler
 
 	void Awake()
 	{
+		MainScreenController.Instance.SetLoadingAlpha(0f);
 		Instance = this;
 		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/Vader"), transform);
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.Vader);

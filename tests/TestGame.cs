@@ -21,6 +21,7 @@ public static class TestGame
 		}
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		Engine.Reset();
+		UnityEngine.Random.InitState(7);
 		ThinkGearDevice.Reset();
 		// A worn headset: readings that never hold still, so held values don't read as switched off.
 		ThinkGearDevice.Wobble = 1;
