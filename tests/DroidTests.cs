@@ -25,6 +25,7 @@ public class DroidTests
 		Assert.Equal(1, GameData.instance.GetWinCountForDifficulty(Minigames.DroidArmy, DifficultySetting.Padawan));
 		Assert.True(MainScreenController.Instance.IsEndOfGame());
 		Assert.Equal(Minigames.Dagobah, GameData.instance.currentMinigame);
+		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 
 	[Fact]
@@ -35,5 +36,6 @@ public class DroidTests
 		Assert.Equal(Minigames.Dagobah, GameData.instance.GetCurrentProgress());
 		Assert.True(MainScreenController.Instance.IsEndOfGame());
 		Assert.Equal(Minigames.Vader, GameData.instance.currentMinigame);
+		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 }

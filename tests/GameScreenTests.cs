@@ -63,6 +63,7 @@ public class GameScreenTests
 			Assert.True(MainScreenController.Instance.m_bInMenu);
 			TestGame.Do("swipe left");
 		}
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
