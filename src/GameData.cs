@@ -558,9 +558,7 @@ public class GameData : MonoBehaviour {
         int id = GameData.MinigamesToInt( currentMinigame );
         string key = Constants.PLAYERPREFSKEY_FIRST_PLAY_MINIGAME + GameData.instance.GetPlayerProfile().ToString();
 
-        // Overwrites rather than takes the maximum, so playing a lower minigame lowers the stored
-        // id.
-        PlayerPrefs.SetInt( key, id );
+        PlayerPrefs.SetInt( key, Mathf.Max( id, PlayerPrefs.GetInt( key, 0 ) ) );
 
     }
 }

@@ -29,3 +29,18 @@ public class StartTests
 		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 }
+
+public class ProgressRulesTests
+{
+	[Fact]
+	public void ReplayingAnEarlierMinigameKeepsLaterOnesPlayed()
+	{
+		TestGame.Start("GameScreen");
+		GameData.instance.currentMinigame = Minigames.DroidArmy;
+		GameData.instance.setFirstPlayMinigame();
+		GameData.instance.currentMinigame = Minigames.TrainingRemote1;
+		GameData.instance.setFirstPlayMinigame();
+		GameData.instance.currentMinigame = Minigames.DroidArmy;
+		Assert.False(GameData.instance.isFirstPlayMinigame());
+	}
+}
