@@ -18,7 +18,7 @@ public static partial class Scenes {
 		Kids(Add<RootCameraHolderController>("RootCameraHolder", null), "m_tBobPivot", "m_tLookPivot");
 		Make("Directional Light", null, typeof(Light));
 		TouchController l_touch = Add<TouchController>("TouchController", null);
-		Sound(null, 46, "Cheer_1", "MoveToBreak_1", "HeadSpin_1", "SFX_ForceTrainer_Wind_Filtered1", "SFX_ForceTrainer_Wind_Filtered2", "KyloRen_Voice1", "KyloRen_Voice2");
+		Sound(null, 46, "Cheer_1", "MoveToBreak_1", "HeadSpin_1", "KyloRen_Voice1", "KyloRen_Voice2");
 		GameObject l_projection = Make("HologramProjection", null, typeof(MeshRenderer), typeof(HoloProjectionEffect));
 		Kids(l_projection.GetComponent<HoloProjectionEffect>(), "m_holoGlowParticles", "m_holoRaysParticles", 2);
 		BlinkFlashEffect l_blink = Add<BlinkFlashEffect>("BlinkFlash", null, typeof(MeshRenderer));
