@@ -488,6 +488,7 @@ public class BallMinigameManager : MonoBehaviour
 		// stage is won once m_passes reaches it.
 		if (m_bHasPassGoal && m_currentMinigame == Minigames.TrainingRemote2 && m_passes >= m_passGoal) {
 			//	TRIGGER CONGRATULATIONS
+			m_bHasPassGoal = false;
 
 			m_minigameSoundManager.PlayGameplayClipAtIndex (5, 0f, 0.25f, 1.0f, false, -1, true);
 			GameData.instance.WonMinigame (Minigames.TrainingRemote2);

@@ -82,6 +82,7 @@ public class TrTests
 		Assert.Equal((int)Minigames.TrainingRemote2, Saved().progress);
 		Assert.True(MainScreenController.Instance.IsEndOfGame());
 		Assert.Equal(Minigames.TrainingRemote3, GameData.instance.currentMinigame);
+		Assert.Equal(1, GameData.instance.GetWinCountForDifficulty(Minigames.TrainingRemote2, DifficultySetting.Padawan));
 	}
 
 	[Theory]
