@@ -34,6 +34,7 @@ public class DroidTests
 		Start("ActDagobah", 80);
 		TestGame.Do("wait 150");
 		Assert.Equal(Minigames.Dagobah, GameData.instance.GetCurrentProgress());
+		Assert.Equal(1, GameData.instance.GetWinCountForDifficulty(Minigames.Dagobah, DifficultySetting.Padawan));
 		Assert.True(MainScreenController.Instance.IsEndOfGame());
 		Assert.Equal(Minigames.Vader, GameData.instance.currentMinigame);
 		Assert.Empty(UnityEngine.StandIn.Engine.Errors);

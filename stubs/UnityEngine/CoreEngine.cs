@@ -170,6 +170,7 @@ namespace UnityEngine.StandIn
 				RunInvokes();
 				RunCoroutines(false);
 				ForRunning("LateUpdate");
+				ForRunning("OnGUI");
 				RunCoroutines(true);
 				RunDestroys();
 				Input.EndFrame();
