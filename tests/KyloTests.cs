@@ -44,8 +44,13 @@ public class KyloTests
 		BB8PlatformerController l_bb8 = Object.FindObjectOfType<BB8PlatformerController>();
 		Assert.Equal("BB8-Container", l_bb8.transform.parent.name);
 		// Entering the droid's animator states runs their sound hooks.
-		foreach (string l_state in new[] { "Entrance", "Cheer", "Startled" })
-			l_bb8.GetComponent<Animator>().Play(l_state);
+		string[] l_clips = { "MoveToBreak_1", "Cheer_1", "HeadSpin_1" };
+		string[] l_states = { "Entrance", "Cheer", "Startled" };
+		for (int l_i = 0; l_i < 3; l_i++)
+		{
+			l_bb8.GetComponent<Animator>().Play(l_states[l_i]);
+			Assert.Equal(l_clips[l_i], SoundManager.instance.m_alternateSources[0].clip.name);
+		}
 		TestGame.Do("press MainScreenController.SwitchToMainScreen", "wait 3");
 		Assert.Null(GameObject.Find("BB8-Container"));
 		Assert.True(MainScreenController.Instance.m_bInMenu);
