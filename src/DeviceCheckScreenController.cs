@@ -959,10 +959,12 @@ public class DeviceCheckScreenController : TouchHandler {
 	#endregion
 
     /// <summary>
-    /// Call this after a language change so the rank names use the new language.
+    /// Call this after a language change so the rank names and signal labels use the new language.
     /// </summary>
     public void updateDifficultyStrings()
     {
+        m_signalLabels = new string[3] {TextLocalization.Get("UI_GAME_KEY_GOOD_SIGNAL"), TextLocalization.Get("UI_GAME_KEY_POOR_SIGNAL"),
+                                        TextLocalization.Get("UI_GAME_KEY_NO_CONNECTION")};
         m_difficultyStrings = new string[3] {TextLocalization.Get("RANK_PADAWAN"), 
                                              TextLocalization.Get("RANK_JEDI"),
                                              TextLocalization.Get("RANK_MASTER")};

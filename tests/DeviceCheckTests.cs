@@ -156,6 +156,8 @@ public class DeviceCheckTests
 		Open(true);
 		Assert.Contains("text \"Casque connecté\"", TestGame.Do("show"));
 		Assert.Contains("text \"Casco conectado\"", TestGame.Do(Cb + "ToggleLanguage 2", "wait 1.2", "show"));
+		TestGame.Do(Cb + "HeadsetConnectedPanelSetup", "wait 1.2", Cb + "SetupProperHeadsetFit", "wait 0.5");
+		Assert.Equal("Buena señal", Find<Text>("SignalLabel").text);
 		Assert.Empty(Engine.Errors);
 	}
 
