@@ -25,11 +25,12 @@ public static partial class Scenes {
 		Make("Model", l_ball.transform, typeof(MeshRenderer), typeof(BallModelController), typeof(TrainingRemoteMove));
 
 		// Rings: a trigger sphere is the hole (HoloRing: a pass), two trigger boxes are the rim above
-		// and below it (HoloRingCollide: a miss). HoloRing scales y by difficulty from TR3 on.
+		// and below it (HoloRingCollide: a miss). HoloRing scales y by difficulty from TR3 on (up to 5.7: a
+		// hole of 0.08 stays clear of a ball resting on the ground).
 		HoloRingManager l_rings = Add<HoloRingManager>("HoloRings", l_root);
 		TrRing("HoloRingVertical", l_rings.transform, new Vector3(0, -4.5f, TrBallZ), "m_isVertical", 1.5f, Vector3.zero);
-		TrRing("HoloRingHorizontal", l_rings.transform, new Vector3(10, -4.5f, TrBallZ), "m_isHorizontal", 0.2f, new Vector3(0.2f, 0.2f, 1));
-		TrRing("HoloRingZ", l_rings.transform, new Vector3(0, -4.5f, -30), "m_isForward", 0.2f, new Vector3(1, 0.2f, 0.2f));
+		TrRing("HoloRingHorizontal", l_rings.transform, new Vector3(10, -4.5f, TrBallZ), "m_isHorizontal", 0.08f, new Vector3(0.2f, 0.2f, 1));
+		TrRing("HoloRingZ", l_rings.transform, new Vector3(0, -4.5f, -30), "m_isForward", 0.08f, new Vector3(1, 0.2f, 0.2f));
 
 		// Obstacles: one of each type; each picks its own side, height, size and speed.
 		ObstacleManager l_obstacles = Add<ObstacleManager>("Obstacles", l_root);
