@@ -25,6 +25,15 @@ public class SaberTests
 	}
 
 	[Fact]
+	public void PartsFocusBelowTheUpgradeLevelChoosesPlainParts()
+	{
+		Play("ActLightsaberParts");
+		TestGame.Do("attention 50", "wait 110");
+		Assert.All(GameData.instance.GetLightsaberParts(), p_part => Assert.InRange(p_part, 0, 3));
+		Assert.Equal(1, GameData.instance.GetWinCount((int)Minigames.LightsaberParts));
+	}
+
+	[Fact]
 	public void AssemblyFocusLiftsAssemblesAndIgnites()
 	{
 		Play("ActLightsaberAssembly");
