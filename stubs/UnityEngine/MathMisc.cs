@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Mathf, Random, Rect, AnimationCurve/Keyframe, Bounds, LayerMask.
+// Stand-in for the Unity engine: Mathf, Random, Rect, AnimationCurve/Keyframe, LayerMask.
 using System;
 
 namespace UnityEngine
@@ -103,24 +103,6 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Bounds
-	{
-		public Vector3 center, extents;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-		public bool Contains(Vector3 p)
-		{
-			Vector3 a = min, b = max;
-			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
-		}
-		public bool Intersects(Bounds o)
-		{
-			return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
-		}
-	}
-
 	public struct LayerMask
 	{
 		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
@@ -129,12 +111,5 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 		public static int NameToLayer(string name) { return name == null ? -1 : Array.IndexOf(s_names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Length ? s_names[layer] ?? "" : ""; }
-		public static int GetMask(params string[] names)
-		{
-			int m = 0;
-			foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 }
