@@ -29,7 +29,6 @@ namespace UnityEngine
 		// Forces wait for the next physics step, as in Unity: velocity reads do not see them yet.
 		Vector3 m_accel, m_deltaV, m_angAccel, m_deltaW;
 		Vector3? m_movePosition;
-		Quaternion? m_moveRotation;
 
 		public bool freezeRotation
 		{
@@ -48,7 +47,6 @@ namespace UnityEngine
 			}
 		}
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { Add(ref m_accel, ref m_deltaV, force, mode, mass); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
 		// The inertia tensor is taken as the mass on every axis.
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { Add(ref m_angAccel, ref m_deltaW, torque, mode, mass); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * torque, mode); }
@@ -61,13 +59,11 @@ namespace UnityEngine
 			AddForce((l_dist > 0f ? l_dir / l_dist : Vector3.up) * force * l_falloff, mode);
 		}
 		public void MovePosition(Vector3 position) { m_movePosition = position; }
-		public void MoveRotation(Quaternion rotation) { m_moveRotation = rotation; }
 
 		internal void Integrate(float dt)
 		{
 			Transform l_t = transform;
 			if (m_movePosition.HasValue) { l_t.position = m_movePosition.Value; m_movePosition = null; }
-			if (m_moveRotation.HasValue) { l_t.rotation = m_moveRotation.Value; m_moveRotation = null; }
 			if (isKinematic) { m_accel = m_deltaV = m_angAccel = m_deltaW = Vector3.zero; return; }
 			velocity += (m_accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt + m_deltaV;
 			angularVelocity += m_angAccel * dt + m_deltaW;
