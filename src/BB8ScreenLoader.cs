@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BB8ScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 
 	void Awake()
 	{
@@ -14,7 +13,7 @@ public class BB8ScreenLoader : TouchHandler
 		// The rendering leaves the screen black; the scene fades in.
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.BB8);
 		UIController.Instance.FadeScreenToColor(Color.clear, 2f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/BB8"), transform);
+		Instantiate(Resources.Load("Minigames/BB8"), transform);
 	}
 
 	/// <summary>

@@ -3,9 +3,5 @@
 /// </summary>
 public enum CaveCrystalColor
 {
-	White,
-	Blue,
-	Green,
-	Silver,
-	Purple
+	White
 }

@@ -5,7 +5,6 @@ using UnityEngine;
 public class CaveScreenLoader : TouchHandler
 {
 	public static CaveScreenLoader Instance;
-	GameObject m_minigame;
 
 	void Awake()
 	{
@@ -13,7 +12,7 @@ public class CaveScreenLoader : TouchHandler
 		MainScreenController.Instance.SetLoadingAlpha(0f);
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.CrystalCave);
 		UIController.Instance.FadeScreenToColor(Color.clear, 2f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/CrystalCave"), transform);
+		Instantiate(Resources.Load("Minigames/CrystalCave"), transform);
 	}
 
 	/// <summary>The parent of the cave's forks and end caves.</summary>

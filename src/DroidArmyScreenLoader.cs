@@ -4,11 +4,10 @@ using UnityEngine;
 /// MainScreenController), passes touches to it and takes it down again in ExitScreen.</summary>
 public class DroidArmyScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 
 	void Awake()
 	{
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/DroidArmy"), transform);
+		Instantiate(Resources.Load("Minigames/DroidArmy"), transform);
 		MainScreenController.Instance.SetLoadingAlpha(0f);
 		UIController.Instance.ToggleHealthUI(true);
 	}

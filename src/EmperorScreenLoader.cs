@@ -4,12 +4,11 @@ using UnityEngine;
 /// MainScreenController), passes touches to it and takes it down again in ExitScreen.</summary>
 public class EmperorScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 
 	void Awake()
 	{
 		MainScreenController.Instance.SetLoadingAlpha(0f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/Emperor"), transform);
+		Instantiate(Resources.Load("Minigames/Emperor"), transform);
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.Emperor);
 	}
 

@@ -3,8 +3,5 @@
 /// </summary>
 public enum GameSFX
 {
-	SYNC0,
-	SYNC1,
-	SYNC2,
-	SYNC3
+	SYNC3 = 3
 }

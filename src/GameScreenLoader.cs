@@ -5,12 +5,11 @@ using UnityEngine;
 /// serves the four stages: GameData's current minigame picks the rules.</summary>
 public class GameScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 
 	void Awake()
 	{
 		MainScreenController.Instance.SetLoadingAlpha(0f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/TrainingRemote"), transform);
+		Instantiate(Resources.Load("Minigames/TrainingRemote"), transform);
 		BallMinigameManager.instance.setMinigame(GameData.instance.currentMinigame);
 		// SelectRenderingForMinigame (in setMinigame) leaves the screen black; the ball fades in.
 		UIController.Instance.FadeScreenToColor(Color.clear, 2f);

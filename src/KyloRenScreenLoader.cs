@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class KyloRenScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 	Color m_camerasBGColor;
 
 	void Awake()
@@ -17,7 +16,7 @@ public class KyloRenScreenLoader : TouchHandler
 		// The rendering leaves the screen black; the scene fades in.
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.KyloRen);
 		UIController.Instance.FadeScreenToColor(Color.clear, 2f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/KyloRen"), transform);
+		Instantiate(Resources.Load("Minigames/KyloRen"), transform);
 	}
 
 	/// <summary>

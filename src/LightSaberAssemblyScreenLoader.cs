@@ -5,12 +5,11 @@ using UnityEngine;
 /// ExitScreen (the container's end takes everything the minigame made).</summary>
 public class LightSaberAssemblyScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 
 	void Awake()
 	{
 		MainScreenController.Instance.SetLoadingAlpha(0f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/LightsaberAssembly"), transform);
+		Instantiate(Resources.Load("Minigames/LightsaberAssembly"), transform);
 	}
 
 	/// <summary>A tap skips the intro once this minigame has been played before.</summary>

@@ -4,12 +4,11 @@ using UnityEngine;
 /// (made by MainScreenController), passes touches to it and takes it down again in ExitScreen.</summary>
 public class LightSaberPartsScreenLoader : TouchHandler
 {
-	GameObject m_minigame;
 
 	void Awake()
 	{
 		MainScreenController.Instance.SetLoadingAlpha(0f);
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/LightsaberParts"), transform);
+		Instantiate(Resources.Load("Minigames/LightsaberParts"), transform);
 	}
 
 	/// <summary>A tap skips the intro once this minigame has been played before.</summary>

@@ -18,7 +18,6 @@ public class LightsaberCarrouselRow : MonoBehaviour
 	Material[] m_materials;
 	Color[] m_initialColors;
 	int[] m_upgradeIndices;
-	Transform m_holder;
 	float m_radius;
 	int m_direction;
 
@@ -38,7 +37,6 @@ public class LightsaberCarrouselRow : MonoBehaviour
 	{
 		m_parts = p_parts;
 		m_upgradeIndices = p_upgradeIndices;
-		m_holder = p_holder;
 		m_radius = p_radius;
 		m_direction = p_direction;
 		m_lightsaberParts = new LightsaberPart[m_parts.Length];
@@ -46,7 +44,7 @@ public class LightsaberCarrouselRow : MonoBehaviour
 		m_initialColors = new Color[m_parts.Length];
 		for (int i = 0; i < m_parts.Length; i++)
 		{
-			m_parts[i].transform.SetParent(m_holder, false);
+			m_parts[i].transform.SetParent(p_holder, false);
 			m_lightsaberParts[i] = m_parts[i].GetComponent<LightsaberPart>();
 			// The parts are still inactive here.
 			m_materials[i] = m_parts[i].GetComponentInChildren<Renderer>(true).material;

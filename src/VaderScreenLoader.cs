@@ -5,13 +5,12 @@ using UnityEngine;
 public class VaderScreenLoader : TouchHandler
 {
 	public static VaderScreenLoader Instance;
-	GameObject m_minigame;
 
 	void Awake()
 	{
 		MainScreenController.Instance.SetLoadingAlpha(0f);
 		Instance = this;
-		m_minigame = (GameObject)Instantiate(Resources.Load("Minigames/Vader"), transform);
+		Instantiate(Resources.Load("Minigames/Vader"), transform);
 		HoloMirrorCombiner.instance.SelectRenderingForMinigame(Minigames.Vader);
 	}
 
