@@ -21,16 +21,16 @@ public class CaveScreenLoader : TouchHandler
 		return transform;
 	}
 
-	/// <summary>True while the end-of-game screen is up.</summary>
+	/// <summary>True once the cave's end has begun.</summary>
 	public bool IsLevelDone()
 	{
 		return MainScreenController.Instance.IsAtEndOfMinigame();
 	}
 
-	/// <summary>A tap skips the intro.</summary>
+	/// <summary>A tap skips the intro once this minigame has been played before.</summary>
 	public override void TapToSelect()
 	{
-		if (CameraController.instance.bIsIntroPlaying)
+		if (CameraController.instance.bIsIntroPlaying && !GameData.instance.isFirstPlayMinigame())
 			CameraController.instance.cancelIntro();
 	}
 

@@ -1,11 +1,10 @@
 using UnityEngine;
 
 /// <summary>Brings the lightsaber assembly minigame in under its "LightsaberAssembly-Container"
-/// object (made by MainScreenController), passes touches to it and takes it down again in
-/// ExitScreen (the container's end takes everything the minigame made).</summary>
+/// object (made by MainScreenController) and passes touches to it; the container's end takes
+/// everything the minigame made.</summary>
 public class LightSaberAssemblyScreenLoader : TouchHandler
 {
-
 	void Awake()
 	{
 		MainScreenController.Instance.SetLoadingAlpha(0f);
