@@ -26,7 +26,7 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2, Hidden }
 
 	public static class Handheld
 	{

@@ -12,9 +12,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		bool m_playing, m_paused;
 		float m_end, m_shotEnd, m_pausedAt;   // realtimes when the clip (after any delay) and one-shots end
 

@@ -14,24 +14,17 @@ namespace UnityEngine
 		public static float smoothDeltaTime { get; internal set; } = 1f / 30f;
 		public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction { internal float m_seconds; public WaitForSeconds(float seconds) { m_seconds = seconds; } }
-	public class WaitForSecondsRealtime : YieldInstruction { internal float m_seconds; public WaitForSecondsRealtime(float time) { m_seconds = time; } }
+	public sealed class WaitForSeconds { internal float m_seconds; public WaitForSeconds(float seconds) { m_seconds = seconds; } }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_root;
-		internal string m_method;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal bool m_done;
 		internal object m_wait;
@@ -60,19 +53,14 @@ namespace UnityEngine
 				if (File.Exists(l_base + l_ext) && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllText(l_base + l_ext)) { name = Path.GetFileName(path) };
 			return null;
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
-	public struct Scene { public string name; public int buildIndex; }
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { StandIn.Engine.RequestLoad(sceneName); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { StandIn.Engine.RequestLoad(sceneName); }
-		public static Scene GetActiveScene() { return new Scene { name = StandIn.Engine.CurrentScene }; }
 	}
 }
 
@@ -100,7 +88,6 @@ namespace UnityEngine.StandIn
 		public static string CurrentScene { get; private set; }
 		/// <summary>Exceptions thrown by the game's scripts (Unity logs them and goes on).</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
-		public static event Action FrameEnd;
 		public static IEnumerable<GameObject> SceneObjects { get { return s_objects.Where(g => !g.m_destroyed).ToArray(); } }
 
 		public static void RegisterScene(string name, Action build) { s_sceneBuilders[name] = build; }
@@ -112,7 +99,7 @@ namespace UnityEngine.StandIn
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_toDestroy.Clear();
 			s_sceneBuilders.Clear(); s_prefabBuilders.Clear(); s_prefabs.Clear(); Errors.Clear();
 			s_pendingScene = null; CurrentScene = null; s_inFrame = false; s_deferLifecycle = 0; s_buildingPrefab = 0;
-			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;
+			Time.time = Time.realtimeSinceStartup = 0f;
 			Time.timeScale = 1f; Time.frameCount = 0;
 			Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = 1f / 30f;
 			PlayerPrefs.ResetCache();
@@ -131,7 +118,6 @@ namespace UnityEngine.StandIn
 			if (!s_sceneBuilders.TryGetValue(name, out Action l_build)) throw new ArgumentException("No scene registered under " + name);
 			foreach (GameObject l_go in s_objects.ToArray()) if (!l_go.m_destroyed && l_go.transform.parent == null && !l_go.m_dontDestroy) DestroyNow(l_go);
 			CurrentScene = name;
-			Time.timeSinceLevelLoad = 0f;
 			var l_before = new HashSet<GameObject>(s_objects);
 			s_deferLifecycle++;
 			try { Guard(l_build); }
@@ -141,11 +127,6 @@ namespace UnityEngine.StandIn
 			foreach (GameObject l_go in s_objects.Where(g => !l_before.Contains(g)).ToList()) WakeObject(l_go);
 		}
 
-		public static void Run(float seconds, float dt = 1f / 30f)
-		{
-			for (float l_t = 0f; l_t < seconds - 1e-4f; l_t += dt) Step(dt);
-		}
-
 		public static void Step(float dt = 1f / 30f)
 		{
 			s_inFrame = true;
@@ -153,11 +134,9 @@ namespace UnityEngine.StandIn
 			{
 				Time.unscaledDeltaTime = dt;
 				Time.realtimeSinceStartup += dt;
-				Time.unscaledTime += dt;
 				Time.deltaTime = dt * Time.timeScale;
 				Time.smoothDeltaTime = Time.deltaTime;
 				Time.time += Time.deltaTime;
-				Time.timeSinceLevelLoad += Time.deltaTime;
 				Time.frameCount++;
 				for (int l_pass = 0; l_pass < 5; l_pass++)
 				{
@@ -168,16 +147,14 @@ namespace UnityEngine.StandIn
 				if (Time.deltaTime > 0f) { ForRunning("FixedUpdate"); Physics.Step(Time.deltaTime); }
 				ForRunning("Update");
 				RunInvokes();
-				RunCoroutines(false);
+				RunCoroutines();
 				ForRunning("LateUpdate");
 				ForRunning("OnGUI");
-				RunCoroutines(true);
 				RunDestroys();
 				Input.EndFrame();
 			}
 			finally { s_inFrame = false; }
 			if (s_pendingScene != null) { string l_name = s_pendingScene; s_pendingScene = null; DoLoad(l_name); }
-			FrameEnd?.Invoke();
 		}
 
 		static void ForRunning(string message)
@@ -217,7 +194,7 @@ namespace UnityEngine.StandIn
 		{
 			if (FindMethod(b.GetType(), name, false) == null) return;
 			object l_result = CallMethod(b, name, null, false, out bool l_found);
-			if (l_result is IEnumerator l_e && b.gameObject.activeInHierarchy) StartCoroutine(b, l_e, name);
+			if (l_result is IEnumerator l_e && b.gameObject.activeInHierarchy) StartCoroutine(b, l_e);
 		}
 
 		static void Report(Exception e)
@@ -353,7 +330,7 @@ namespace UnityEngine.StandIn
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -361,7 +338,7 @@ namespace UnityEngine.StandIn
 				Console.Error.WriteLine("[Coroutine] " + owner.GetType().Name + " couldn't start a coroutine: its game object is inactive");
 				return null;
 			}
-			var l_c = new Coroutine { m_owner = owner, m_root = routine, m_method = method };
+			var l_c = new Coroutine { m_owner = owner, m_root = routine };
 			l_c.m_stack.Push(routine);
 			s_coroutines.Add(l_c);
 			Advance(l_c);
@@ -393,23 +370,19 @@ namespace UnityEngine.StandIn
 				if (l_y is IEnumerator l_nested) { c.m_stack.Push(l_nested); continue; }
 				c.m_wait = l_y;
 				if (l_y is WaitForSeconds l_w) c.m_until = Time.time + l_w.m_seconds;
-				else if (l_y is WaitForSecondsRealtime l_r) c.m_until = Time.realtimeSinceStartup + l_r.m_seconds;
 				else c.m_until = Time.frameCount;
 				return;
 			}
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (Coroutine l_c in s_coroutines.ToList())
 			{
 				if (l_c.m_done || l_c.m_owner.m_destroyed) continue;
 				object l_w = l_c.m_wait;
 				bool l_ready;
-				if (l_w is WaitForEndOfFrame) l_ready = endOfFrame;
-				else if (endOfFrame) l_ready = false;
-				else if (l_w is WaitForSeconds) l_ready = Time.time >= l_c.m_until;
-				else if (l_w is WaitForSecondsRealtime) l_ready = Time.realtimeSinceStartup >= l_c.m_until;
+				if (l_w is WaitForSeconds) l_ready = Time.time >= l_c.m_until;
 				else if (l_w is Coroutine l_other) l_ready = l_other.m_done;
 				else l_ready = Time.frameCount > l_c.m_until;
 				if (l_ready) Advance(l_c);

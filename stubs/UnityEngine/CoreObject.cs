@@ -7,7 +7,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object
@@ -19,7 +19,6 @@ namespace UnityEngine
 		public HideFlags hideFlags;
 
 		public virtual string name { get { return m_name; } set { m_name = value; } }
-		public int GetInstanceID() { return m_id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object o) { return o is Object l_o ? this == l_o : (o == null && IsNull(this)); }
 		public override int GetHashCode() { return m_id; }
@@ -29,9 +28,7 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		public static void Destroy(Object o) { Destroy(o, 0f); }
-		public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.ScheduleDestroy(o, t); }
-		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
+		public static void Destroy(Object o) { if (!IsNull(o)) Engine.ScheduleDestroy(o, 0f); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject l_go = o as GameObject ?? (o as Component)?.gameObject;
@@ -40,11 +37,7 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, null, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, null, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Engine.Clone(original, parent, worldPositionStays, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, false, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, position, rotation); }
-		public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, false, position, rotation); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type t) { return FindObjectsOfType(t).FirstOrDefault(); }
@@ -69,18 +62,13 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public bool CompareTag(string t) { return m_gameObject.tag == t; }
 		protected internal virtual void OnStandInAwake() { }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return m_gameObject.GetComponent(t); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { m_gameObject.SendMessage(m, arg, o); }
-		public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { m_gameObject.BroadcastMessage(m, arg, o); }
 	}
 
 	public class Behaviour : Component
@@ -98,27 +86,20 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_started;
-		public bool useGUILayout = true;
 
-		public static void print(object message) { Debug.Log(message); }
-
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
 			var l_result = Engine.CallMethod(this, methodName, value, true, out bool l_found);
-			return l_result is IEnumerator l_e ? Engine.StartCoroutine(this, l_e, methodName) : null;
+			return l_result is IEnumerator l_e ? Engine.StartCoroutine(this, l_e) : null;
 		}
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_root == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.m_method == methodName); }
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.s_invokes.RemoveAll(i => i.m_owner == this); }
 		public void CancelInvoke(string methodName) { Engine.s_invokes.RemoveAll(i => i.m_owner == this && i.m_method == methodName); }
-		public bool IsInvoking() { return Engine.s_invokes.Any(i => i.m_owner == this); }
-		public bool IsInvoking(string methodName) { return Engine.s_invokes.Any(i => i.m_owner == this && i.m_method == methodName); }
 	}
 
 	public sealed class GameObject : Object
@@ -132,7 +113,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -148,7 +128,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy { get { return m_activeSelf && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); } }
-		public bool isStatic { get; set; }
 		public void SetActive(bool value)
 		{
 			if (m_activeSelf == value) return;
@@ -193,11 +172,6 @@ namespace UnityEngine
 		{
 			foreach (Component l_c in m_components.ToArray()) if (l_c is MonoBehaviour && !l_c.m_destroyed) Engine.CallMethod(l_c, m, arg, false, out bool l_found);
 		}
-		public void BroadcastMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(m, arg, o);
-			foreach (Transform l_child in m_transform.m_children.ToArray()) l_child.gameObject.BroadcastMessage(m, arg, o);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -213,14 +187,10 @@ namespace UnityEngine
 			}
 			return Engine.SceneObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return Engine.SceneObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.SceneObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 		public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t, true); }
 	}
 
@@ -230,6 +200,5 @@ namespace UnityEngine
 		public TextAsset() { m_text = ""; }
 		public TextAsset(string text) { m_text = text; }
 		public string text { get { return m_text; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_text); } }
 	}
 }

@@ -5,8 +5,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform m_parent;
@@ -20,11 +18,6 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-		public void SetSiblingIndex(int i) { if (m_parent == null) return; m_parent.m_children.Remove(this); m_parent.m_children.Insert(System.Math.Min(i, m_parent.m_children.Count), this); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public bool IsChildOf(Transform p) { for (Transform l_t = this; l_t != null; l_t = l_t.m_parent) if (l_t == p) return true; return false; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -43,7 +36,6 @@ namespace UnityEngine
 			Engine.RefreshActive(gameObject);
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
-		public void DetachChildren() { foreach (Transform l_c in m_children.ToArray()) l_c.SetParent(null); }
 
 		public Transform Find(string n)
 		{
@@ -87,37 +79,11 @@ namespace UnityEngine
 			Vector3 l_v = Quaternion.Inverse(m_localRotation) * (l_local - m_localPosition);
 			return new Vector3(Div(l_v.x, m_localScale.x), Div(l_v.y, m_localScale.y), Div(l_v.z, m_localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
-		public void Translate(Vector3 t) { Translate(t, Space.Self); }
-		public void Translate(Vector3 t, Space s) { position += s == Space.Self ? TransformDirection(t) : t; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space s) { Rotate(new Vector3(x, y, z), s); }
-		public void Rotate(Vector3 euler, Space s)
-		{
-			Quaternion l_q = Quaternion.Euler(euler);
-			if (s == Space.Self) m_localRotation = m_localRotation * l_q;
-			else rotation = l_q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space s)
-		{
-			if (s == Space.Self) m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion l_q = Quaternion.AngleAxis(angle, axis);
-			position = point + l_q * (position - point);
-			rotation = l_q * rotation;
-		}
+		public void Rotate(Vector3 euler) { m_localRotation = m_localRotation * Quaternion.Euler(euler); }
+		public void Rotate(Vector3 axis, float angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis); }
 		public void RotateAround(Vector3 axis, float angle) { rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation; }   // old overload: world axis through itself, radians
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
@@ -129,7 +95,7 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 	}

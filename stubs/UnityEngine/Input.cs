@@ -1,13 +1,13 @@
-// Stand-in for the Unity engine: Input (touches, mouse, keys, device orientation), fed by UnityEngine.StandIn.InputFeed.
+// Stand-in for the Unity engine: Input (touches and mouse, fed by UnityEngine.StandIn.InputFeed; no keyboard, no device orientation).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum DeviceOrientation { Unknown, FaceDown = 6 }
 
-	public enum KeyCode { None = 0, Space = 32, A = 97, F = 102, G = 103, Q = 113, S = 115, X = 120 }
+	public enum KeyCode { Space = 32, A = 97, F = 102, G = 103, Q = 113, S = 115, X = 120 }
 
 	public struct Touch
 	{
@@ -20,7 +20,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly List<Touch> s_touches = new List<Touch>();
-		internal static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_release = new HashSet<KeyCode>();
 		internal static bool s_mouseHeld, s_mouseDown, s_mouseUp;
 		internal static Vector3 s_mousePosition;
 
@@ -30,17 +29,13 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouseUp; }
-		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-		public static DeviceOrientation deviceOrientation { get; internal set; }
+		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
 
-		// End of every frame: one-frame flags clear, pressed keys are released,
-		// Began/Moved touches become Stationary and Ended/Canceled ones go away.
+		// End of every frame: one-frame mouse flags clear, Began/Moved touches become Stationary and Ended/Canceled ones go away.
 		internal static void EndFrame()
 		{
-			s_down.Clear();
-			s_held.ExceptWith(s_release);
-			s_release.Clear();
 			s_mouseDown = s_mouseUp = false;
 			s_touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 			for (int i = 0; i < s_touches.Count; i++) {
@@ -77,24 +72,11 @@ namespace UnityEngine.StandIn
 			Input.s_mousePosition = new Vector3(position.x, position.y, 0f);
 		}
 
-		// Down (and held) for the next frame only.
-		public static void PressKey(KeyCode key) { SetKey(key, true); Input.s_release.Add(key); }
-
-		public static void SetKey(KeyCode key, bool held)
-		{
-			if (held && Input.s_held.Add(key)) Input.s_down.Add(key);
-			if (!held) Input.s_held.Remove(key);
-		}
-
-		public static void SetOrientation(DeviceOrientation orientation) { Input.deviceOrientation = orientation; }
-
 		public static void Clear()
 		{
 			Input.s_touches.Clear();
-			Input.s_held.Clear(); Input.s_down.Clear(); Input.s_release.Clear();
 			Input.s_mouseHeld = Input.s_mouseDown = Input.s_mouseUp = false;
 			Input.s_mousePosition = Vector3.zero;
-			Input.deviceOrientation = DeviceOrientation.Unknown;
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = MathF.PI, Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
-		public const float Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
+		public const float NegativeInfinity = float.NegativeInfinity;
 		public static float Abs(float f) { return MathF.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
@@ -35,9 +35,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_rng = new System.Random();
-		static int s_seed;
-		public static void InitState(int seed) { s_seed = seed; s_rng = new System.Random(seed); }
-		public static int seed { get { return s_seed; } set { InitState(value); } }
+		public static void InitState(int seed) { s_rng = new System.Random(seed); }
 		public static float value { get { return (float)s_rng.NextDouble(); } }
 		// Floats: min and max inclusive. Ints: max exclusive (min when max == min).
 		public static float Range(float min, float max) { return min + (max - min) * value; }
@@ -74,16 +72,11 @@ namespace UnityEngine
 		public Keyframe[] keys;
 		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-		public int length { get { return keys.Length; } }
 
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
 		{
 			float s = t1 == t0 ? 0 : (v1 - v0) / (t1 - t0);
 			return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
-		}
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1)
-		{
-			return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
 		}
 
 		// Clamped outside the keys, cubic Hermite between them.

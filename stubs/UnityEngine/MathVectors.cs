@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
 		public float magnitude { get { return MathF.Sqrt(x * x + y * y); } }
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -29,14 +28,12 @@ namespace UnityEngine
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 		public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 

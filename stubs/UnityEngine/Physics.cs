@@ -140,9 +140,7 @@ namespace UnityEngine
 		public Collider collider;
 		public Rigidbody rigidbody;
 		public ContactPoint[] contacts;
-		public Vector3 relativeVelocity;
-		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-		public Transform transform { get { return gameObject.transform; } }
+				public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
 	}
 
 	public static class Physics
@@ -236,8 +234,7 @@ namespace UnityEngine
 				l_arg = new Collision
 				{
 					collider = other, rigidbody = l_otherRb,
-					contacts = new[] { new ContactPoint { point = point, normal = normal } },
-					relativeVelocity = (l_otherRb != null ? l_otherRb.velocity : Vector3.zero) - (l_selfRb != null ? l_selfRb.velocity : Vector3.zero)
+					contacts = new[] { new ContactPoint { point = point, normal = normal } }
 				};
 			string l_msg = (trigger ? "OnTrigger" : "OnCollision") + phase;
 			self.gameObject.SendMessage(l_msg, l_arg, SendMessageOptions.DontRequireReceiver);

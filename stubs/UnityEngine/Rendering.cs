@@ -20,16 +20,14 @@ namespace UnityEngine
 
 	public class Texture2D : Texture { }
 
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+	public enum RenderTextureFormat { Default = 7 }
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTextureFormat format;
 		public RenderTexture() { }
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
 		{
-			this.width = width; this.height = height; this.depth = depth; this.format = format;
+			this.width = width; this.height = height;
 		}
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
 		{
@@ -56,7 +54,6 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public bool HasProperty(string name) { return m_props.ContainsKey(name); }
 
 		T Get<T>(string name) { return m_props.TryGetValue(name, out object l_v) && l_v is T l_t ? l_t : default(T); }
@@ -65,14 +62,9 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { m_props[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetInt(string name, int value) { m_props[name] = (float)value; }
-		public int GetInt(string name) { return (int)Get<float>(name); }
 		public void SetVector(string name, Vector4 value) { m_props[name] = value; }
-		public Vector4 GetVector(string name) { return Get<Vector4>(name); }
 		public void SetTexture(string name, Texture value) { m_props[name] = value; }
-		public Texture GetTexture(string name) { return Get<Texture>(name); }
 		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return m_keywords.Contains(keyword); }
 	}
 
 	public class Renderer : Component
@@ -85,7 +77,6 @@ namespace UnityEngine
 			get { return m_materials.Length > 0 ? m_materials[0] : null; }
 			set { var l_m = (Material[])m_materials.Clone(); if (l_m.Length == 0) l_m = new Material[1]; l_m[0] = value; m_materials = l_m; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])m_materials.Clone(); } set { m_materials = (Material[])value.Clone(); } }
 
 		// Like Unity, .material gives this renderer its own copy of the shared material on first use.
 		Material Own(Material m)
@@ -103,7 +94,7 @@ namespace UnityEngine
 		public Material[] materials
 		{
 			get { var l_m = new Material[m_materials.Length]; for (int i = 0; i < l_m.Length; i++) l_m[i] = Own(m_materials[i]); m_materials = l_m; return (Material[])l_m.Clone(); }
-			set { sharedMaterials = value; }
+			set { m_materials = (Material[])value.Clone(); }
 		}
 	}
 
@@ -131,7 +122,6 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		Mesh m_mesh;
-		public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
 		// Like Unity, .mesh gives this filter its own copy of the shared mesh on first use.
 		public Mesh mesh
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the weapon-trail asset: keeps its colour and whether it is on; draws nothing.
+// Stand-in for the weapon-trail asset: keeps its colour; draws nothing.
 using UnityEngine;
 
 namespace Xft
@@ -6,9 +6,8 @@ namespace Xft
 	public class XWeaponTrail : MonoBehaviour
 	{
 		public Color MyColor = Color.white;
-		public bool IsActive;
 
-		public void Activate() { IsActive = true; }
-		public void Deactivate() { IsActive = false; }
+		public void Activate() { }
+		public void Deactivate() { }
 	}
 }
