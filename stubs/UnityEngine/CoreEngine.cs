@@ -174,13 +174,12 @@ namespace UnityEngine.StandIn
 			return s_methods[l_key] = l_m;
 		}
 
-		internal static object CallMethod(Component target, string name, object arg, bool required, out bool found)
+		internal static object CallMethod(Component target, string name, object arg, bool required)
 		{
 			MethodInfo l_m = arg != null ? FindMethod(target.GetType(), name, true) : null;
 			object[] l_args = null;
 			if (l_m != null) l_args = new[] { arg };
 			else l_m = FindMethod(target.GetType(), name, false);
-			found = l_m != null;
 			if (l_m == null)
 			{
 				if (required) Debug.LogError("Method " + name + " not found on " + target.GetType().Name);
@@ -192,8 +191,7 @@ namespace UnityEngine.StandIn
 
 		static void Message(MonoBehaviour b, string name)
 		{
-			if (FindMethod(b.GetType(), name, false) == null) return;
-			object l_result = CallMethod(b, name, null, false, out bool l_found);
+			object l_result = CallMethod(b, name, null, false);
 			if (l_result is IEnumerator l_e && b.gameObject.activeInHierarchy) StartCoroutine(b, l_e);
 		}
 
@@ -325,7 +323,7 @@ namespace UnityEngine.StandIn
 				if (!s_invokes.Contains(l_i) || l_i.m_owner.m_destroyed) continue;
 				if (l_i.m_rate > 0f) l_i.m_due += l_i.m_rate;
 				else s_invokes.Remove(l_i);
-				CallMethod(l_i.m_owner, l_i.m_method, null, true, out bool l_found);
+				CallMethod(l_i.m_owner, l_i.m_method, null, true);
 			}
 		}
 

@@ -90,7 +90,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName, object value = null)
 		{
-			var l_result = Engine.CallMethod(this, methodName, value, true, out bool l_found);
+			var l_result = Engine.CallMethod(this, methodName, value, true);
 			return l_result is IEnumerator l_e ? Engine.StartCoroutine(this, l_e) : null;
 		}
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_root == routine); }
@@ -170,7 +170,7 @@ namespace UnityEngine
 
 		public void SendMessage(string m, object arg = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
 		{
-			foreach (Component l_c in m_components.ToArray()) if (l_c is MonoBehaviour && !l_c.m_destroyed) Engine.CallMethod(l_c, m, arg, false, out bool l_found);
+			foreach (Component l_c in m_components.ToArray()) if (l_c is MonoBehaviour && !l_c.m_destroyed) Engine.CallMethod(l_c, m, arg, false);
 		}
 
 		public static GameObject Find(string name)

@@ -182,7 +182,7 @@ namespace UnityEngine
 			if (dt <= 0f) return;
 			var l_colliders = new List<Collider>();
 			var l_bodies = new List<Rigidbody>();
-			foreach (GameObject l_go in new List<GameObject>(Engine.SceneObjects))
+			foreach (GameObject l_go in Engine.SceneObjects)
 			{
 				if (!l_go.activeInHierarchy) continue;
 				foreach (Rigidbody l_rb in l_go.GetComponents<Rigidbody>()) l_rb.Integrate(dt);
