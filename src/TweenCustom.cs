@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Value tweens keyed on a GameObject, run on scaled time by a hidden ticker. onUpdate gets the
 /// eased value between from and to each frame; onComplete runs once the tween has ended.
-/// A new tween replaces the key's tweens, except those added with p_alongside true: those run
-/// beside the others and are only stopped by End or Remove (several fades on one object).
+/// Tweens on one key run side by side until they end or End or Remove stops them; the trailing
+/// bool that some callers pass changes nothing.
 /// </summary>
 public static class TweenCustom
 {
@@ -17,7 +17,6 @@ public static class TweenCustom
 		public Action<float> m_onUpdate;
 		public Func<float, float> m_ease;
 		public Action m_onComplete;
-		public bool m_alongside;
 
 		public void Apply(float p_t)
 		{
@@ -52,8 +51,6 @@ public static class TweenCustom
 			UnityEngine.Object.DontDestroyOnLoad(l_go);
 			s_ticker = l_go.AddComponent<Ticker>();
 		}
-		if (!p_alongside)
-			s_tweens.RemoveAll(l_t => l_t.m_key == p_key && !l_t.m_alongside);
 
 		Tween l_tween = new Tween();
 		l_tween.m_key = p_key;
@@ -63,7 +60,6 @@ public static class TweenCustom
 		l_tween.m_onUpdate = p_onUpdate;
 		l_tween.m_ease = p_ease;
 		l_tween.m_onComplete = p_onComplete;
-		l_tween.m_alongside = p_alongside;
 		s_tweens.Add(l_tween);
 	}
 

@@ -37,7 +37,8 @@ public class TitleTests
 		Open(true);
 		GameData.instance.WonMinigame(Minigames.TrainingRemote1);
 		Calibrate();
-		TestGame.Do("wait 1", "tap", "wait 1.6");
+		// A skip tap while the second intro text fades in.
+		TestGame.Do("wait 6", "tap", "wait 2");
 		Assert.Equal("TitleScreen", Engine.CurrentScene);
 		Assert.Empty(Engine.Errors);
 	}
