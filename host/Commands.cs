@@ -41,7 +41,7 @@ public static class Commands {
 				case "type":
 					InputField l_field = InputField.focused;
 					if (l_field == null) throw new InvalidOperationException("no active input field");
-					l_field.text = l_arg;
+					l_field.text = System.Text.RegularExpressions.Regex.Match(p_line, "^\\s*type (.*)$").Groups[1].Value;
 					Frames(1);
 					break;
 				case "attention": ThinkGearDevice.Attention = int.Parse(l_arg); break;
@@ -72,7 +72,7 @@ public static class Commands {
 	}
 
 	// Calls a public method on the scene's component of that type name (active ones first), as a
-	// button wired in the scene would.
+	// button wired in the scene would; refused while the button wired to it is disabled or inactive.
 	static void Press(string p_target, string p_arg) {
 		int l_dot = p_target.LastIndexOf('.');
 		if (l_dot < 0) throw new ArgumentException("press <Component>.<Method> [arg]");
@@ -84,6 +84,9 @@ public static class Commands {
 		MethodInfo l_m = l_comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(m => m.Name == l_name && m.GetParameters().Length == l_count);
 		if (l_m == null) throw new ArgumentException("no public " + l_type + "." + l_name + " with " + l_count + " parameter(s)");
+		Button l_button = Engine.SceneObjects.SelectMany(g => g.GetComponents<Button>()).FirstOrDefault(b => Enumerable.Range(0, b.onClick.GetPersistentEventCount())
+			.Any(i => b.onClick.GetPersistentTarget(i) == l_comp && b.onClick.GetPersistentMethodName(i) == l_name));
+		if (l_button != null && !(l_button.interactable && l_button.isActiveAndEnabled)) throw new InvalidOperationException("\"" + l_button.name + "\" is disabled");
 		l_m.Invoke(l_comp, l_count == 0 ? null : new[] { Convert(p_arg, l_m.GetParameters()[0].ParameterType) });
 	}
 
@@ -95,7 +98,8 @@ public static class Commands {
 		return System.Convert.ChangeType(p_arg, p_type, CultureInfo.InvariantCulture);
 	}
 
-	// The scene name, active objects (faded-out panels left out), visible texts, minigame and player.
+	// The scene name, active objects (faded-out panels left out), visible texts, disabled buttons and
+	// input fields, fills the game set, minigame and player.
 	static void Show(TextWriter p_out) {
 		p_out.WriteLine("scene " + Engine.CurrentScene);
 		foreach (GameObject l_go in Engine.SceneObjects)
@@ -103,6 +107,10 @@ public static class Commands {
 		foreach (string l_text in UnityEngine.Object.FindObjectsOfType<Text>()
 			.Where(t => !string.IsNullOrEmpty(t.text) && t.enabled && !Hidden(t.transform)).Select(t => t.text).Distinct())
 			p_out.WriteLine("text \"" + l_text.Replace("\n", "\\n") + "\"");
+		foreach (Selectable l_s in UnityEngine.Object.FindObjectsOfType<Selectable>().Where(s => !s.interactable && s.enabled && !Hidden(s.transform)))
+			p_out.WriteLine("disabled \"" + l_s.name + "\"");
+		foreach (Image l_image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.fillSet && i.enabled && !Hidden(i.transform)))
+			p_out.WriteLine("fill \"" + l_image.name + "\" " + l_image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
 		GameData l_gd = UnityEngine.Object.FindObjectOfType<GameData>();
 		if (l_gd != null)
 			p_out.WriteLine("minigame " + l_gd.currentMinigame + "; player " + l_gd.GetPlayerProfile() + " \"" + l_gd.GetPlayerName()

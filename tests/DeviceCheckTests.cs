@@ -64,6 +64,16 @@ public class DeviceCheckTests
 	}
 
 	[Fact]
+	public void DoneIsRefusedForABlankName()
+	{
+		Open();
+		string l_out = TestGame.Do(Cb + "HeadsetConnectedPanelUser", Cb + "SelectNewUser 1", "type   ", Cb + "UserProfileNameCheck false", "show", Cb + "UserProfileDone");
+		Assert.Contains("disabled \"Button MENU_DONE\"", l_out);
+		Assert.Contains("error: InvalidOperationException: \"Button MENU_DONE\" is disabled", l_out);
+		Assert.Equal(0, GameData.instance.GetPlayerProfile());
+	}
+
+	[Fact]
 	public void PickProfile()
 	{
 		Open();

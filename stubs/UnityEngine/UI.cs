@@ -38,7 +38,10 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
+		float m_fillAmount = 1f;
+		// Whether the game has set the fill (the host's `show` prints those fills).
+		public bool fillSet;
+		public float fillAmount { get { return m_fillAmount; } set { m_fillAmount = value; fillSet = true; } }
 	}
 
 	public class Selectable : MonoBehaviour
@@ -46,7 +49,10 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 	}
 
-	public class Button : Selectable { }
+	public class Button : Selectable
+	{
+		public UnityEvent onClick = new UnityEvent();
+	}
 
 	public class InputField : Selectable
 	{
@@ -77,6 +83,9 @@ namespace UnityEngine.Events
 		List<UnityAction> m_calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_calls.Add(call); }
 		public void Invoke() { foreach (UnityAction l_call in m_calls.ToArray()) l_call(); }
+		public int GetPersistentEventCount() { return m_calls.Count; }
+		public Object GetPersistentTarget(int index) { return m_calls[index].Target as Object; }
+		public string GetPersistentMethodName(int index) { return m_calls[index].Method.Name; }
 	}
 }
 
