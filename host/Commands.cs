@@ -95,7 +95,7 @@ public static class Commands {
 		return System.Convert.ChangeType(p_arg, p_type, CultureInfo.InvariantCulture);
 	}
 
-	// The scene name, active objects (faded-out panels left out), visible texts, minigame and player.
+	// The scene name, active objects (faded-out panels left out), visible texts, OnGUI texts, minigame and player.
 	static void Show(TextWriter p_out) {
 		p_out.WriteLine("scene " + Engine.CurrentScene);
 		foreach (GameObject l_go in Engine.SceneObjects)
@@ -103,6 +103,7 @@ public static class Commands {
 		foreach (string l_text in UnityEngine.Object.FindObjectsOfType<Text>()
 			.Where(t => !string.IsNullOrEmpty(t.text) && t.enabled && !Hidden(t.transform)).Select(t => t.text).Distinct())
 			p_out.WriteLine("text \"" + l_text.Replace("\n", "\\n") + "\"");
+		foreach (string l_text in GUI.drawn) p_out.WriteLine("gui \"" + l_text + "\"");
 		GameData l_gd = UnityEngine.Object.FindObjectOfType<GameData>();
 		if (l_gd != null)
 			p_out.WriteLine("minigame " + l_gd.currentMinigame + "; player " + l_gd.GetPlayerProfile() + " \"" + l_gd.GetPlayerName()

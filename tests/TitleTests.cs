@@ -138,4 +138,14 @@ public class TitleTests
 		Assert.Equal("Musique : Non", Find<MenuEntry>("ToggleBGM").GetLabel());
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void HeadsetReadout()
+	{
+		ToTitle();
+		ThinkGearDevice.Wobble = 0;
+		Assert.Contains("gui \"Attention:61\"", TestGame.Do(Cb + "ToggleShowMindwaveUI true", "attention 61", "wait 1", "show"));
+		Assert.Contains("gui \"Attention:72\"", TestGame.Do("attention 72", "wait 1", "show"));
+		Assert.DoesNotContain("gui ", TestGame.Do(Cb + "ToggleShowMindwaveUI false", "show"));
+	}
 }

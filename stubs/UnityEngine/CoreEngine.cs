@@ -149,6 +149,7 @@ namespace UnityEngine.StandIn
 				RunInvokes();
 				RunCoroutines();
 				ForRunning("LateUpdate");
+				GUI.drawn.Clear();
 				ForRunning("OnGUI");
 				RunDestroys();
 				Input.EndFrame();

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: Debug, editor attributes, immediate-mode GUI (draws nothing).
+// Stand-in for the Unity engine: Debug, editor attributes, immediate-mode GUI (no pixels: keeps the texts that the last frame's OnGUI drew).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,14 +21,16 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color = Color.white;
-		public static bool Button(Rect position, string text) { return false; }
+		/// <summary>Stand-in only: the button texts and labels of the last frame's OnGUI, in drawing order.</summary>
+		public static readonly List<string> drawn = new List<string>();
+		public static bool Button(Rect position, string text) { drawn.Add(text); return false; }
 	}
 
 	public static class GUILayout
 	{
 		public static void BeginVertical() { }
 		public static void EndVertical() { }
-		public static void Label(string text) { }
+		public static void Label(string text) { GUI.drawn.Add(text); }
 	}
 }
 
