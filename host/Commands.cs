@@ -99,7 +99,7 @@ public static class Commands {
 	}
 
 	// The scene name, active objects (faded-out panels left out), visible texts, disabled buttons and
-	// input fields, fills the game set, minigame and player.
+	// input fields, fills the game set, OnGUI texts, minigame and player.
 	static void Show(TextWriter p_out) {
 		p_out.WriteLine("scene " + Engine.CurrentScene);
 		foreach (GameObject l_go in Engine.SceneObjects)
@@ -111,6 +111,7 @@ public static class Commands {
 			p_out.WriteLine("disabled \"" + l_s.name + "\"");
 		foreach (Image l_image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.fillSet && i.enabled && !Hidden(i.transform)))
 			p_out.WriteLine("fill \"" + l_image.name + "\" " + l_image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+		foreach (string l_text in GUI.drawn) p_out.WriteLine("gui \"" + l_text + "\"");
 		GameData l_gd = UnityEngine.Object.FindObjectOfType<GameData>();
 		if (l_gd != null)
 			p_out.WriteLine("minigame " + l_gd.currentMinigame + "; player " + l_gd.GetPlayerProfile() + " \"" + l_gd.GetPlayerName()
