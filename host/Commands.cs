@@ -48,8 +48,18 @@ public static class Commands {
 				case "meditation": ThinkGearDevice.Meditation = int.Parse(l_arg); break;
 				case "signal": ThinkGearDevice.PoorSignal = int.Parse(l_arg); break;
 				case "blink": ThinkGearDevice.Blink = int.Parse(l_arg); break;
+				case "key": InputFeed.Key = (KeyCode)Enum.Parse(typeof(KeyCode), l_arg, true); Frames(3); break;
+				case "orientation": InputFeed.Orientation = (DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), l_arg, true); break;
+				case "background":
+					Engine.ForRunning("OnApplicationPause", true);
+					// The game times the pause on the wall clock (DateTime.Now), so that time really passes.
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(float.Parse(l_arg, CultureInfo.InvariantCulture)));
+					Engine.ForRunning("OnApplicationPause", false);
+					Frames(3);
+					break;
 				case "show": Show(p_out); break;
-				case "quit": p_out.WriteLine("ok quit"); return false;
+				// As Unity quits: PlayerPrefs are saved (no script here has OnApplicationQuit).
+				case "quit": PlayerPrefs.Save(); p_out.WriteLine("ok quit"); return false;
 				default: p_out.WriteLine("error: unknown command " + l_w[0]); return true;
 			}
 			p_out.WriteLine("ok " + l_line + " (t=" + Time.realtimeSinceStartup.ToString("0.00", CultureInfo.InvariantCulture) + ")"

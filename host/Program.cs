@@ -6,7 +6,7 @@ public static class Program {
 	public static void Main() {
 		Scenes.Register();
 		Engine.LoadScene("DeviceCheckScreen");
-		string l_line;
-		while ((l_line = Console.ReadLine()) != null && Commands.Execute(l_line, Console.Out)) { }
+		// The end of input quits as `quit` does.
+		while (Commands.Execute(Console.ReadLine() ?? "quit", Console.Out)) { }
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -169,22 +167,12 @@ public class GameScreenTests
 	}
 
 	[Fact]
-	public void LongAppPauseReloadsTheDeviceCheck()
+	public void BackgroundReturnsTheMenuToTrainingRemoteIAndALongOneReloadsTheDeviceCheck()
 	{
 		ToMenu();
-		PlayFirst();
-		GameObject l_screen = MainScreenController.Instance.gameObject;
-		l_screen.SendMessage("OnApplicationPause", true);
-		TestGame.Do("wait 1");
-		l_screen.SendMessage("OnApplicationPause", false);
+		Assert.Contains("text \"Training Remote I\"", TestGame.Do("swipe left", "background 2", "wait 1", "show"));
 		Assert.Equal("GameScreen", Engine.CurrentScene);
-		l_screen.SendMessage("OnApplicationPause", true);
-		Engine.Step(11f);
-		// The game times the pause on the wall clock, which no frame moves: the pause began 11 s ago.
-		FieldInfo l_at = typeof(MainScreenController).GetField("m_timeOnAppPaused", BindingFlags.Instance | BindingFlags.NonPublic);
-		l_at.SetValue(MainScreenController.Instance, ((DateTime)l_at.GetValue(MainScreenController.Instance)).AddSeconds(-11));
-		l_screen.SendMessage("OnApplicationPause", false);
-		TestGame.Do("wait 1");
+		TestGame.Do("background 11");
 		Assert.Equal("DeviceCheckScreen", Engine.CurrentScene);
 		Assert.Empty(Engine.Errors);
 	}

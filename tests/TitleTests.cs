@@ -138,4 +138,14 @@ public class TitleTests
 		Assert.Equal("Musique : Non", Find<MenuEntry>("ToggleBGM").GetLabel());
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void KeyQSwitchesTheViewAndFacingDownFadesTheUsersBlockerIn()
+	{
+		ToTitle();
+		TestGame.Do("key Q", "wait 1.2");
+		Assert.Equal("Holo view", TitleScreenController.Instance.m_switchViewText.text);
+		TestGame.Do(Cb + "ActDeleteData", "wait 1.2", "orientation FaceDown", "wait 1");
+		Assert.Equal(1f, Find<CanvasGroup>("UsersBlocker").alpha);
+	}
 }

@@ -128,4 +128,14 @@ public class TrTests
 		Assert.Equal(2, GameData.instance.GetWinCount((int)Minigames.TrainingRemote4));
 		Assert.Equal(l_best, Saved().ballScore);
 	}
+
+	[Fact]
+	public void Tr1_QuitSavesItPlayedSoATapSkipsTheIntroAfterARestart()
+	{
+		TestGame.Start("GameScreen");
+		TestGame.Do("signal 0", "attention 30", "wait 3", "tap", "wait 30", "quit");
+		TestGame.Start("GameScreen", true);
+		TestGame.Do("signal 0", "attention 30", "wait 3", "tap", "wait 6", "tap");
+		Assert.False(BallMinigameManager.instance.bIsIntroPlaying);
+	}
 }

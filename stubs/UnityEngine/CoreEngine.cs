@@ -157,10 +157,11 @@ namespace UnityEngine.StandIn
 			if (s_pendingScene != null) { string l_name = s_pendingScene; s_pendingScene = null; DoLoad(l_name); }
 		}
 
-		static void ForRunning(string message)
+		/// <summary>Sends a message to every running behaviour (the host sends OnApplicationPause so).</summary>
+		public static void ForRunning(string message, object arg = null)
 		{
 			foreach (MonoBehaviour l_b in s_behaviours.ToArray())
-				if (l_b.m_started && !l_b.m_destroyed && l_b.isActiveAndEnabled) Message(l_b, message);
+				if (l_b.m_started && !l_b.m_destroyed && l_b.isActiveAndEnabled) Message(l_b, message, arg);
 		}
 
 		// ---- messages by name ----
@@ -189,9 +190,9 @@ namespace UnityEngine.StandIn
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }
 		}
 
-		static void Message(MonoBehaviour b, string name)
+		static void Message(MonoBehaviour b, string name, object arg = null)
 		{
-			object l_result = CallMethod(b, name, null, false);
+			object l_result = CallMethod(b, name, arg, false);
 			if (l_result is IEnumerator l_e && b.gameObject.activeInHierarchy) StartCoroutine(b, l_e);
 		}
 

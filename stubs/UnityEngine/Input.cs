@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Input (touches and mouse, fed by UnityEngine.StandIn.InputFeed; no keyboard, no device orientation).
+// Stand-in for the Unity engine: Input (touches, mouse, a key and device orientation, fed by UnityEngine.StandIn.InputFeed).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,14 +29,15 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && s_mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_mouseUp; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
+		public static bool GetKey(KeyCode key) { return StandIn.InputFeed.Key == key; }
+		public static bool GetKeyDown(KeyCode key) { return StandIn.InputFeed.Key == key; }
+		public static DeviceOrientation deviceOrientation { get { return StandIn.InputFeed.Orientation; } }
 
-		// End of every frame: one-frame mouse flags clear, Began/Moved touches become Stationary and Ended/Canceled ones go away.
+		// End of every frame: the key and one-frame mouse flags clear, Began/Moved touches become Stationary and Ended/Canceled ones go away.
 		internal static void EndFrame()
 		{
 			s_mouseDown = s_mouseUp = false;
+			StandIn.InputFeed.Key = null;
 			s_touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 			for (int i = 0; i < s_touches.Count; i++) {
 				Touch t = s_touches[i];
@@ -54,8 +55,12 @@ namespace UnityEngine.StandIn
 	// Tap: SetTouch(Began, p), Step; SetTouch(Ended, p), Step.
 	// Swipe: SetTouch(Began, p), Step; SetTouch(Moved, p + d, d), Step (a few times); SetTouch(Ended, ...), Step.
 	// Finger 0 also drives the mouse (button 0 and mousePosition), as Unity does on a touch device.
+	// Key: down and held for the next Step only; Orientation: until changed.
 	public static class InputFeed
 	{
+		public static KeyCode? Key;
+		public static DeviceOrientation Orientation;
+
 		public static void SetTouch(TouchPhase phase, Vector2 position, Vector2 delta = default(Vector2), int fingerId = 0)
 		{
 			Input.s_touches.RemoveAll(t => t.fingerId == fingerId);
@@ -77,6 +82,8 @@ namespace UnityEngine.StandIn
 			Input.s_touches.Clear();
 			Input.s_mouseHeld = Input.s_mouseDown = Input.s_mouseUp = false;
 			Input.s_mousePosition = Vector3.zero;
+			Key = null;
+			Orientation = DeviceOrientation.Unknown;
 		}
 	}
 }
