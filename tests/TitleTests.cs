@@ -149,4 +149,14 @@ public class TitleTests
 		Assert.Contains("gui \"Attention:72\"", TestGame.Do("attention 72", "wait 1", "show"));
 		Assert.DoesNotContain("gui ", TestGame.Do(Cb + "ToggleShowMindwaveUI false", "show"));
 	}
+
+	[Fact]
+	public void KeyQSwitchesTheViewAndFacingDownFadesTheUsersBlockerIn()
+	{
+		ToTitle();
+		TestGame.Do("key Q", "wait 1.2");
+		Assert.Equal("Holo view", TitleScreenController.Instance.m_switchViewText.text);
+		TestGame.Do(Cb + "ActDeleteData", "wait 1.2", "orientation FaceDown", "wait 1");
+		Assert.Equal(1f, Find<CanvasGroup>("UsersBlocker").alpha);
+	}
 }
