@@ -3,8 +3,10 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Turns the first finger (or the mouse when no finger is down) into taps, swipes and drags for
-/// every registered handler that is active and enabled. Gestures are read on release; times are
-/// real time, so taps still work while Time.timeScale is 0 (pause, end-of-game screen).
+/// the handler registered last of those that are active and enabled: an overlay's handler (headset
+/// notice, pause, end of game, credits) takes the gestures from the screen beneath until it is
+/// removed. Gestures are read on release; times are real time, so taps still work while
+/// Time.timeScale is 0 (pause, end-of-game screen).
 /// </summary>
 public class TouchController : MonoBehaviour
 {
@@ -114,7 +116,7 @@ public class TouchController : MonoBehaviour
 		}
 
 		m_bIsTouching = false;
-		foreach (TouchHandler l_handler in GetActiveHandlers())
+		foreach (TouchHandler l_handler in m_handlers)
 		{
 			l_handler.touchMove = 0f;
 		}
@@ -164,11 +166,13 @@ public class TouchController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A copy of the live, active and enabled handlers; destroyed ones are dropped from the list.
+	/// The handler that takes the gestures, the last registered of the live, active and enabled
+	/// ones, as a list of at most one; destroyed ones are dropped from the list.
 	/// </summary>
 	private List<TouchHandler> GetActiveHandlers()
 	{
 		m_handlers.RemoveAll(p_handler => p_handler == null);
-		return m_handlers.FindAll(p_handler => p_handler.isActiveAndEnabled);
+		int l_top = m_handlers.FindLastIndex(p_handler => p_handler.isActiveAndEnabled);
+		return l_top < 0 ? new List<TouchHandler>() : m_handlers.GetRange(l_top, 1);
 	}
 }

@@ -121,16 +121,18 @@ public class GameScreenTests
 	public void HeadsetOffShowsTheNoticeUntilReadingsComeBack()
 	{
 		ToMenu();
-		PlayFirst();
 		Image l_light = GameObject.Find("SignalLight").GetComponent<Image>();
-		Assert.Equal(Constants.SIGNAL_COLORS[0], l_light.color);
 		Assert.Contains("text \"Headset disconnected.\\nCheck that it is switched on.\"", TestGame.Do("signal 200", "wait 5", "show"));
 		Assert.Equal(Constants.SIGNAL_COLORS[2], l_light.color);
 		TestGame.Do("signal 0", "wait 1", "tap");
 		Assert.DoesNotContain("Headset disconnected", TestGame.Do("show"));
 		Assert.False(ThinkGearData.Instance.bIsTurnedOff);
-		TestGame.Do("wait 2");
+		TestGame.Do("wait 5");
 		Assert.Equal(Constants.SIGNAL_COLORS[0], l_light.color);
+		// The tap was the notice's alone: the menu's next tap starts the highlighted entry.
+		Assert.Equal(Minigames.None, GameData.instance.currentMinigame);
+		PlayFirst();
+		Assert.Equal(Minigames.TrainingRemote1, GameData.instance.currentMinigame);
 		Assert.Empty(Engine.Errors);
 	}
 

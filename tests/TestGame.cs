@@ -27,8 +27,8 @@ public static class TestGame
 		ThinkGearDevice.Wobble = 1;
 		Scenes.Register();
 		Engine.LoadScene(p_scene);
-		// The device check starts the headset's stream; later scenes find it running.
-		if (p_scene != "DeviceCheckScreen") UnityThinkGear.StartStream();
+		// The device check brings the headset's reader in and starts its stream; later scenes find them.
+		if (p_scene != "DeviceCheckScreen") { UnityThinkGear.StartStream(); _ = ThinkGearData.Instance; }
 	}
 
 	// Runs host commands; returns what they printed.
