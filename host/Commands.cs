@@ -95,7 +95,8 @@ public static class Commands {
 		return System.Convert.ChangeType(p_arg, p_type, CultureInfo.InvariantCulture);
 	}
 
-	// The scene name, active objects (faded-out panels left out), visible texts, minigame and player.
+	// The scene name, active objects (faded-out panels left out), visible texts, sounding audio, the
+	// hologram's rendering, minigame and player.
 	static void Show(TextWriter p_out) {
 		p_out.WriteLine("scene " + Engine.CurrentScene);
 		foreach (GameObject l_go in Engine.SceneObjects)
@@ -103,6 +104,15 @@ public static class Commands {
 		foreach (string l_text in UnityEngine.Object.FindObjectsOfType<Text>()
 			.Where(t => !string.IsNullOrEmpty(t.text) && t.enabled && !Hidden(t.transform)).Select(t => t.text).Distinct())
 			p_out.WriteLine("text \"" + l_text.Replace("\n", "\\n") + "\"");
+		foreach (AudioSource l_src in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying || s.isPaused))
+			p_out.WriteLine("audio \"" + l_src.heardClip.name + "\" " + (l_src.isPaused ? "paused" : "playing") + (l_src.loop ? " loop " : " ")
+				+ l_src.volume.ToString("0.##", CultureInfo.InvariantCulture));
+		HoloMirrorCombiner l_holo = HoloMirrorCombiner.instance;
+		if (l_holo != null && l_holo.isActiveAndEnabled) {
+			Color l_c = l_holo.m_lightColor;
+			p_out.WriteLine("holo " + typeof(HoloMirrorCombiner).GetField("m_renderingMode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(l_holo)
+				+ " light " + string.Join(",", new[] { l_c.r, l_c.g, l_c.b, l_c.a }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture))));
+		}
 		GameData l_gd = UnityEngine.Object.FindObjectOfType<GameData>();
 		if (l_gd != null)
 			p_out.WriteLine("minigame " + l_gd.currentMinigame + "; player " + l_gd.GetPlayerProfile() + " \"" + l_gd.GetPlayerName()

@@ -70,6 +70,7 @@ public static partial class Scenes {
 			"m_tFlap1", Make("Flap1", l_model).transform, "m_tFlap2", Make("Flap2", l_model).transform);
 		l_bb8.GetComponent<Rigidbody>().isKinematic = true;
 		Animator l_anim = l_bb8.GetComponent<Animator>();
+		l_anim.defaultState = "Entrance";
 		l_anim.AddStateBehaviour("Entrance", new BB8Entrance());
 		l_anim.AddStateBehaviour("Cheer", new BB8Cheer());
 		l_anim.AddStateBehaviour("Startled", new BB8Startled());

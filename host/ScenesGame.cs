@@ -18,7 +18,8 @@ public static partial class Scenes {
 		Kids(Add<RootCameraHolderController>("RootCameraHolder", null), "m_tBobPivot", "m_tLookPivot");
 		Make("Directional Light", null, typeof(Light));
 		TouchController l_touch = Add<TouchController>("TouchController", null);
-		Sound(null, 46, "Cheer_1", "MoveToBreak_1", "HeadSpin_1", "KyloRen_Voice1", "KyloRen_Voice2");
+		Sound(null, 46, "Cheer_1", "MoveToBreak_1", "HeadSpin_1", "KyloRen_Voice1", "KyloRen_Voice2",
+			"SFX_ForceTrainer_Wind_Filtered1", "SFX_ForceTrainer_Wind_Filtered2");
 		GameObject l_projection = Make("HologramProjection", null, typeof(MeshRenderer), typeof(HoloProjectionEffect));
 		Kids(l_projection.GetComponent<HoloProjectionEffect>(), "m_holoGlowParticles", "m_holoRaysParticles", 2);
 		BlinkFlashEffect l_blink = Add<BlinkFlashEffect>("BlinkFlash", null, typeof(MeshRenderer));
@@ -87,7 +88,10 @@ public static partial class Scenes {
 			"m_goCredits", l_credits, "m_creditsTouchHandler", l_creditsCtl, "m_creditsController", l_creditsCtl,
 			"m_logoEmpire", Add<Image>("Logo Empire", l_c), "m_logoSith", Add<Image>("Logo Sith", l_c),
 			"m_holoBlockers", Panel("HoloBlockers", l_c, null),
-			"m_lblSkillLevel", Label("", l_mainCanvas.transform, "SkillLevel"));
+			"m_lblSkillLevel", Label("", l_mainCanvas.transform, "SkillLevel"),
+			"m_sourceHum", Source("Hum", l_go.transform, true), "m_sourceVO", Source("Training Remote VO", l_go.transform),
+			"m_sourceVOWelcome", Add<AudioSource>("Welcome VO", l_go.transform),
+			"m_welcomeKnight", new AudioClip { name = "Welcome Knight" }, "m_welcomeMaster", new AudioClip { name = "Welcome Master" });
 
 		// The HUD over the minigames.
 		UIController l_ui = l_hud.gameObject.AddComponent<UIController>();

@@ -85,6 +85,16 @@ public class GameScreenTests
 	}
 
 	[Fact]
+	public void ShowListsTheStartedMusicUnlessMusicIsOff()
+	{
+		ToMenu();
+		Assert.Contains("audio \"bgm base\" playing loop", TestGame.Do("tap", "wait 8", "show"));
+		ToMenu("press CallbacksManagerTitleScreen.ToggleBGM false");
+		Assert.DoesNotContain("audio \"bgm", TestGame.Do("tap", "wait 8", "show"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void EndOfGameOffersReplayAndRankPromotion()
 	{
 		ToMenu();

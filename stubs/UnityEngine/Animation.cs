@@ -15,6 +15,13 @@ namespace UnityEngine
 		readonly Dictionary<int, string> m_states = new Dictionary<int, string>();
 		readonly Dictionary<string, List<StateMachineBehaviour>> m_behaviours = new Dictionary<string, List<StateMachineBehaviour>>();
 		public float speed = 1f;
+		// Host API (not Unity's): the controller's entry state, entered when the animator is enabled.
+		public string defaultState;
+
+		protected internal override void OnStandInEnable()
+		{
+			if (defaultState != null) Play(defaultState, 0, 0f);
+		}
 
 		// Host API (not Unity's): behaviours entered with a state.
 		public void AddStateBehaviour(string stateName, StateMachineBehaviour behaviour)

@@ -15,13 +15,16 @@ namespace UnityEngine
 		public bool loop;
 		bool m_playing, m_paused;
 		float m_end, m_shotEnd, m_pausedAt;   // realtimes when the clip (after any delay) and one-shots end
+		AudioClip m_shot;
 
 		static float Now { get { return Time.realtimeSinceStartup; } }
+		bool ClipOn(float time) { return m_playing && (loop || time < m_end); }
+		bool Sounding(float time) { return isActiveAndEnabled && (ClipOn(time) || time < m_shotEnd); }
 
-		public bool isPlaying
-		{
-			get { return !m_paused && isActiveAndEnabled && ((m_playing && (loop || Now < m_end)) || Now < m_shotEnd); }
-		}
+		public bool isPlaying { get { return !m_paused && Sounding(Now); } }
+		// Host API (not Unity's): paused while sounding, and the clip heard (its own, else its last one-shot).
+		public bool isPaused { get { return m_paused && Sounding(m_pausedAt); } }
+		public AudioClip heardClip { get { return ClipOn(m_paused ? m_pausedAt : Now) ? clip : m_shot; } }
 
 		public void Play() { PlayDelayed(0f); }
 		public void PlayDelayed(float delay)
@@ -32,7 +35,9 @@ namespace UnityEngine
 		}
 		public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
 		{
-			if (oneShot != null) m_shotEnd = Mathf.Max(m_shotEnd, Now + oneShot.length);
+			if (oneShot == null) return;
+			m_shot = oneShot;
+			m_shotEnd = Mathf.Max(m_shotEnd, Now + oneShot.length);
 		}
 		public void Stop() { m_playing = m_paused = false; m_shotEnd = 0f; }
 		public void Pause()

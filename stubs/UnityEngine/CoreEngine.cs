@@ -71,6 +71,7 @@ namespace UnityEngine.StandIn
 	{
 		internal static readonly List<GameObject> s_objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
+		static readonly List<MonoBehaviour> s_renderers = new List<MonoBehaviour>();   // those with OnRenderImage
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> s_invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> s_toDestroy = new List<KeyValuePair<Object, float>>();
@@ -96,7 +97,7 @@ namespace UnityEngine.StandIn
 		public static void Reset()
 		{
 			foreach (GameObject l_go in s_objects) { l_go.m_destroyed = true; foreach (Component l_c in l_go.m_components) l_c.m_destroyed = true; }
-			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_toDestroy.Clear();
+			s_objects.Clear(); s_behaviours.Clear(); s_renderers.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_toDestroy.Clear();
 			s_sceneBuilders.Clear(); s_prefabBuilders.Clear(); s_prefabs.Clear(); Errors.Clear();
 			s_pendingScene = null; CurrentScene = null; s_inFrame = false; s_deferLifecycle = 0; s_buildingPrefab = 0;
 			Time.time = Time.realtimeSinceStartup = 0f;
@@ -149,6 +150,7 @@ namespace UnityEngine.StandIn
 				RunInvokes();
 				RunCoroutines();
 				ForRunning("LateUpdate");
+				RenderImages();
 				ForRunning("OnGUI");
 				RunDestroys();
 				Input.EndFrame();
@@ -163,23 +165,37 @@ namespace UnityEngine.StandIn
 				if (l_b.m_started && !l_b.m_destroyed && l_b.isActiveAndEnabled) Message(l_b, message);
 		}
 
-		// ---- messages by name ----
-		static MethodInfo FindMethod(Type t, string name, bool withArg)
+		// The behaviours of each enabled camera get OnRenderImage with stand-in screen images; nothing is drawn.
+		static readonly RenderTexture s_source = new RenderTexture(Screen.width, Screen.height, 24);
+		static readonly RenderTexture s_destination = new RenderTexture(Screen.width, Screen.height, 0);
+		static void RenderImages()
 		{
-			string l_key = t.FullName + "." + name + (withArg ? "/1" : "/0");
+			foreach (MonoBehaviour l_b in s_renderers.ToArray())
+			{
+				Camera l_cam = l_b.GetComponent<Camera>();
+				if (!l_b.m_started || l_b.m_destroyed || !l_b.isActiveAndEnabled || l_cam == null || !l_cam.enabled) continue;
+				try { FindMethod(l_b.GetType(), "OnRenderImage", 2).Invoke(l_b, new object[] { s_source, s_destination }); }
+				catch (TargetInvocationException e) { Report(e.InnerException); }
+			}
+		}
+
+		// ---- messages by name ----
+		static MethodInfo FindMethod(Type t, string name, int args)
+		{
+			string l_key = t.FullName + "." + name + "/" + args;
 			if (s_methods.TryGetValue(l_key, out MethodInfo l_m)) return l_m;
 			for (Type l_t = t; l_t != null && l_m == null && l_t != typeof(MonoBehaviour); l_t = l_t.BaseType)
 				l_m = l_t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == (withArg ? 1 : 0));
+					.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args);
 			return s_methods[l_key] = l_m;
 		}
 
 		internal static object CallMethod(Component target, string name, object arg, bool required)
 		{
-			MethodInfo l_m = arg != null ? FindMethod(target.GetType(), name, true) : null;
+			MethodInfo l_m = arg != null ? FindMethod(target.GetType(), name, 1) : null;
 			object[] l_args = null;
 			if (l_m != null) l_args = new[] { arg };
-			else l_m = FindMethod(target.GetType(), name, false);
+			else l_m = FindMethod(target.GetType(), name, 0);
 			if (l_m == null)
 			{
 				if (required) Debug.LogError("Method " + name + " not found on " + target.GetType().Name);
@@ -205,7 +221,11 @@ namespace UnityEngine.StandIn
 		// ---- lifecycle ----
 		internal static void OnComponentAdded(Component c)
 		{
-			if (c is MonoBehaviour l_b && !c.gameObject.m_isAsset) s_behaviours.Add(l_b);
+			if (c is MonoBehaviour l_b && !c.gameObject.m_isAsset)
+			{
+				s_behaviours.Add(l_b);
+				if (FindMethod(c.GetType(), "OnRenderImage", 2) != null) s_renderers.Add(l_b);
+			}
 			if (s_deferLifecycle > 0 || c.gameObject.m_isAsset || !c.gameObject.activeInHierarchy) return;
 			Wake(c);
 		}
@@ -222,6 +242,7 @@ namespace UnityEngine.StandIn
 			if (c is Behaviour l_b && l_b.m_enabled && !l_b.m_enableCalled && !c.m_destroyed && c.gameObject.activeInHierarchy)
 			{
 				l_b.m_enableCalled = true;
+				Guard(l_b.OnStandInEnable);
 				if (c is MonoBehaviour l_m) Message(l_m, "OnEnable");
 			}
 		}
@@ -304,6 +325,7 @@ namespace UnityEngine.StandIn
 				StopCoroutines(l_m, x => true);
 				if (l_m.m_awoken) Message(l_m, "OnDestroy");
 				s_behaviours.Remove(l_m);
+				s_renderers.Remove(l_m);
 				s_invokes.RemoveAll(i => i.m_owner == l_m);
 			}
 			c.m_destroyed = true;

@@ -81,6 +81,7 @@ namespace UnityEngine
 			set { if (m_enabled == value) return; m_enabled = value; Engine.RefreshEnabled(this); }
 		}
 		public bool isActiveAndEnabled { get { return m_enabled && m_gameObject.activeInHierarchy; } }
+		protected internal virtual void OnStandInEnable() { }
 	}
 
 	public class MonoBehaviour : Behaviour
