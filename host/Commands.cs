@@ -109,7 +109,8 @@ public static class Commands {
 	}
 
 	// The scene name, active objects (faded-out panels left out), visible texts, disabled buttons and
-	// input fields, fills the game set, OnGUI texts, minigame and player.
+	// input fields, fills the game set, sounding audio, the hologram's rendering, OnGUI texts, minigame
+	// and player.
 	static void Show(TextWriter p_out) {
 		p_out.WriteLine("scene " + Engine.CurrentScene);
 		foreach (GameObject l_go in Engine.SceneObjects)
@@ -121,6 +122,15 @@ public static class Commands {
 			p_out.WriteLine("disabled \"" + l_s.name + "\"");
 		foreach (Image l_image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.fillSet && i.enabled && !Hidden(i.transform)))
 			p_out.WriteLine("fill \"" + l_image.name + "\" " + l_image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+		foreach (AudioSource l_src in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.isPlaying || s.isPaused))
+			p_out.WriteLine("audio \"" + l_src.heardClip.name + "\" " + (l_src.isPaused ? "paused" : "playing") + (l_src.loop ? " loop " : " ")
+				+ l_src.volume.ToString("0.##", CultureInfo.InvariantCulture));
+		HoloMirrorCombiner l_holo = HoloMirrorCombiner.instance;
+		if (l_holo != null && l_holo.isActiveAndEnabled) {
+			Color l_c = l_holo.m_lightColor;
+			p_out.WriteLine("holo " + typeof(HoloMirrorCombiner).GetField("m_renderingMode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(l_holo)
+				+ " light " + string.Join(",", new[] { l_c.r, l_c.g, l_c.b, l_c.a }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture))));
+		}
 		foreach (string l_text in GUI.drawn) p_out.WriteLine("gui \"" + l_text + "\"");
 		GameData l_gd = UnityEngine.Object.FindObjectOfType<GameData>();
 		if (l_gd != null)
