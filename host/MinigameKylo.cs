@@ -45,7 +45,8 @@ public static partial class Scenes {
 			"m_tLoseOutroRootCameraPos", KyloPoint("LoseOutroCamera", l_t, 0, 8, 60),
 			"m_particlesKyloRenLightsaber", l_kyloBlades, "m_particlesLightsaber", l_blade,
 			"m_animController", l_kylo.GetComponent<AnimatorController>(),
-			"m_wind1AudioSource", Add<AudioSource>("Wind1", l_t), "m_wind2AudioSource", Add<AudioSource>("Wind2", l_t),
+			// The winds play on the game screen SoundManager's alternate sources 3 and 4.
+			"m_wind1AudioSource", SoundManager.instance.m_alternateSources[3], "m_wind2AudioSource", SoundManager.instance.m_alternateSources[4],
 			"m_tLeftCameraBlocker", l_leftBlocker, "m_tRightCameraBlocker", l_rightBlocker,
 			"m_glow", l_glow, "m_snowController", l_snow,
 			// Kylo Ren's pulls: the code's (3, 20) and factor 2 overpower a steady focus, so it could never win.

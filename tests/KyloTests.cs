@@ -21,7 +21,10 @@ public class KyloTests
 		Open(2);
 		// After the 19 s intro, a focus over the pull threshold frees the saber; then low focus
 		// lets Kylo Ren pull it to his end.
-		TestGame.Do("wait 30", "attention 20", "wait 40");
+		TestGame.Do("wait 30");
+		// The intro cross-faded the wind into the second loop.
+		Assert.True(SoundManager.instance.m_alternateSources[4].volume > 0);
+		TestGame.Do("attention 20", "wait 40");
 		Assert.True(MainScreenController.Instance.IsEndOfGame());
 		Assert.Equal(TextLocalization.Get("GAME_CHALLENGEFAILED"), Completion());
 		Assert.False(GameData.instance.GetExtraChallengesArray()[1]);
