@@ -159,6 +159,12 @@ public class GameData : MonoBehaviour {
 
         m_profiles[p_index1] = m_profiles[p_index2];
         m_profiles[p_index2] = temp;
+
+        // The first-play flags are keyed by slot, so they move with the profiles.
+        string key1 = Constants.PLAYERPREFSKEY_FIRST_PLAY_MINIGAME + p_index1, key2 = Constants.PLAYERPREFSKEY_FIRST_PLAY_MINIGAME + p_index2;
+        int firstPlay1 = PlayerPrefs.GetInt(key1, 0);
+        PlayerPrefs.SetInt(key1, PlayerPrefs.GetInt(key2, 0));
+        PlayerPrefs.SetInt(key2, firstPlay1);
     }
 
     public void SetPlayerProfile(int p_profile)
@@ -339,7 +345,7 @@ public class GameData : MonoBehaviour {
             Debug.Log("PROFILE SAVED!");
             return false;
         }
-        else if (minigame > m_profiles[m_currentProfile].progress && (int)p_minigame < 11)
+        else if (minigame > m_profiles[m_currentProfile].progress && (int)p_minigame <= 11)
         {
             m_profiles[m_currentProfile].progress = minigame;
             // Winning TrainingRemote3 advances progress one more step, so the next enum value is
@@ -544,8 +550,8 @@ public class GameData : MonoBehaviour {
     /// </summary>
     public bool isFirstPlayMinigame(){
         int id = GameData.MinigamesToInt( currentMinigame );
-        // The key is built from the current profile index, so renumbering profiles through
-        // RearrangeProfiles does not move these flags.
+        // The key is built from the current profile index; SwapProfiles moves the flags when
+        // RearrangeProfiles renumbers the profiles.
         string key = Constants.PLAYERPREFSKEY_FIRST_PLAY_MINIGAME + GameData.instance.GetPlayerProfile().ToString();
 
         if( PlayerPrefs.GetInt( key, 0 ) >= id ){
