@@ -38,6 +38,9 @@ public class VaderTests
 		string l_out = TestGame.Do("attention 85", "tap", "wait 330", "show");
 		Assert.Contains("Challenge complete!", l_out);
 		Assert.Equal(1, Data.GetWinCountForDifficulty(Minigames.Emperor, DifficultySetting.JediMaster));
+		// The first win of the last main minigame is progress and an unlock.
+		Assert.Equal(Minigames.Emperor, Data.GetCurrentProgress());
+		Assert.True(Data.unlockedMinigame);
 		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 }
