@@ -85,6 +85,7 @@ public class MainScreenController : TouchHandler
 	public bool m_bIsPaused;
 
 	private bool m_bIsLoading = false;
+	private Coroutine m_pauseDelayedAction;
 
 	private Material m_hologramProjectionMaterial;
 
@@ -892,8 +893,11 @@ public class MainScreenController : TouchHandler
 
 		m_bIsPaused = !m_bIsPaused;
 		// Stops any pending delayed action from the previous toggle, so a quick pause and unpause
-		// cannot freeze time after the unpause.
-		StopAllCoroutines ();
+		// cannot freeze time after the unpause. A minigame's load sequence keeps running.
+		if (m_pauseDelayedAction != null)
+		{
+			StopCoroutine (m_pauseDelayedAction);
+		}
         
         if (UIController.Instance.GetScreenColor() != Color.black)
         {
@@ -908,7 +912,7 @@ public class MainScreenController : TouchHandler
 
 			// Time is frozen only after the 0.5 s panel fade, since the fade depends on scaled
 			// time.
-			StartCoroutine (DelayedAction (0.55f, 
+			m_pauseDelayedAction = StartCoroutine (DelayedAction (0.55f, 
 			                               delegate
 			                               {
 				Time.timeScale = 0f;
@@ -921,7 +925,7 @@ public class MainScreenController : TouchHandler
 		}
 		else
 		{
-			this.StartCoroutine (DelayedAction (0.55f, delegate { m_goPausePanel.gameObject.SetActive (false); }));
+			m_pauseDelayedAction = this.StartCoroutine (DelayedAction (0.55f, delegate { m_goPausePanel.gameObject.SetActive (false); }));
 			m_pauseController.FadePauseScreen (Color.clear, Color.clear, 0.5f);
 			// Time is resumed at once here, so the fade-out and the delayed panel hide both run on
 			// normal time.

@@ -188,4 +188,14 @@ public class GameScreenTests
 		Assert.Equal("DeviceCheckScreen", Engine.CurrentScene);
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void PauseDuringTheLightsaberPartsVoiceOverKeepsItsLoad()
+	{
+		ToMenu("press CallbacksManagerTitleScreen.ToggleUnlockAll true");
+		TestGame.Do("swipe left", "swipe left", "swipe left", "swipe left", "swipe left", "tap", "wait 5");
+		TestGame.Do("press MainScreenController.PauseGame", "wait 1", "tap", "wait 8");
+		Assert.NotNull(GameObject.Find("LightsaberParts-Container"));
+		Assert.Empty(Engine.Errors);
+	}
 }
