@@ -38,14 +38,14 @@ public class Cursor : MonoBehaviour
 			if (m_touchPhase == TouchPhase.Began) {
 				FadeInCursor ();
 			}
-			else if (m_touchPhase == TouchPhase.Canceled) {
+			else if (m_touchPhase == TouchPhase.Ended || m_touchPhase == TouchPhase.Canceled) {
 				FadeOutCursor ();
 			}
 		}
 
-		// The last seen phase persists with no touches, so the cursor keeps tracking after the
-		// finger lifts unless that phase was Canceled.
-		if (m_touchPhase == TouchPhase.Canceled) {
+		// The last seen phase persists with no touches, so the cursor stops tracking once the
+		// finger lifts (Ended) or the touch is canceled.
+		if (m_touchPhase == TouchPhase.Ended || m_touchPhase == TouchPhase.Canceled) {
 			return;
 		}
                

@@ -50,6 +50,9 @@ public class TitleTests
 		Assert.Equal("Start", Label());
 		TestGame.Do("swipe right");
 		Assert.Equal("View progress", Label());
+		// The cursor fades out once the finger lifts.
+		TestGame.Do("wait 1");
+		Assert.Equal(0f, Find<UnityEngine.UI.Image>("CursorImage").color.a);
 		TestGame.Do("swipe left", "swipe left");
 		Assert.Equal("Profiles", Label());
 		TestGame.Do("swipe right", "swipe right", "swipe right", "tap");
