@@ -42,6 +42,7 @@ public class CreditsController : TouchHandler {
     void Awake() {
         if (instance) {
             Destroy(this.gameObject);
+            return;
         }
 
         instance = this;
