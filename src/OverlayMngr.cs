@@ -85,7 +85,7 @@ public class OverlayMngr : MonoManager<OverlayMngr>
         int lOverlayCount = m_listOverlay.Count;
 
         // Show the blocker only when there is a canvas
-        BaseCanvas<BlockerCanvas>.Instance.Show(lOverlayCount > 1);
+        BaseCanvas<BlockerCanvas>.Instance.Show(lOverlayCount > 0);
         // The blocker sits one order below the top overlay: with 3 overlays at 100, 102 and 104,
         // it gets 103 and covers the lower two.
         BaseCanvas<BlockerCanvas>.Instance.SetOrder(100 + ((lOverlayCount - 1) * 2) - 1);
