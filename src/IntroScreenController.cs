@@ -66,7 +66,7 @@ public class IntroScreenController : TouchHandler
 
 	private void StartAnim3()
 	{
-		TweenCustom.Add(gameObject, 1, 0, m_fadeInTimes[0], FadeSWSLogoHolo, StartAnim4);
+		TweenCustom.Add(gameObject, 1, 0, m_fadeOutTimes[0], FadeSWSLogoHolo, StartAnim4);
 	}
 
 	private void StartAnim4()
