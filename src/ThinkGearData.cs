@@ -457,28 +457,28 @@ public class ThinkGearData : MonoBehaviour {
 
 	public static int Delta { get {
 			// This is an integer percentage of the session maximum, e.g. 250/1000 gives 25. The
-			// cast truncates rather than rounds.
-			int nPercent = (int)((ThinkGearData.Instance.m_Delta / ThinkGearData.Instance.m_maxDelta) * 100.0f);
+			// cast truncates rather than rounds; before any nonzero reading it is 0.
+			int nPercent = ThinkGearData.Instance.m_maxDelta > 0 ? (int)((ThinkGearData.Instance.m_Delta / ThinkGearData.Instance.m_maxDelta) * 100.0f) : 0;
 			return nPercent;
 		}}
 	
 	public static int Theta { get {  
-			int nPercent = (int)((ThinkGearData.Instance.m_Theta / ThinkGearData.Instance.m_maxTheta) * 100.0f);
+			int nPercent = ThinkGearData.Instance.m_maxTheta > 0 ? (int)((ThinkGearData.Instance.m_Theta / ThinkGearData.Instance.m_maxTheta) * 100.0f) : 0;
 			return nPercent;
 		}}
 	
 	public static int Alpha { get {  
-			int nPercent = (int)((ThinkGearData.Instance.m_HighAlpha / ThinkGearData.Instance.m_maxAlpha) * 100.0f);
+			int nPercent = ThinkGearData.Instance.m_maxAlpha > 0 ? (int)((ThinkGearData.Instance.m_HighAlpha / ThinkGearData.Instance.m_maxAlpha) * 100.0f) : 0;
 			return nPercent;
 		}}
 
 	public static int Beta { get {  
-			int nPercent =(int)((ThinkGearData.Instance.m_HighBeta / ThinkGearData.Instance.m_maxBeta) * 100.0f);
+			int nPercent = ThinkGearData.Instance.m_maxBeta > 0 ? (int)((ThinkGearData.Instance.m_HighBeta / ThinkGearData.Instance.m_maxBeta) * 100.0f) : 0;
 			return nPercent;
 		}}
 	
 	public static int Gamma { get {
-			int nPercent = (int)((ThinkGearData.Instance.m_HighGamma / ThinkGearData.Instance.m_maxGamma) * 100.0f);
+			int nPercent = ThinkGearData.Instance.m_maxGamma > 0 ? (int)((ThinkGearData.Instance.m_HighGamma / ThinkGearData.Instance.m_maxGamma) * 100.0f) : 0;
 			return nPercent;
 		}}
 
