@@ -215,8 +215,9 @@ public class DeviceCheckScreenController : TouchHandler {
 					TogglePanelInteractable(m_currentPanel, false);
 				});
 
-				// The learn-more and delete-prompt panels sit over the background or profile
-				// panel, so those underlying panels are faded out as well.
+				// The learn-more panel replaced the background, which comes back under the
+				// connection panels as LearnMoreBack brings it; the delete prompt sits over the
+				// profile panel, which is faded out as well.
 				if (m_currentPanel == m_learnMorePanel) {
 					FadeBGPanel(1, 1);
 				} else
