@@ -335,11 +335,12 @@ public class KyloRenGameController : MonoBehaviour {
                     DoRandomKyloRenRightArmAnim ();
                     RunThresholdTimer ();
 
-                    // Both flags use the highest threshold pair. Attention at or below 40 pulls
-                    // toward Kylo Ren, at or above 70 pulls toward the player, and anything
-                    // between counts as neither. These thresholds do not rise with difficulty.
-                    bool pullWayFromPlayer = attention <= m_maxPullTheshold.min;
-                    bool pullWayFromKyloRen = attention >= m_maxPullTheshold.max;
+                    // Both flags use the current threshold pair, the one the mindwave bar shows.
+                    // Attention at or below its lower value pulls toward Kylo Ren, at or above
+                    // its upper value pulls toward the player, and anything between counts as
+                    // neither. The pair rises with difficulty from (25, 50) up to (40, 70).
+                    bool pullWayFromPlayer = attention <= m_currentPullThreshold.min;
+                    bool pullWayFromKyloRen = attention >= m_currentPullThreshold.max;
 
                     // struggling
                     if (m_randomPullIntervalTimer > 0 && pullWayFromKyloRen) {
@@ -632,9 +633,9 @@ public class KyloRenGameController : MonoBehaviour {
 
             if (UIController.Instance) {
                 // The UI bar takes a 0–1 fraction, so attention thresholds (0–100) are scaled by
-                // 0.01.
+                // 0.01. While Burrowed it shows the lower threshold, the one its win check uses.
                 UIController.Instance.ToggleMindwaveBar (true,
-                    m_currentPullThreshold.max * 0.01f);
+                    (m_gameState == KyloRenGameState.Burrowed ? m_currentPullThreshold.min : m_currentPullThreshold.max) * 0.01f);
             }
         }
     }
@@ -912,15 +913,15 @@ public class KyloRenGameController : MonoBehaviour {
         Quaternion _initLocRot = m_tLightsaber.localRotation;
         Vector3 _targetEuler = new Vector3 (343.145f, 211.9694f, 86.1824f);
         Quaternion _targetLocRot = Quaternion.Euler (_targetEuler);
-        // Blends the quaternion components one by one, with y and z eased differently from x and
-        // w, over 60% of the roll duration.
+        // Blends the local quaternion components one by one, with y and z eased differently from
+        // x and w, over 60% of the roll duration, and normalizes the blend.
         TweenCustom.Add (gameObject, 0.0f, 1.0f, m_rollDuration * 0.6f, (float val) => {
-            m_tLightsaber.rotation = new Quaternion (
+            m_tLightsaber.localRotation = Quaternion.Normalize (new Quaternion (
                 Mathf.Lerp (_initLocRot.x, _targetLocRot.x, val),
                 Mathf.Lerp (_initLocRot.y, _targetLocRot.y, GGEaseFunctions.QuadraticEaseOut (val)),
                 Mathf.Lerp (_initLocRot.z, _targetLocRot.z, GGEaseFunctions.QuadraticEaseOut (val)),
                 Mathf.Lerp (_initLocRot.w, _targetLocRot.w, val)
-            );
+            ));
         }, GGEaseFunctions.Linear, () => {
         }, true);
     }

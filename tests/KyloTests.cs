@@ -39,6 +39,18 @@ public class KyloTests
 		Assert.Empty(Engine.Errors);
 	}
 
+	// The bar shows the current pull threshold (50 at first, rising 4 each 20 s): focus held
+	// above it, though under the hardest threshold of 70, pulls the saber free and wins.
+	[Fact]
+	public void KyloRenWonWithFocusAboveTheShownThreshold()
+	{
+		Open(2);
+		TestGame.Do("wait 30", "attention 63", "wait 60");
+		Assert.True(MainScreenController.Instance.IsEndOfGame());
+		Assert.Equal(TextLocalization.Get("GAME_CHALLENGECOMPLETE"), Completion());
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void BB8LoadsAndExits()
 	{
