@@ -117,12 +117,12 @@ public class Obstacle : MonoBehaviour {
         if (!m_isMoving) {
             return;
         }
-		// Time.time drives the phase, so every torus bobs in step, about ±0.15 units with a period
-		// of roughly 3.14 seconds.
+		// Time.time drives the phase, so every torus bobs in step, about ±0.15 units around its
+		// start height with a period of roughly 3.14 seconds.
 		float offset_y = Mathf.Sin(Time.time * 2f) * .15f;
 
 		// Set the object position.
-		m_obstacleRigidbody.MovePosition(transform.localPosition + Vector3.up * offset_y);
+		m_obstacleRigidbody.MovePosition(new Vector3(transform.localPosition.x, m_initialPosition.y + offset_y, transform.localPosition.z));
 	} //sineWaveMovement
 	
     void Update() {

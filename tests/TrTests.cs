@@ -129,6 +129,27 @@ public class TrTests
 		Assert.Equal(l_best, Saved().ballScore);
 	}
 
+	// A torus crossing the field bobs about ±0.15 around the height it started at.
+	[Fact]
+	public void Tr4_TorusBobsAroundItsHeightAsItCrosses()
+	{
+		NewUser();
+		TestGame.Do("press CallbacksManagerMainScreen.ActTrainingRemote4", "wait 6");
+		Obstacle l_torus = GameObject.Find("Torus").GetComponent<Obstacle>();
+		float l_min = float.MaxValue, l_max = float.MinValue;
+		int l_moving = 0;
+		for (int i = 0; i < 3000 && (l_moving == 0 || l_torus.GetComponent<Rigidbody>().velocity != Vector3.zero); i++)
+		{
+			TestGame.Do("attention " + Watch(), "wait 0.1");
+			if (l_torus.GetComponent<Rigidbody>().velocity == Vector3.zero) continue;
+			l_moving++;
+			l_min = Math.Min(l_min, l_torus.GetPosition().y);
+			l_max = Math.Max(l_max, l_torus.GetPosition().y);
+		}
+		Assert.True(l_moving > 30);
+		Assert.InRange(l_max - l_min, 0f, 0.31f);
+	}
+
 	[Fact]
 	public void Tr1_QuitSavesItPlayedSoATapSkipsTheIntroAfterARestart()
 	{
