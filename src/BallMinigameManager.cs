@@ -100,10 +100,12 @@ public class BallMinigameManager : MonoBehaviour
 
 	void Awake()
 	{
-		// Only one instance is kept as the singleton. A later copy destroys its own GameObject,
-		// but the static reference still moves to the newest copy.
-		if (instance != null)
+		// Only one instance is kept as the singleton. A later copy destroys its own GameObject
+		// and leaves the static reference on the first.
+		if (instance != null) {
 			Destroy (gameObject);
+			return;
+		}
 		instance = this;
 
 		m_passes = 0;

@@ -19,9 +19,10 @@ public class DroidArmyHUDController : MonoBehaviour {
 
 		// Make this script a singleton
 		if (instance) {
-			// Destroy only takes effect at the end of the frame and there is no return, so a
-			// duplicate still runs the rest of Awake and overwrites instance.
+			// Destroy only takes effect at the end of the frame, so a duplicate returns here and
+			// leaves instance on the first.
 			Destroy(this.gameObject);
+			return;
 		}
 		instance = this;
 

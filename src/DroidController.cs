@@ -26,6 +26,7 @@ public class DroidController : MonoBehaviour {
 		// Make this script a singleton
 		if (instance) {
 			Destroy(this.gameObject);
+			return;
 		}
 		instance = this;
 
@@ -96,6 +97,7 @@ public class DroidController : MonoBehaviour {
 		// Check if there are enough spawn points to spawn the wave
 		if (totalDroids > m_maxNumberOfDroids) {
 			Debug.LogError ("Too many droids to spawn. Maximum is " + m_maxNumberOfDroids.ToString());
+			m_listDroidArmy.Clear ();
 			return;
 		}
 
