@@ -232,9 +232,11 @@ public class Droid : MonoBehaviour
             m_droidMaxHealth = 100.0f;
         }
 
-        // Health restarts full on every activation. The meter is redrawn straight away so it does
-        // not show the previous wave's level.
+        // Health and the voice line restart on every activation. The meter is redrawn straight
+        // away so it does not show the previous wave's level.
         m_droidHealth = m_droidMaxHealth;
+        m_passedRatio = false;
+        m_hasTalked = false;
         m_attentionFlyback = DroidMinigameController.instance.concentrationRequired;
         m_bWillDeflect = false;
         updateForceMeter();
