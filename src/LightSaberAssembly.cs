@@ -450,8 +450,6 @@ public class LightSaberAssembly : MonoBehaviour {
 
         switch ( m_assemblyState ) {
             case AssemblyState.Lift:
-                // Records this frame's level before the lift forces are applied.
-                m_prevForceStrength = m_attentionLevel;
                 if (m_attentionLevel >= m_baseLevel) {
                     // Forces are skipped on the very first qualifying frame. That frame only
                     // unfreezes the rotations that Start locked.
@@ -514,6 +512,9 @@ public class LightSaberAssembly : MonoBehaviour {
                     SetInitialPositions();
                     LightSaberAssemblyStat.Instance.EndStatTrack();
                 }
+                // Records this frame's level after the lift forces are applied, so the next
+                // frame's ApplyRandomRot sees it as the previous level.
+                m_prevForceStrength = m_attentionLevel;
                 break;
             case AssemblyState.Assemble:
                 // Upward force keeps acting during assembly, so parts that are not yet kinematic

@@ -98,7 +98,7 @@ public class LightSaberAssemblyStat : MonoBehaviour {
                 output = AssemblyBehavior.AlternateConfident;
             }
         }
-        else if (avg > m_averageLevels[0] && stdev < m_deviationLevels[1])
+        else if (avg > m_averageLevels[0] && avg < m_averageLevels[1] && stdev < m_deviationLevels[1])
         {
             int ran = UnityEngine.Random.Range(0, 10);
             if (ran >= 4)
