@@ -108,7 +108,7 @@ public class BallModelController : MonoBehaviour
             m_ballModelTransform.rotation = Quaternion.Lerp(m_initRot, m_targetRot, m_lookTimer);
 
             //Play sound if rotation is over 60 degrees
-            if ((Mathf.Abs(m_targetRot.eulerAngles.y - m_initRot.eulerAngles.y) > 60.0f) && !m_bHasPlayedSound)
+            if ((Quaternion.Angle(m_initRot, m_targetRot) > 60.0f) && !m_bHasPlayedSound)
             {
                 SoundManager.instance.PlayGameplayClipAtIndex(3, 0, 1, m_lookTime, false, 0, true);
                 m_bHasPlayedSound = true;

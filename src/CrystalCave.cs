@@ -217,13 +217,13 @@ public class CrystalCave : MonoBehaviour {
 		Color initial = m_blockersMat.color;
 
 		float timer = 0f;
-		// The last frame can stop short of p_color, because the loop exits once the timer passes
-		// p_time.
+		// The loop exits once the timer passes p_time, so p_color itself is set after it.
 		while(timer <= p_time) {
             m_blockersMat.color = Color.Lerp(initial, p_color, (timer / p_time));
 			timer += Time.deltaTime;
 			yield return null;
 		}
+		m_blockersMat.color = p_color;
 		yield break;
 	}
 	#endregion

@@ -178,8 +178,7 @@ public class XWingController : MonoBehaviour {
 		}
 
 		if( this.m_xwingTransform.localPosition.y >= m_minimumYPos + 5f ) {
-			// This upper bound compares against a fixed 5.5 rather than an offset from the bottom.
-			if( this.m_xwingTransform.localPosition.y < 5.5f && m_bHasPlayedDripParticles == false ) {
+			if( this.m_xwingTransform.localPosition.y < m_minimumYPos + 5.5f && m_bHasPlayedDripParticles == false ) {
 				dagobahParticleHandler.stopAllParticles();
 				//play the drip particle
 				dagobahParticleHandler.playDripParticles();
@@ -230,6 +229,7 @@ public class XWingController : MonoBehaviour {
 		// sees bIsIntroPlaying go false and exits.
 		StopCoroutine(sinkCoroutine());
 		m_minigameSoundManager.StopAllSFX();
+		CancelInvoke( "EnableInput" );
 		EnableInput();
 	}
 
