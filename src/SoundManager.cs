@@ -338,8 +338,9 @@ public class SoundManager : MonoBehaviour
     }
 	
     /// <summary>
-    /// The flag is set after the fade starts. On the next frame every running fade sees it, snaps
-    /// its source to m_bgmSFXVolume and ends, so the duck lands almost at once instead of easing.
+    /// The flag is set after the fade starts. On the next frame every running fade of the current
+    /// loop sees it, snaps its source to m_bgmSFXVolume and ends, so the duck lands almost at once
+    /// instead of easing.
     /// </summary>
     private void AdjustSFXBGMVolumes()
     {
@@ -353,7 +354,7 @@ public class SoundManager : MonoBehaviour
         m_cursor++;
         if (m_cursor > m_sequenceEnd)
         {
-            m_cursor = 0;
+            m_cursor = m_sequenceStart;
         }
 		
         PlayGameplayClipAtIndex(m_cursor);
@@ -384,10 +385,10 @@ public class SoundManager : MonoBehaviour
                 newSource.Play();
             }
 
-            StartCoroutine(LerpAudioSourceVolume(newSource, m_bgmVolume, m_crossfadeTime));
+            StartCoroutine(LerpAudioSourceVolume(newSource, m_bgmVolume, p_crossFadeTime));
         }
 		
-        if (oldSource && oldSource.clip)
+        if (oldSource && oldSource.clip && oldSource != newSource)
         {
             StartCoroutine(LerpAudioSourceVolume(oldSource, 0f, p_crossFadeTime));
         }
@@ -567,8 +568,9 @@ public class SoundManager : MonoBehaviour
         float fromVolume = p_source.volume;
         while (timer <= p_time)
         {
-            // A pending duck overrides every fade, including crossfades and FadeSFXSource.
-            if (m_bgmVolumeNeedsReset)
+            // A pending duck overrides the fade of the current loop only; other sources (a loop
+            // fading out of a crossfade, FadeSFXSource) carry on to their target.
+            if (m_bgmVolumeNeedsReset && p_source == GetAudioSource(m_playing))
             {
                 p_source.volume = m_bgmSFXVolume;
                 break;
