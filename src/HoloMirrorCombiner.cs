@@ -171,6 +171,17 @@ public class HoloMirrorCombiner : MonoBehaviour
         this.m_rightAltCamera.targetTexture = this.m_rightAlt;
     }
 
+    private void OnDestroy()
+    {
+        // The render targets are made in Start, so they are freed with this component.
+        UnityEngine.Object.Destroy(this.m_frontHolo);
+        UnityEngine.Object.Destroy(this.m_leftHolo);
+        UnityEngine.Object.Destroy(this.m_rightHolo);
+        UnityEngine.Object.Destroy(this.m_frontAlt);
+        UnityEngine.Object.Destroy(this.m_leftAlt);
+        UnityEngine.Object.Destroy(this.m_rightAlt);
+    }
+
     /// <summary>
     /// Each runtime material is a copy of its serialized reference, so the SetFloat, SetTexture and
     /// SetColor calls made later change only these copies and never the shared material assets.
@@ -489,10 +500,14 @@ public class HoloMirrorCombiner : MonoBehaviour
     {
         if (this.m_renderingMode == HoloMirrorCombiner.RenderingMode.OnlyFrag)
             return;
-        // The backup holds whatever values are current at this call.
-        this.m_backupValues[0] = this.m_distortionThreshold;
-        this.m_backupValues[1] = this.m_distortionOffset;
-        this.m_backupValues[2] = this.m_distortionFactor;
+        // The backup is taken only while no pulse runs, so a second pulse keeps the values from
+        // before the first one.
+        if (!this.m_lerpingDisto)
+        {
+            this.m_backupValues[0] = this.m_distortionThreshold;
+            this.m_backupValues[1] = this.m_distortionOffset;
+            this.m_backupValues[2] = this.m_distortionFactor;
+        }
         this.m_distortionThreshold = -1f;
         this.m_distortionOffset = p_offset;
         this.m_distortionFactor = p_minDisto;
@@ -513,7 +528,7 @@ public class HoloMirrorCombiner : MonoBehaviour
 
     /// <summary>
     /// Each frame moves the light colour by timer/p_time toward p_color. The loop stops once timer
-    /// passes p_time.
+    /// passes p_time, and the colour is then set to p_color.
     /// </summary>
     private IEnumerator LerpLightColorTo(Color p_color, float p_time)
     {
@@ -525,6 +540,7 @@ public class HoloMirrorCombiner : MonoBehaviour
             timer += Time.deltaTime;
             yield return null;
         }
+        this.m_lightColor = p_color;
     }
 
     /// <summary>
@@ -539,7 +555,6 @@ public class HoloMirrorCombiner : MonoBehaviour
             this.CancelInvoke("EndDistortionPulse");
             this.EndDistortionPulse();
         }
-        HoloMirrorCombiner.instance.SetRedColor(1f);
         UIController instance = UIController.Instance;
         if (instance != null)
         {
@@ -609,6 +624,7 @@ public class HoloMirrorCombiner : MonoBehaviour
                 this.m_lightColor = Constants.KYLOREN_COLOR;
                 break;
         }
+        HoloMirrorCombiner.instance.SetRedColor(1f);
     }
 
     /// <summary>
@@ -645,7 +661,10 @@ public class HoloMirrorCombiner : MonoBehaviour
         RenderTexture.ReleaseTemporary(temporary3);
         RenderTexture temporary5 = temporary4;
         this.m_blendForBloomCustomMat.SetFloat("_Intensity", this.m_bloomIntensity);
-        this.m_blendForBloomCustomMat.SetTexture("_ColorBuffer", p_source);
+        // The colour buffer is a copy, because p_source is also the alt texture written below.
+        RenderTexture temporary6 = RenderTexture.GetTemporary(width, height, 0, format);
+        Graphics.Blit(p_source, temporary6);
+        this.m_blendForBloomCustomMat.SetTexture("_ColorBuffer", temporary6);
         if (p_type == 0)
             Graphics.Blit((Texture)temporary5, this.m_frontAlt, this.m_blendForBloomCustomMat, 0);
         else if (p_type == 1)
@@ -653,6 +672,7 @@ public class HoloMirrorCombiner : MonoBehaviour
         else if (p_type == 2)
             Graphics.Blit((Texture)temporary5, this.m_rightAlt, this.m_blendForBloomCustomMat, 0);
         RenderTexture.ReleaseTemporary(temporary5);
+        RenderTexture.ReleaseTemporary(temporary6);
     }
 
     /// <summary>
