@@ -22,11 +22,11 @@ public class HoloProjectionEffect : MonoBehaviour
 
     void Awake()
     {
-        // A second instance destroys its object, but instance is then still set to it on the next
-        // line.
+        // A second instance destroys its object and leaves instance on the live one.
         if (instance)
         {
             Destroy(gameObject);
+            return;
         }
         instance = this;
 
@@ -70,6 +70,7 @@ public class HoloProjectionEffect : MonoBehaviour
             m_holoRaysParticles[i].Stop();
         }
         m_timer = 0;
+        m_bIsActivating = false;
 
         // Cutoff 1 hides the projection at once, with no fade.
         m_holoProjectionRenderer.material.SetFloat("_Cutoff", 1f);
