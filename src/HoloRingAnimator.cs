@@ -366,7 +366,7 @@ public class HoloRingAnimator : MonoBehaviour
 			return m_menuObjects[p_index-1];
 		}
 		
-		return m_menuObjects[m_menuObjects.Length-2];
+		return m_menuObjects[m_menuObjects.Length-1];
 	}
 
 	private Transform GetRightObject(int p_index)

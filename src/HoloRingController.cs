@@ -106,6 +106,7 @@ public class HoloRingController : MonoBehaviour
         }
         else
         {
+            TweenCustom.End(gameObject);
             SetHoloRingsAlpha(0f);
             m_holoRingModelEffect.enabled = false;
 

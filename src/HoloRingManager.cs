@@ -24,6 +24,7 @@ public class HoloRingManager : MonoBehaviour
         if (instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         instance = this;
 
