@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Negating the projection's x axis renders this camera mirrored left to right.
+/// Negating the projection's x axis renders this camera mirrored left to right. The mirror reverses
+/// the triangle winding, so culling is inverted while this camera renders.
 /// </summary>
 public class FlipCamera : MonoBehaviour {
 
@@ -13,6 +14,16 @@ public class FlipCamera : MonoBehaviour {
 		m *= Matrix4x4.Scale(new Vector3(-1,1,1));
 		GetComponent<Camera>().projectionMatrix = m;
 	} //Start
+
+	void OnPreRender ()
+	{
+		GL.invertCulling = true;
+	} //OnPreRender
+
+	void OnPostRender ()
+	{
+		GL.invertCulling = false;
+	} //OnPostRender
 	
 	#endregion ENGINE FUNCTIONS
 }

@@ -169,6 +169,11 @@ namespace UnityEngine
 		}
 	}
 
+	public static class GL
+	{
+		public static bool invertCulling;
+	}
+
 	public static class Graphics
 	{
 		public static void Blit(Texture source, RenderTexture dest) { }
