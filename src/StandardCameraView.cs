@@ -38,6 +38,12 @@ public class StandardCameraView : MonoBehaviour {
         m_holoCam.targetTexture = m_rtHolo;
     }
 
+    void OnDestroy()
+    {
+        // Made in Start, so it is freed with this component.
+        Destroy(m_rtHolo);
+    }
+
 	void OnRenderImage(RenderTexture p_source, RenderTexture p_destination) 
     {
         // Rendered by hand so that _Holo holds this frame before the blit.
