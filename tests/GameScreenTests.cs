@@ -161,6 +161,15 @@ public class GameScreenTests
 		Assert.Equal(0.2f, l_sound.m_bgmSucceed.volume, 3);
 		TestGame.Do("wait 2");
 		Assert.True(l_sound.m_bgmSucceed.volume > 0.49f);
+		// A transition to the loop already playing leaves it playing; a duck during a crossfade
+		// still fades the old loop out.
+		l_sound.TransitionBGMLoopTo(SoundManager.BgmLoop.Succeeding, 5f);
+		TestGame.Do("wait 5.5");
+		Assert.True(l_sound.m_bgmSucceed.volume > 0.49f);
+		l_sound.TransitionBGMLoopTo(SoundManager.BgmLoop.Base, 5f);
+		l_sound.PlayGameplayClipAtIndex(3, 0f, 0.2f);
+		TestGame.Do("wait 5.5");
+		Assert.True(l_sound.m_bgmSucceed.volume < 0.01f && l_sound.m_bgmBase.volume > 0.49f);
 
 		HoloMirrorCombiner l_holo = HoloMirrorCombiner.instance;
 		// Faded from black towards the holo colour over the menu's first second.
@@ -169,6 +178,13 @@ public class GameScreenTests
 		Assert.Equal(1, l_holo.m_distortionSwitch);
 		TestGame.Do("wait 4");
 		Assert.Equal(0, l_holo.m_distortionSwitch);
+		// A second pulse during the first ends on the settings from before both.
+		float l_threshold = l_holo.m_distortionThreshold;
+		l_holo.DoDistortionPulse(0.2f, 0f, 50f);
+		TestGame.Do("wait 0.1");
+		l_holo.DoDistortionPulse(0.2f, 0f, 50f);
+		TestGame.Do("wait 1");
+		Assert.Equal(l_threshold, l_holo.m_distortionThreshold);
 		l_holo.SelectRenderingForMinigame(Minigames.Dagobah);
 		Assert.Equal(Constants.DAGOBAH_COLOR, l_holo.m_lightColor);
 		Assert.Equal(Color.black, UIController.Instance.GetScreenColor());
