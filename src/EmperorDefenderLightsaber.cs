@@ -189,15 +189,15 @@ public class EmperorDefenderLightsaber : MonoBehaviour
 
     public void switchState(EmperorDefenderState p_newState)
     {
-        // Ignored until saberIgnition has finished, so headset readings during ignition or after
-        // shutdown cannot move the blade.
+        // Ignored until saberIgnition has finished, and from the moment a shutdown starts, so
+        // headset readings during ignition, shutdown or after it cannot move the blade.
         if (!m_bIsActive)
         {
             return;
         }
         m_lightsaberShakeDelayTimer = 0.0f;
-        // Stopping all coroutines cancels any half-finished move, rotation or pending ignition, so
-        // two tweens never fight over the transform.
+        // Stopping all coroutines cancels any half-finished move or rotation, so two tweens never
+        // fight over the transform.
         StopAllCoroutines();
         switch (p_newState)
         {
@@ -287,6 +287,11 @@ public class EmperorDefenderLightsaber : MonoBehaviour
             // On enabling, the idle pose is reused with its pitch replaced by 24.5 degrees.
             angles.x = 24.5f;
         }
+        else
+        {
+            // Inactive at once, so no state change can stop the shutdown below.
+            m_bIsActive = false;
+        }
         StartCoroutine(moveToPoint(p_enabled ? m_idlePosition : m_startPosition, 0.85f));
         StartCoroutine(rotateToAngle(Quaternion.Euler(angles), 0.85f));
         StartCoroutine(saberIgnition(1.25f, p_enabled));
@@ -294,8 +299,8 @@ public class EmperorDefenderLightsaber : MonoBehaviour
 
     IEnumerator saberIgnition(float p_delay, bool p_value)
     {
-        // m_bIsActive stays at its old value through this wait, so switchState keeps its old
-        // behaviour until the delay ends.
+        // On ignition m_bIsActive stays false through this wait, so switchState keeps ignoring
+        // state changes until the delay ends.
         yield return new WaitForSeconds(p_delay);
         if (p_value)
         {

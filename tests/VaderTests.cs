@@ -40,4 +40,16 @@ public class VaderTests
 		Assert.Equal(1, Data.GetWinCountForDifficulty(Minigames.Emperor, DifficultySetting.JediMaster));
 		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
+
+	[Fact]
+	public void EmperorLossPutsThePlayersBladeAway()
+	{
+		ToMenuEntry(DifficultySetting.JediMaster, Minigames.Vader, 10);
+		string l_out = TestGame.Do("attention 20", "tap", "wait 300", "show");
+		Assert.Contains("Challenge failed", l_out);
+		// The fallen player's blade went out and back down to its start pose.
+		EmperorDefenderLightsaber l_blade = UnityEngine.Object.FindObjectOfType<EmperorDefenderLightsaber>();
+		Assert.True(UnityEngine.Vector3.Distance(l_blade.m_startPosition, l_blade.transform.localPosition) < 0.1f);
+		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
+	}
 }
