@@ -57,7 +57,6 @@ public static partial class Scenes {
 		for (int l_i = 0; l_i < 4; l_i++) {
 			ForceObject l_box = At(Add<ForceObject>("Box " + l_i, l_objects, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer)),
 				(l_i % 2 == 0 ? -1 : 1) * (9 + 2 * (l_i / 2)), -5, 44 - 3 * (l_i / 2));
-			l_box.GetComponent<Rigidbody>().useGravity = false;
 			Set(l_box, "m_forceEffect", Add<ParticleSystem>("ForceEffect", l_box.transform));
 		}
 

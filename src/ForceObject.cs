@@ -36,6 +36,7 @@ public class ForceObject : MonoBehaviour
     {
         m_t = transform;
         m_rb = GetComponent<Rigidbody>();
+        m_bUseGravity = m_rb.useGravity;
         // The reset position is the spawn point captured here, not wherever the object was thrown
         // from.
         m_initPos = m_t.position;
@@ -263,8 +264,7 @@ public class ForceObject : MonoBehaviour
 
     public void SetUseGravity(bool p_bUseGravity)
     {
-        // Cached to skip redundant Rigidbody writes; it starts false, so a Rigidbody that begins
-        // with gravity on will not be switched off by the first SetUseGravity(false).
+        // Cached to skip redundant Rigidbody writes; Start takes it from the Rigidbody.
         if (m_bUseGravity == p_bUseGravity)
         {
             return;
