@@ -46,13 +46,12 @@ public class ObjectsController : MonoBehaviour
         // Set their terminal velocity if changed
         for (int i = 0; i < m_childCount; i++)
         {
-            // One previous value serves all children, so a changed terminal velocity reaches only
-            // the child at index 0; the rest keep the old value.
+            // One previous value serves all children; it is updated after the loop, so a changed
+            // terminal velocity reaches every child.
             if (m_prevTerminalVelocityMag != m_terminalVelocityMag)
             {
                 m_forceObjects[i].SetTerminalVelocity(m_terminalVelocityMag);
             }
-            m_prevTerminalVelocityMag = m_terminalVelocityMag;
 
             // Clamp velocity if thrown
             if (m_forceObjects[i].IsThrown())
@@ -64,6 +63,7 @@ public class ObjectsController : MonoBehaviour
                 m_forceObjects[i].SetVelocity(newVelocity);
             }
         }        
+        m_prevTerminalVelocityMag = m_terminalVelocityMag;
     }
 
     public ForceObject[] GetForceObjects()
