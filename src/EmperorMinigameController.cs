@@ -14,14 +14,14 @@ public class EmperorMinigameController : MonoBehaviour
     private int m_playerHealth;
 
     /// <summary>
-    /// A second instance destroys its own object but still overwrites instance, so the static
-    /// points at the object being destroyed.
+    /// A second instance destroys its own object and leaves instance on the first.
     /// </summary>
     private void Awake()
     {
         if (instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         instance = this;
         m_playerHealth = 100;
