@@ -58,7 +58,7 @@ public class Lightning : MonoBehaviour
 
 		m_bakedBoltsSets = new List<Vector3>[m_bakedCount][];
 
-		m_bakedInUse = new int[m_boltsCount];
+		m_bakedInUse = new int[0];
 		m_bakedBoltsIndex = new List<int> ();
 		// Holds the start offset of every baked bolt; with the defaults indices 0, 5, ..., 35 for
 		// 8 bolts.
@@ -145,8 +145,7 @@ public class Lightning : MonoBehaviour
 			p_bakedIndex.RemoveAt (l_rand);
 		}
 
-		// On the very first pick p_bakedInUse holds zeros, so index 0 enters the pool a second
-		// time.
+		// On the very first pick p_bakedInUse is empty, so nothing returns to the pool.
 		p_bakedIndex.AddRange (p_bakedInUse);
 		p_bakedInUse = l_newPlaceHolder;
 	}
@@ -266,9 +265,9 @@ public class Lightning : MonoBehaviour
 		List<Vector3> l_points = new List<Vector3> ();
 
 		Vector3 l_direction = p_end - p_start;
-		// The normal swaps x and y only, giving a perpendicular in the xy plane; a bolt along z
-		// alone yields a zero vector.
-		Vector3 l_normal = Vector3.Normalize (new Vector3 (l_direction.y, -l_direction.x, l_direction.z));
+		// The normal swaps x and y and drops z, giving a perpendicular in the xy plane; a bolt
+		// along z alone yields a zero vector.
+		Vector3 l_normal = Vector3.Normalize (new Vector3 (l_direction.y, -l_direction.x, 0));
 		float l_length = l_direction.magnitude;
 
 		// Temporary List<> with random and sorted values from [0,1] domain.  
