@@ -32,17 +32,7 @@ public class VaderTests
 	}
 
 	[Fact]
-	public void EmperorIsWonByBlockingNineShots()
-	{
-		ToMenuEntry(DifficultySetting.JediMaster, Minigames.Vader, 10);
-		string l_out = TestGame.Do("attention 85", "tap", "wait 330", "show");
-		Assert.Contains("Challenge complete!", l_out);
-		Assert.Equal(1, Data.GetWinCountForDifficulty(Minigames.Emperor, DifficultySetting.JediMaster));
-		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
-	}
-
-	[Fact]
-	public void EmperorLossPutsThePlayersBladeAway()
+	public void EmperorIsLostWithoutFocusThenWonByBlockingNineShots()
 	{
 		ToMenuEntry(DifficultySetting.JediMaster, Minigames.Vader, 10);
 		string l_out = TestGame.Do("attention 20", "tap", "wait 300", "show");
@@ -50,6 +40,10 @@ public class VaderTests
 		// The fallen player's blade went out and back down to its start pose.
 		EmperorDefenderLightsaber l_blade = UnityEngine.Object.FindObjectOfType<EmperorDefenderLightsaber>();
 		Assert.True(UnityEngine.Vector3.Distance(l_blade.m_startPosition, l_blade.transform.localPosition) < 0.1f);
+
+		l_out = TestGame.Do("attention 85", "tap", "wait 330", "show");
+		Assert.Contains("Challenge complete!", l_out);
+		Assert.Equal(1, Data.GetWinCountForDifficulty(Minigames.Emperor, DifficultySetting.JediMaster));
 		Assert.Empty(UnityEngine.StandIn.Engine.Errors);
 	}
 }
