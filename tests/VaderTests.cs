@@ -32,10 +32,16 @@ public class VaderTests
 	}
 
 	[Fact]
-	public void EmperorIsWonByBlockingNineShots()
+	public void EmperorIsLostWithoutFocusThenWonByBlockingNineShots()
 	{
 		ToMenuEntry(DifficultySetting.JediMaster, Minigames.Vader, 10);
-		string l_out = TestGame.Do("attention 85", "tap", "wait 330", "show");
+		string l_out = TestGame.Do("attention 20", "tap", "wait 300", "show");
+		Assert.Contains("Challenge failed", l_out);
+		// The fallen player's blade went out and back down to its start pose.
+		EmperorDefenderLightsaber l_blade = UnityEngine.Object.FindObjectOfType<EmperorDefenderLightsaber>();
+		Assert.True(UnityEngine.Vector3.Distance(l_blade.m_startPosition, l_blade.transform.localPosition) < 0.1f);
+
+		l_out = TestGame.Do("attention 85", "tap", "wait 330", "show");
 		Assert.Contains("Challenge complete!", l_out);
 		Assert.Equal(1, Data.GetWinCountForDifficulty(Minigames.Emperor, DifficultySetting.JediMaster));
 		// The first win of the last main minigame is progress and an unlock.
