@@ -123,9 +123,9 @@ public class CallbacksManagerDeviceCheckScreen : MonoBehaviour
 		DeviceCheckScreenController.Instance.SetPyramidImage(p_img);
 	}
 
-	public void SidebarButtonClicked(RectTransform m_rt)
+	public void SidebarButtonClicked(RectTransform p_rt)
 	{
-		DeviceCheckScreenController.Instance.SetSidebarUIs(m_rt);
+		DeviceCheckScreenController.Instance.SetSidebarUIs(p_rt);
 	}
 
 	public void TabletPositionSequence(int p_targetIndex)
@@ -206,11 +206,10 @@ public class CallbacksManagerDeviceCheckScreen : MonoBehaviour
 		if(p_bYes)
 		{
 			// The name is read before the reset, which clears the profile.
-			string p_name = GameData.instance.GetPlayerName();
+			string playerName = GameData.instance.GetPlayerName();
 			GameData.instance.ResetCurrentProfile();
 
-			string p_output = "has been deleted.";
-			DeviceCheckScreenController.Instance.FadeDeleteFeedbackPromptPanel(1, 0.3f, ("\"" + p_name + "\"" + "\n" + p_output), null);
+			DeviceCheckScreenController.Instance.FadeDeleteFeedbackPromptPanel(1, 0.3f, ("\"" + playerName + "\"" + "\n" + "has been deleted."), null);
 		}
 	}
 

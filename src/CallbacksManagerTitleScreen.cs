@@ -98,9 +98,7 @@ public class CallbacksManagerTitleScreen : MonoBehaviour
         
 	public void UserProfileNameInputDone (int p_index)
 	{
-		TitleScreenController controller = TitleScreenController.Instance; 
-
-		if (controller.SwitchUser (p_index)) {
+		if (TitleScreenController.Instance.SwitchUser (p_index)) {
 			// SelectUser takes a 1-based profile number, so input slot 0 selects profile 1.
 			SelectUser (p_index + 1); // because index is 0-based
 		}
