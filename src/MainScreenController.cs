@@ -1045,13 +1045,13 @@ public class MainScreenController : TouchHandler
     public void LoadTrainingRemote1()
     {
         GameData.instance.currentMinigame = Minigames.TrainingRemote1;
-        GameObject m_screen = new GameObject("TR1-Container");
+        GameObject l_screen = new GameObject("TR1-Container");
 		UIController.Instance.ToggleLevelProgress (false);
         UIController.Instance.ToggleTrainingBallHUD(true);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
         // Each loader's container object becomes the active touch handler; SwitchToMainScreen
         // later destroys it through m_currentTouchHandler.
-        m_currentTouchHandler = m_screen.AddComponent<GameScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<GameScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		// Loading is marked done one second after the loader is created; until then, a long app
 		// pause will not reload the scene.
@@ -1060,47 +1060,47 @@ public class MainScreenController : TouchHandler
 
     public void LoadTrainingRemote2()
     {
-        GameObject m_screen = new GameObject("TR2-Container");
+        GameObject l_screen = new GameObject("TR2-Container");
         GameData.instance.currentMinigame = Minigames.TrainingRemote2;
         UIController.Instance.ToggleTrainingBallHUD(true);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<GameScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<GameScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadTrainingRemote3()
     {
-        GameObject m_screen = new GameObject("TR3Container");
+        GameObject l_screen = new GameObject("TR3Container");
         GameData.instance.currentMinigame = Minigames.TrainingRemote3;
 		UIController.Instance.ToggleLevelProgress (false);
         UIController.Instance.ToggleTrainingBallHUD(true);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<GameScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<GameScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadTrainingRemote4()
     {
-        GameObject m_screen = new GameObject("TR3Endless-Container");
+        GameObject l_screen = new GameObject("TR3Endless-Container");
         GameData.instance.currentMinigame = Minigames.TrainingRemote4;
         UIController.Instance.ToggleLevelProgress(false);
         UIController.Instance.ToggleTrainingBallHUD(true);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<GameScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<GameScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadLightsaberCrystal()
     {
-        GameObject m_screen = new GameObject("LightsaberCrystal-Container");
+        GameObject l_screen = new GameObject("LightsaberCrystal-Container");
         GameData.instance.currentMinigame = Minigames.CrystalCave;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Meditation);
         // The crystal cave is the only minigame that reads Meditation instead of Attention.
-        m_currentTouchHandler = m_screen.AddComponent<CaveScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<CaveScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
@@ -1122,10 +1122,10 @@ public class MainScreenController : TouchHandler
         Handheld.PlayFullScreenMovie("huyang_lightsaber_parts.mp4", Color.black, ((GameData.instance.GetPlayerProfile() == 0) ? FullScreenMovieControlMode.CancelOnInput : FullScreenMovieControlMode.Hidden));
         Debug.Log("Play movie");
 
-        GameObject m_screen = new GameObject("LightsaberParts-Container");
+        GameObject l_screen = new GameObject("LightsaberParts-Container");
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<LightSaberPartsScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<LightSaberPartsScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
@@ -1133,76 +1133,76 @@ public class MainScreenController : TouchHandler
     public void LoadLightsaberAssembly()
     {
         GameData.instance.currentMinigame = Minigames.LightsaberAssembly;
-        GameObject m_screen = new GameObject("LightsaberAssembly-Container");
+        GameObject l_screen = new GameObject("LightsaberAssembly-Container");
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<LightSaberAssemblyScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<LightSaberAssemblyScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadDroidArmy()
     {
-        GameObject m_screen = new GameObject("DroidArmy-Container");
+        GameObject l_screen = new GameObject("DroidArmy-Container");
         GameData.instance.currentMinigame = Minigames.DroidArmy;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<DroidArmyScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<DroidArmyScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadDagobah()
     {
-        GameObject m_screen = new GameObject("Dagobah-Container");
+        GameObject l_screen = new GameObject("Dagobah-Container");
         GameData.instance.currentMinigame = Minigames.Dagobah;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<DagobahScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<DagobahScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
     
     public void LoadVader()
     {
-        GameObject m_screen = new GameObject("Vader-Container");
+        GameObject l_screen = new GameObject("Vader-Container");
         GameData.instance.currentMinigame = Minigames.Vader;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<VaderScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<VaderScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadEmperor()
     {
-        GameObject m_screen = new GameObject("Emperor-Container");
+        GameObject l_screen = new GameObject("Emperor-Container");
         GameData.instance.currentMinigame = Minigames.Emperor;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<EmperorScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<EmperorScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadBB8()
     {
-        GameObject m_screen = new GameObject("BB8-Container");
+        GameObject l_screen = new GameObject("BB8-Container");
         GameData.instance.currentMinigame = Minigames.BB8;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<BB8ScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<BB8ScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
 
     public void LoadKyloRen()
     {
-        GameObject m_screen = new GameObject("KyloRen-Container");
+        GameObject l_screen = new GameObject("KyloRen-Container");
         GameData.instance.currentMinigame = Minigames.KyloRen;
         UIController.Instance.ToggleLevelProgress(false);
         ThinkGearData.Instance.SetType(ThinkgearType.Attention);
-        m_currentTouchHandler = m_screen.AddComponent<KyloRenScreenLoader>();
+        m_currentTouchHandler = l_screen.AddComponent<KyloRenScreenLoader>();
 		m_touchController.Add (m_currentTouchHandler);
 		CallFunction (SetFlagLoadingDone, 1f);
     }
