@@ -186,7 +186,7 @@ public class DeviceCheckScreenController : TouchHandler {
 			// The tutorial runs only for a player with zero progress who has never played
 			// TrainingRemote1 at any difficulty. Everyone else goes straight to the splash scene
 			// once the place-on-base panel has faded in.
-			if (GameData.instance.GetCurrentProgress() == 0 &&
+			if (GameData.instance.GetCurrentProgress() == Minigames.None &&
 				GameData.instance.IsFirstTimeMinigameAllDifficulty(Minigames.TrainingRemote1)) {
 				FadePlaceOnBasePanel(0, 1);
 				FadeTutorialSequence(0, 1, 1, delegate {

@@ -143,7 +143,7 @@ public class MainScreenController : TouchHandler
 
         // Profile 0 is always treated as having no progress, so its lock state depends only on the
         // unlock rules below and never on saved progress.
-        m_currentProgress = (GameData.instance.GetPlayerProfile() == 0) ? 0 : (int)GameData.instance.GetCurrentProgress();
+        m_currentProgress = (GameData.instance.GetPlayerProfile() == PlayerProfile.New) ? 0 : (int)GameData.instance.GetCurrentProgress();
 
         MenuEntry iterator = m_menuTR1;
         iterator.m_menuType = MenuType.Activatable;
@@ -1119,7 +1119,7 @@ public class MainScreenController : TouchHandler
 
         // Only profile 0 can skip the movie by touching; for other profiles the controls are
         // hidden.
-        Handheld.PlayFullScreenMovie("huyang_lightsaber_parts.mp4", Color.black, ((GameData.instance.GetPlayerProfile() == 0) ? FullScreenMovieControlMode.CancelOnInput : FullScreenMovieControlMode.Hidden));
+        Handheld.PlayFullScreenMovie("huyang_lightsaber_parts.mp4", Color.black, ((GameData.instance.GetPlayerProfile() == PlayerProfile.New) ? FullScreenMovieControlMode.CancelOnInput : FullScreenMovieControlMode.Hidden));
         Debug.Log("Play movie");
 
         GameObject l_screen = new GameObject("LightsaberParts-Container");

@@ -159,7 +159,7 @@ public class TitleScreenController : TouchHandler
 		TitleScreenController.Instance = this;
 
 		// Keep device awake
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		m_timeOnAppPaused = DateTime.Now;
 	}
@@ -625,7 +625,7 @@ public class TitleScreenController : TouchHandler
 		int l_trial = 0;
         
 		// This sums the win counts of minigames 1 to 13.
-		for(int i = 1; i < 14; i++) // minigame 0 is not registered in win count nor minigame list
+		for(int i = 1; i < (int)Minigames.LENGTH; i++) // minigame 0 is not registered in win count nor minigame list
 		{
 			l_trial += GameData.instance.GetWinCount(i);
 		}
@@ -1243,7 +1243,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1278,7 +1278,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1313,7 +1313,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1350,7 +1350,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
