@@ -751,7 +751,7 @@ public class TitleScreenController : TouchHandler
 			if(GameData.instance.GetCurrentProgress() >= DifficultyProgress.Awakened)
 			{
 				m_partsPoolHolo[j][0] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
+					GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
 				m_partsPoolHolo[j][0].transform.parent = m_crystalHolderHolo;
 				m_partsPoolHolo[j][0].transform.localPosition = Vector3.zero;
 				m_partsPoolHolo[j][0].transform.rotation = Quaternion.identity;
@@ -759,7 +759,7 @@ public class TitleScreenController : TouchHandler
 				m_partsPoolHolo[j][0].layer = m_crystalLayer;
 
 				m_partsPoolStandard[j][0] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
+					GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
 				m_partsPoolStandard[j][0].transform.parent = m_crystalHolderStandard;
 				m_partsPoolStandard[j][0].transform.localPosition = Vector3.zero;
 				m_partsPoolStandard[j][0].transform.rotation = Quaternion.identity;
@@ -782,22 +782,22 @@ public class TitleScreenController : TouchHandler
 				int[] l_lightsaberParts = GameData.instance.GetLightsaberParts();
 
 				m_partsPoolHolo[j][1] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
+					GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
 				m_partsPoolHolo[j][2] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
+					GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
 				m_partsPoolHolo[j][3] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
+					GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
 				m_partsPoolHolo[j][4] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
+					GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
 
 				m_partsPoolStandard[j][1] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
+					GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
 				m_partsPoolStandard[j][2] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
+					GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
 				m_partsPoolStandard[j][3] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
+					GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
 				m_partsPoolStandard[j][4] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
+					GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
 
 				for (int i = 1; i < 5; i++) 
 				{
