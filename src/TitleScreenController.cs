@@ -141,8 +141,8 @@ public class TitleScreenController : TouchHandler
 
 	private bool m_bMindwaveIsConnected = false;
 
-	private const int m_difficultySettingMask = 3;
-	private const int m_userSelectionMask = 6;
+	private const int m_difficultyMenuIndexStart = 3;
+	private const int m_userMenuIndexStart = 6;
 
 	private DateTime m_timeOnAppPaused;
 
@@ -1482,9 +1482,9 @@ public class TitleScreenController : TouchHandler
 		// Menu indices at or above 3 are read as difficulty entries: index 3 maps to difficulty 0,
 		// index 4 to 1, and so on. The selected one gets FONT_COLOR and the others
 		// FONT_UNSELECTED.
-		if(m_currentMenu.m_menuIndex >= m_difficultySettingMask)
+		if(m_currentMenu.m_menuIndex >= m_difficultyMenuIndexStart)
 		{
-			int l_currentIndex = m_currentMenu.m_menuIndex - m_difficultySettingMask;
+			int l_currentIndex = m_currentMenu.m_menuIndex - m_difficultyMenuIndexStart;
 			
 			if(l_currentIndex != (int)GameData.instance.GetDifficultySetting())
 			{
@@ -1498,9 +1498,9 @@ public class TitleScreenController : TouchHandler
 		
 		// This runs after the difficulty check, so for indices at or above 6 its colour wins.
 		// Index 6 maps to profile 0 and index 8 to profile 2.
-		if(m_currentMenu.m_menuIndex >= m_userSelectionMask)
+		if(m_currentMenu.m_menuIndex >= m_userMenuIndexStart)
 		{
-			int l_currentIndex = m_currentMenu.m_menuIndex - m_userSelectionMask;
+			int l_currentIndex = m_currentMenu.m_menuIndex - m_userMenuIndexStart;
 			
 			if(l_currentIndex != GameData.instance.GetPlayerProfile())
 			{
