@@ -215,7 +215,7 @@ public class TitleScreenController : TouchHandler
 		DifficultySetting l_difficulty = GameData.instance.GetDifficultySetting ();
 
 		// Voice lines play only when arriving from the intro. A player with progress hears a
-		// returning phrase, unless on JediEasy. A new player hears only the Knight or Master
+		// returning phrase, unless on Padawan. A new player hears only the Knight or Master
 		// greeting.
 		if(PlayerPrefs.GetInt("FROM_INTRO") == 1)
 		{
