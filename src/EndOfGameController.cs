@@ -247,7 +247,7 @@ public class EndOfGameController : TouchHandler
                 // True when the saved progress for the current rank sits at the point where that
                 // rank is complete. For JediMaster the check uses an offset from Emperor, so it
                 // depends on the order of the Minigames enum.
-                bool highestRank = difficulty == DifficultySetting.Padawan && savedProgress == Minigames.DroidArmy
+                bool rankComplete = difficulty == DifficultySetting.Padawan && savedProgress == Minigames.DroidArmy
                                 || difficulty == DifficultySetting.JediKnight && savedProgress == Minigames.Dagobah
                                 || difficulty == DifficultySetting.JediMaster && savedProgress == Minigames.Emperor - 3;
 
@@ -264,7 +264,7 @@ public class EndOfGameController : TouchHandler
                         }
                         else if (m_playedMinigame == Minigames.KyloRen)
                         {
-                            if(highestRank)
+                            if(rankComplete)
                             {
                                 // Promotes by one rank using the enum's numeric order, so
                                 // DifficultySetting values must stay consecutive in rank order.
@@ -302,7 +302,7 @@ public class EndOfGameController : TouchHandler
                         }
                         else if (m_playedMinigame == Minigames.KyloRen)
                         {
-                            if (highestRank)
+                            if (rankComplete)
                             {
                                 MainScreenController.Instance.ChangeDifficulty(GameData.instance.GetDifficultySetting() + 1);
                                 UIController.Instance.StopScreenFader();
@@ -347,7 +347,7 @@ public class EndOfGameController : TouchHandler
                         }
                         else if (m_playedMinigame == Minigames.KyloRen)
                         {
-                            if (highestRank)
+                            if (rankComplete)
                             {
                                 MainScreenController.Instance.HighlightMenu(Minigames.None);
                                 UIController.Instance.StopScreenFader();
