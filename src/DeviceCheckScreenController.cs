@@ -477,39 +477,39 @@ public class DeviceCheckScreenController : TouchHandler {
 		// to 3 steps and the second holds the rest. For example, a padawan count of 5 gives bar 0
 		// a height of 3*30=90 and bar 1 a height of 2*30=60.
 		Vector2 l_rtSize;
-		float l_fTargetHeight = 30;
+		float l_fStepHeight = 30;
 
 		l_rtSize = m_rtCompletionBar[0].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_padawanProgress, 0, 3) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_padawanProgress, 0, 3) * l_fStepHeight;
 		m_rtCompletionBar[0].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[1].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_padawanProgress - 3, 0, 5) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_padawanProgress - 3, 0, 5) * l_fStepHeight;
 		m_rtCompletionBar[1].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[2].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress, 0, 3) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress, 0, 3) * l_fStepHeight;
 		m_rtCompletionBar[2].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[3].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress - 3, 0, 6) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress - 3, 0, 6) * l_fStepHeight;
 		m_rtCompletionBar[3].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[4].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress, 0, 3) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress, 0, 3) * l_fStepHeight;
 		m_rtCompletionBar[4].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[5].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress - 3, 0, 7) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress - 3, 0, 7) * l_fStepHeight;
 		m_rtCompletionBar[5].sizeDelta = l_rtSize;
 
 		// Each of these two bars is either a full step or empty, depending on its flag.
 		l_rtSize = m_rtCompletionBar[6].sizeDelta;
-		l_rtSize.y = p_theForceAwakensArray[0] ? l_fTargetHeight : 0;
+		l_rtSize.y = p_theForceAwakensArray[0] ? l_fStepHeight : 0;
 		m_rtCompletionBar[6].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[7].sizeDelta;
-		l_rtSize.y = p_theForceAwakensArray[1] ? l_fTargetHeight : 0;
+		l_rtSize.y = p_theForceAwakensArray[1] ? l_fStepHeight : 0;
 		m_rtCompletionBar[7].sizeDelta = l_rtSize;
 	}
 
@@ -797,9 +797,9 @@ public class DeviceCheckScreenController : TouchHandler {
     	FadePanel(m_tutorialSequencesPanel[p_index], p_to, p_duration, p_callback);
     }
 
-    void FadeTutorialSequences(int p_index1, int p_index2, float p_duration, Action p_callback = null) {
-    	FadePanel(m_tutorialSequencesPanel[p_index1], 0, p_duration, p_callback);
-    	FadePanel(m_tutorialSequencesPanel[p_index2], 1, p_duration, p_callback);
+    void FadeTutorialSequences(int p_fromIndex, int p_toIndex, float p_duration, Action p_callback = null) {
+    	FadePanel(m_tutorialSequencesPanel[p_fromIndex], 0, p_duration, p_callback);
+    	FadePanel(m_tutorialSequencesPanel[p_toIndex], 1, p_duration, p_callback);
     }
 
     /// <summary>
