@@ -629,8 +629,7 @@ public class DeviceCheckScreenController : TouchHandler {
 	/// the full 4.
 	/// </summary>
 	void FadeInSWLogoCopyrightPanel(float p_duration, Action p_callback = null) {
-		float l_fInitAlpha = m_swsLogoPanel.alpha;
-		TweenCustom.Add(this.gameObject, l_fInitAlpha, 1, p_duration, delegate(float p_percent) {
+		TweenCustom.Add(this.gameObject, m_swsLogoPanel.alpha, 1, p_duration, delegate(float p_percent) {
 			float l_to = Mathf.Clamp01(p_percent * 4.0f);
 			m_swsLogoPanel.alpha = l_to;
 			m_copyrightPanel.alpha = l_to;
@@ -638,8 +637,7 @@ public class DeviceCheckScreenController : TouchHandler {
 	}
 
 	public void FadeSWLogo(float p_to, float p_duration, Action p_callback = null) {
-		float l_fInitAlpha = m_swsLogoPanel.alpha;
-		TweenCustom.Add(this.gameObject, l_fInitAlpha, p_to, p_duration, delegate(float p_percent) {
+		TweenCustom.Add(this.gameObject, m_swsLogoPanel.alpha, p_to, p_duration, delegate(float p_percent) {
 			m_swsLogoPanel.alpha = p_percent;
 		}, p_callback, true);
 	}
@@ -825,9 +823,7 @@ public class DeviceCheckScreenController : TouchHandler {
 	#endregion
 
 	public void FadeBlockers(float p_to, float p_duration, Action p_callback = null) {
-		float l_fInitAlpha = m_menuBlocker.GetAlphaCenter();
-
-		TweenCustom.Add(m_menuBlocker.gameObject, l_fInitAlpha, p_to, p_duration, delegate(float p_percent){
+		TweenCustom.Add(m_menuBlocker.gameObject, m_menuBlocker.GetAlphaCenter(), p_to, p_duration, delegate(float p_percent){
 			m_menuBlocker.SetAlpha(p_percent);
 		}, p_callback, false);
 	}
