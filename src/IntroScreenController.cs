@@ -139,9 +139,9 @@ public class IntroScreenController : TouchHandler
 
 	private void FadeSWSLogoHolo(float p_percent)
 	{
-		Color c1 = m_SWSLogoHolo.GetColor("_Tint1");
-		c1.a = p_percent;
-		m_SWSLogoHolo.SetColor("_Tint1", c1);
+		Color c = m_SWSLogoHolo.GetColor("_Tint1");
+		c.a = p_percent;
+		m_SWSLogoHolo.SetColor("_Tint1", c);
 	}
 
 	private void FadeFTImage(float p_percent)
