@@ -319,11 +319,9 @@ public class TitleScreenController : TouchHandler
 
     	private void InitializeTweenPositions()
 	{
-		Transform l_tRootCam = CamerasController.Instance.GetRootCameraTransform();
-		m_initRootCamPos = l_tRootCam.position;
+		m_initRootCamPos = CamerasController.Instance.GetRootCameraTransform().position;
 
-        Transform l_tHoloRing = HoloRingAnimator.Instance.transform;
-		m_initHoloRingScale = l_tHoloRing.localScale;
+		m_initHoloRingScale = HoloRingAnimator.Instance.transform.localScale;
 
 		m_initSWImagePos = m_swImage.localPosition;
 		m_initSWImageScale = m_swImage.localScale;
