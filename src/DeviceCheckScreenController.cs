@@ -186,7 +186,7 @@ public class DeviceCheckScreenController : TouchHandler {
 			// The tutorial runs only for a player with zero progress who has never played
 			// TrainingRemote1 at any difficulty. Everyone else goes straight to the splash scene
 			// once the place-on-base panel has faded in.
-			if (GameData.instance.GetCurrentProgress() == 0 &&
+			if (GameData.instance.GetCurrentProgress() == Minigames.None &&
 				GameData.instance.IsFirstTimeMinigameAllDifficulty(Minigames.TrainingRemote1)) {
 				FadePlaceOnBasePanel(0, 1);
 				FadeTutorialSequence(0, 1, 1, delegate {
@@ -477,39 +477,39 @@ public class DeviceCheckScreenController : TouchHandler {
 		// to 3 steps and the second holds the rest. For example, a padawan count of 5 gives bar 0
 		// a height of 3*30=90 and bar 1 a height of 2*30=60.
 		Vector2 l_rtSize;
-		float l_fTargetHeight = 30;
+		float l_fStepHeight = 30;
 
 		l_rtSize = m_rtCompletionBar[0].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_padawanProgress, 0, 3) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_padawanProgress, 0, 3) * l_fStepHeight;
 		m_rtCompletionBar[0].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[1].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_padawanProgress - 3, 0, 5) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_padawanProgress - 3, 0, 5) * l_fStepHeight;
 		m_rtCompletionBar[1].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[2].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress, 0, 3) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress, 0, 3) * l_fStepHeight;
 		m_rtCompletionBar[2].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[3].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress - 3, 0, 6) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediKnightProgress - 3, 0, 6) * l_fStepHeight;
 		m_rtCompletionBar[3].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[4].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress, 0, 3) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress, 0, 3) * l_fStepHeight;
 		m_rtCompletionBar[4].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[5].sizeDelta;
-		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress - 3, 0, 7) * l_fTargetHeight;
+		l_rtSize.y = Mathf.Clamp(p_jediMasterProgress - 3, 0, 7) * l_fStepHeight;
 		m_rtCompletionBar[5].sizeDelta = l_rtSize;
 
 		// Each of these two bars is either a full step or empty, depending on its flag.
 		l_rtSize = m_rtCompletionBar[6].sizeDelta;
-		l_rtSize.y = p_theForceAwakensArray[0] ? l_fTargetHeight : 0;
+		l_rtSize.y = p_theForceAwakensArray[0] ? l_fStepHeight : 0;
 		m_rtCompletionBar[6].sizeDelta = l_rtSize;
 
 		l_rtSize = m_rtCompletionBar[7].sizeDelta;
-		l_rtSize.y = p_theForceAwakensArray[1] ? l_fTargetHeight : 0;
+		l_rtSize.y = p_theForceAwakensArray[1] ? l_fStepHeight : 0;
 		m_rtCompletionBar[7].sizeDelta = l_rtSize;
 	}
 
@@ -629,8 +629,7 @@ public class DeviceCheckScreenController : TouchHandler {
 	/// the full 4.
 	/// </summary>
 	void FadeInSWLogoCopyrightPanel(float p_duration, Action p_callback = null) {
-		float l_fInitAlpha = m_swsLogoPanel.alpha;
-		TweenCustom.Add(this.gameObject, l_fInitAlpha, 1, p_duration, delegate(float p_percent) {
+		TweenCustom.Add(this.gameObject, m_swsLogoPanel.alpha, 1, p_duration, delegate(float p_percent) {
 			float l_to = Mathf.Clamp01(p_percent * 4.0f);
 			m_swsLogoPanel.alpha = l_to;
 			m_copyrightPanel.alpha = l_to;
@@ -638,8 +637,7 @@ public class DeviceCheckScreenController : TouchHandler {
 	}
 
 	public void FadeSWLogo(float p_to, float p_duration, Action p_callback = null) {
-		float l_fInitAlpha = m_swsLogoPanel.alpha;
-		TweenCustom.Add(this.gameObject, l_fInitAlpha, p_to, p_duration, delegate(float p_percent) {
+		TweenCustom.Add(this.gameObject, m_swsLogoPanel.alpha, p_to, p_duration, delegate(float p_percent) {
 			m_swsLogoPanel.alpha = p_percent;
 		}, p_callback, true);
 	}
@@ -797,9 +795,9 @@ public class DeviceCheckScreenController : TouchHandler {
     	FadePanel(m_tutorialSequencesPanel[p_index], p_to, p_duration, p_callback);
     }
 
-    void FadeTutorialSequences(int p_index1, int p_index2, float p_duration, Action p_callback = null) {
-    	FadePanel(m_tutorialSequencesPanel[p_index1], 0, p_duration, p_callback);
-    	FadePanel(m_tutorialSequencesPanel[p_index2], 1, p_duration, p_callback);
+    void FadeTutorialSequences(int p_fromIndex, int p_toIndex, float p_duration, Action p_callback = null) {
+    	FadePanel(m_tutorialSequencesPanel[p_fromIndex], 0, p_duration, p_callback);
+    	FadePanel(m_tutorialSequencesPanel[p_toIndex], 1, p_duration, p_callback);
     }
 
     /// <summary>
@@ -825,9 +823,7 @@ public class DeviceCheckScreenController : TouchHandler {
 	#endregion
 
 	public void FadeBlockers(float p_to, float p_duration, Action p_callback = null) {
-		float l_fInitAlpha = m_menuBlocker.GetAlphaCenter();
-
-		TweenCustom.Add(m_menuBlocker.gameObject, l_fInitAlpha, p_to, p_duration, delegate(float p_percent){
+		TweenCustom.Add(m_menuBlocker.gameObject, m_menuBlocker.GetAlphaCenter(), p_to, p_duration, delegate(float p_percent){
 			m_menuBlocker.SetAlpha(p_percent);
 		}, p_callback, false);
 	}

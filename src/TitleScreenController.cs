@@ -141,8 +141,8 @@ public class TitleScreenController : TouchHandler
 
 	private bool m_bMindwaveIsConnected = false;
 
-	private const int m_difficultySettingMask = 3;
-	private const int m_userSelectionMask = 6;
+	private const int m_difficultyMenuIndexStart = 3;
+	private const int m_userMenuIndexStart = 6;
 
 	private DateTime m_timeOnAppPaused;
 
@@ -159,7 +159,7 @@ public class TitleScreenController : TouchHandler
 		TitleScreenController.Instance = this;
 
 		// Keep device awake
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		m_timeOnAppPaused = DateTime.Now;
 	}
@@ -215,7 +215,7 @@ public class TitleScreenController : TouchHandler
 		DifficultySetting l_difficulty = GameData.instance.GetDifficultySetting ();
 
 		// Voice lines play only when arriving from the intro. A player with progress hears a
-		// returning phrase, unless on JediEasy. A new player hears only the Knight or Master
+		// returning phrase, unless on Padawan. A new player hears only the Knight or Master
 		// greeting.
 		if(PlayerPrefs.GetInt("FROM_INTRO") == 1)
 		{
@@ -319,11 +319,9 @@ public class TitleScreenController : TouchHandler
 
     	private void InitializeTweenPositions()
 	{
-		Transform l_tRootCam = CamerasController.Instance.GetRootCameraTransform();
-		m_initRootCamPos = l_tRootCam.position;
+		m_initRootCamPos = CamerasController.Instance.GetRootCameraTransform().position;
 
-        Transform l_tHoloRing = HoloRingAnimator.Instance.transform;
-		m_initHoloRingScale = l_tHoloRing.localScale;
+		m_initHoloRingScale = HoloRingAnimator.Instance.transform.localScale;
 
 		m_initSWImagePos = m_swImage.localPosition;
 		m_initSWImageScale = m_swImage.localScale;
@@ -625,7 +623,7 @@ public class TitleScreenController : TouchHandler
 		int l_trial = 0;
         
 		// This sums the win counts of minigames 1 to 13.
-		for(int i = 1; i < 14; i++) // minigame 0 is not registered in win count nor minigame list
+		for(int i = 1; i < (int)Minigames.LENGTH; i++) // minigame 0 is not registered in win count nor minigame list
 		{
 			l_trial += GameData.instance.GetWinCount(i);
 		}
@@ -751,7 +749,7 @@ public class TitleScreenController : TouchHandler
 			if(GameData.instance.GetCurrentProgress() >= DifficultyProgress.Awakened)
 			{
 				m_partsPoolHolo[j][0] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
+					GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
 				m_partsPoolHolo[j][0].transform.parent = m_crystalHolderHolo;
 				m_partsPoolHolo[j][0].transform.localPosition = Vector3.zero;
 				m_partsPoolHolo[j][0].transform.rotation = Quaternion.identity;
@@ -759,7 +757,7 @@ public class TitleScreenController : TouchHandler
 				m_partsPoolHolo[j][0].layer = m_crystalLayer;
 
 				m_partsPoolStandard[j][0] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
+					GameObject.Instantiate(GameData.instance.m_crystalPrefabs[GameData.instance.GetLightsaberCrystal()]);
 				m_partsPoolStandard[j][0].transform.parent = m_crystalHolderStandard;
 				m_partsPoolStandard[j][0].transform.localPosition = Vector3.zero;
 				m_partsPoolStandard[j][0].transform.rotation = Quaternion.identity;
@@ -782,22 +780,22 @@ public class TitleScreenController : TouchHandler
 				int[] l_lightsaberParts = GameData.instance.GetLightsaberParts();
 
 				m_partsPoolHolo[j][1] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
+					GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
 				m_partsPoolHolo[j][2] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
+					GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
 				m_partsPoolHolo[j][3] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
+					GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
 				m_partsPoolHolo[j][4] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
+					GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
 
 				m_partsPoolStandard[j][1] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
+					GameObject.Instantiate(GameData.instance.m_part1Prefabs[l_lightsaberParts[0]]);
 				m_partsPoolStandard[j][2] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
+					GameObject.Instantiate(GameData.instance.m_part2Prefabs[l_lightsaberParts[1]]);
 				m_partsPoolStandard[j][3] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
+					GameObject.Instantiate(GameData.instance.m_part3Prefabs[l_lightsaberParts[2]]);
 				m_partsPoolStandard[j][4] = 
-					(GameObject)GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
+					GameObject.Instantiate(GameData.instance.m_part4Prefabs[l_lightsaberParts[3]]);
 
 				for (int i = 1; i < 5; i++) 
 				{
@@ -1243,7 +1241,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1278,7 +1276,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1313,7 +1311,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1350,7 +1348,7 @@ public class TitleScreenController : TouchHandler
 	{
 		//	Don't fade when default (No Lightsaber), 
 		//	because it will fade in the No lightsaber default holder
-		if(GameData.instance.GetPlayerProfile() == 0)
+		if(GameData.instance.GetPlayerProfile() == PlayerProfile.New)
 		{
 			return;
 		}
@@ -1482,9 +1480,9 @@ public class TitleScreenController : TouchHandler
 		// Menu indices at or above 3 are read as difficulty entries: index 3 maps to difficulty 0,
 		// index 4 to 1, and so on. The selected one gets FONT_COLOR and the others
 		// FONT_UNSELECTED.
-		if(m_currentMenu.m_menuIndex >= m_difficultySettingMask)
+		if(m_currentMenu.m_menuIndex >= m_difficultyMenuIndexStart)
 		{
-			int l_currentIndex = m_currentMenu.m_menuIndex - m_difficultySettingMask;
+			int l_currentIndex = m_currentMenu.m_menuIndex - m_difficultyMenuIndexStart;
 			
 			if(l_currentIndex != (int)GameData.instance.GetDifficultySetting())
 			{
@@ -1498,9 +1496,9 @@ public class TitleScreenController : TouchHandler
 		
 		// This runs after the difficulty check, so for indices at or above 6 its colour wins.
 		// Index 6 maps to profile 0 and index 8 to profile 2.
-		if(m_currentMenu.m_menuIndex >= m_userSelectionMask)
+		if(m_currentMenu.m_menuIndex >= m_userMenuIndexStart)
 		{
-			int l_currentIndex = m_currentMenu.m_menuIndex - m_userSelectionMask;
+			int l_currentIndex = m_currentMenu.m_menuIndex - m_userMenuIndexStart;
 			
 			if(l_currentIndex != GameData.instance.GetPlayerProfile())
 			{
