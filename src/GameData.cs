@@ -36,7 +36,7 @@ public class GameData : MonoBehaviour {
         get{ return m_hasUnlocked; }
     }
 
-    static GameData m_instance = null;
+    static GameData s_instance = null;
 
     public static GameData instance
     {
@@ -44,23 +44,23 @@ public class GameData : MonoBehaviour {
         {
             // Lookup order: cached instance, then one already in the scene, then a new copy of the
             // "GameData" resource prefab.
-            if (m_instance == null)
+            if (s_instance == null)
             {                
-                m_instance = FindObjectOfType(typeof(GameData)) as GameData;
+                s_instance = FindObjectOfType(typeof(GameData)) as GameData;
                 
-                if (m_instance == null)
+                if (s_instance == null)
                 {
-					m_instance = (Instantiate(Resources.Load("GameData")) as GameObject).GetComponent<GameData>();
+					s_instance = (Instantiate(Resources.Load("GameData")) as GameObject).GetComponent<GameData>();
                 }
             }
 
-            return m_instance;
+            return s_instance;
         }
     }
 
     void OnDestroy() {
         // Clearing the cache lets the next access find or create a fresh instance.
-        m_instance = null;
+        s_instance = null;
     }
 
     void Awake()

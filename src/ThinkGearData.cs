@@ -65,7 +65,7 @@ public class ThinkGearData : MonoBehaviour {
 
 	// We need to enable DontDestroyOnLoad as well as prevent multiple copies.
 	// Here you go, a Singleton pattern!
-	static ThinkGearData m_instance;
+	static ThinkGearData s_instance;
 	/// <summary>
 	/// This returns an existing instance if there is one, otherwise it creates one from the prefab
 	/// at Resources/NeuroSkyThinkGearController/ThinkGearData. If that prefab is missing,
@@ -74,19 +74,19 @@ public class ThinkGearData : MonoBehaviour {
 	public static ThinkGearData Instance
 	{ 
 		get {
-			if (m_instance == null)
+			if (s_instance == null)
 			{
-				m_instance = FindObjectOfType(typeof(ThinkGearData)) as ThinkGearData;
+				s_instance = FindObjectOfType(typeof(ThinkGearData)) as ThinkGearData;
 
-				if (m_instance == null)
+				if (s_instance == null)
 				{
 					var opts = Resources.Load("NeuroSkyThinkGearController/ThinkGearData");
 					GameObject go = Instantiate(opts) as GameObject;
-					m_instance = go.GetComponent<ThinkGearData>();
+					s_instance = go.GetComponent<ThinkGearData>();
 				}
 			}
 
-			return m_instance;
+			return s_instance;
 		}
 	}
 
@@ -94,7 +94,7 @@ public class ThinkGearData : MonoBehaviour {
 	{
 		// The static reference is cleared so the next Instance access searches again instead of
 		// returning a destroyed object.
-		m_instance = null;
+		s_instance = null;
 
 		// This unsubscribes the same handlers Start added, so the controller does not keep calling
 		// into a destroyed component.
@@ -146,19 +146,19 @@ public class ThinkGearData : MonoBehaviour {
 	}
 
 
-	static bool _didInit = false;
+	static bool s_didInit = false;
 	/// <summary>
-	/// _didInit makes this run only once per session. The debug Init button calls
+	/// s_didInit makes this run only once per session. The debug Init button calls
 	/// UnityThinkGear.Init directly and skips this guard.
 	/// </summary>
 	public static void Init()
 	{
-		if(_didInit)
+		if(s_didInit)
 		{
 			return;
 		}
 		
-		_didInit = true;
+		s_didInit = true;
 		
 		UnityThinkGear.Init(true);
 	}
