@@ -340,12 +340,12 @@ public class GameData : MonoBehaviour {
         // change progress, per-difficulty progress or win counts.
         if (p_minigame == Minigames.BB8 || p_minigame == Minigames.KyloRen)
         {            
-            m_profiles[m_currentProfile].extraChallengesProgress[(int)p_minigame - 12] = true;
+            m_profiles[m_currentProfile].extraChallengesProgress[(int)p_minigame - (int)Minigames.BB8] = true;
             SaveCurrentProfile();
             Debug.Log("PROFILE SAVED!");
             return false;
         }
-        else if (minigame > m_profiles[m_currentProfile].progress && (int)p_minigame <= 11)
+        else if (minigame > m_profiles[m_currentProfile].progress && (int)p_minigame <= (int)Minigames.Emperor)
         {
             m_profiles[m_currentProfile].progress = minigame;
             // Winning TrainingRemote3 advances progress one more step, so the next enum value is
@@ -358,28 +358,28 @@ public class GameData : MonoBehaviour {
         else m_hasUnlocked = false;
 
         // Per-difficulty progress uses the MinigamesToInt scale, not the enum value.
-        int currentMinigame = MinigamesToInt(p_minigame);
+        int minigameProgress = MinigamesToInt(p_minigame);
         
         switch((DifficultySetting)m_profiles[m_currentProfile].difficulty)
         {
             case DifficultySetting.Padawan:            
-                if (currentMinigame > m_profiles[m_currentProfile].padawanProgress)
+                if (minigameProgress > m_profiles[m_currentProfile].padawanProgress)
                 {
-                    m_profiles[m_currentProfile].padawanProgress = currentMinigame;
+                    m_profiles[m_currentProfile].padawanProgress = minigameProgress;
                 }
                 Debug.Log("ASDF");
                 Debug.Log(m_profiles[m_currentProfile].padawanProgress);
                 break;
             case DifficultySetting.JediKnight:
-                if (currentMinigame > m_profiles[m_currentProfile].jediKnightProgress)
+                if (minigameProgress > m_profiles[m_currentProfile].jediKnightProgress)
                 {                    
-                    m_profiles[m_currentProfile].jediKnightProgress = currentMinigame;
+                    m_profiles[m_currentProfile].jediKnightProgress = minigameProgress;
                 }
                 break;
             case DifficultySetting.JediMaster:
-                if (currentMinigame > m_profiles[m_currentProfile].jediMasterProgress)
+                if (minigameProgress > m_profiles[m_currentProfile].jediMasterProgress)
                 {
-                    m_profiles[m_currentProfile].jediMasterProgress = currentMinigame;
+                    m_profiles[m_currentProfile].jediMasterProgress = minigameProgress;
                 }
                 break;
         }
