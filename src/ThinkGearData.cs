@@ -56,7 +56,7 @@ public class ThinkGearData : MonoBehaviour {
 	/// the game is paused. prevRealTime only holds the previous frame's time because Update writes
 	/// it first.
 	/// </summary>
-	private float deltaTime                 { get { return (Time.timeScale > 0.0F ? Time.deltaTime : (float)(Time.realtimeSinceStartup - prevRealTime)); } }
+	private float deltaTime                 { get { return (Time.timeScale > 0.0F ? Time.deltaTime : (Time.realtimeSinceStartup - prevRealTime)); } }
 
 	public bool bIsTurnedOff
 	{
@@ -80,9 +80,7 @@ public class ThinkGearData : MonoBehaviour {
 
 				if (s_instance == null)
 				{
-					var opts = Resources.Load("NeuroSkyThinkGearController/ThinkGearData");
-					GameObject go = Instantiate(opts) as GameObject;
-					s_instance = go.GetComponent<ThinkGearData>();
+					s_instance = (Instantiate(Resources.Load("NeuroSkyThinkGearController/ThinkGearData")) as GameObject).GetComponent<ThinkGearData>();
 				}
 			}
 
@@ -458,28 +456,23 @@ public class ThinkGearData : MonoBehaviour {
 	public static int Delta { get {
 			// This is an integer percentage of the session maximum, e.g. 250/1000 gives 25. The
 			// cast truncates rather than rounds; before any nonzero reading it is 0.
-			int nPercent = ThinkGearData.Instance.m_maxDelta > 0 ? (int)((ThinkGearData.Instance.m_Delta / ThinkGearData.Instance.m_maxDelta) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxDelta > 0 ? (int)((ThinkGearData.Instance.m_Delta / ThinkGearData.Instance.m_maxDelta) * 100.0f) : 0;
 		}}
 	
 	public static int Theta { get {  
-			int nPercent = ThinkGearData.Instance.m_maxTheta > 0 ? (int)((ThinkGearData.Instance.m_Theta / ThinkGearData.Instance.m_maxTheta) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxTheta > 0 ? (int)((ThinkGearData.Instance.m_Theta / ThinkGearData.Instance.m_maxTheta) * 100.0f) : 0;
 		}}
 	
 	public static int Alpha { get {  
-			int nPercent = ThinkGearData.Instance.m_maxAlpha > 0 ? (int)((ThinkGearData.Instance.m_HighAlpha / ThinkGearData.Instance.m_maxAlpha) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxAlpha > 0 ? (int)((ThinkGearData.Instance.m_HighAlpha / ThinkGearData.Instance.m_maxAlpha) * 100.0f) : 0;
 		}}
 
 	public static int Beta { get {  
-			int nPercent = ThinkGearData.Instance.m_maxBeta > 0 ? (int)((ThinkGearData.Instance.m_HighBeta / ThinkGearData.Instance.m_maxBeta) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxBeta > 0 ? (int)((ThinkGearData.Instance.m_HighBeta / ThinkGearData.Instance.m_maxBeta) * 100.0f) : 0;
 		}}
 	
 	public static int Gamma { get {
-			int nPercent = ThinkGearData.Instance.m_maxGamma > 0 ? (int)((ThinkGearData.Instance.m_HighGamma / ThinkGearData.Instance.m_maxGamma) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxGamma > 0 ? (int)((ThinkGearData.Instance.m_HighGamma / ThinkGearData.Instance.m_maxGamma) * 100.0f) : 0;
 		}}
 
 	public static bool IsConnected
