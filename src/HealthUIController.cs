@@ -35,15 +35,15 @@ public class HealthUIController : MonoBehaviour {
     public void SetHealth(int p_currHealth, int p_maxHealth)
     {
         // The ratio is clamped to 0–1, so overheal or negative health still gives a valid fill.
-        float temp = Mathf.Clamp((float)p_currHealth / (float)p_maxHealth, 0f, 1f);
-        m_healthBar.fillAmount = temp;
-        m_healthBar.color = Color.Lerp(m_emptyHealthColor, m_fullHealthColor, Mathf.FloorToInt(temp * 15) * m_yBarSize);
+        float ratio = Mathf.Clamp((float)p_currHealth / (float)p_maxHealth, 0f, 1f);
+        m_healthBar.fillAmount = ratio;
+        m_healthBar.color = Color.Lerp(m_emptyHealthColor, m_fullHealthColor, Mathf.FloorToInt(ratio * 15) * m_yBarSize);
     }
 
     public void SetHealth(float p_currHealth, float p_maxHealth)
     {
-        float temp = Mathf.Clamp((float)p_currHealth / (float)p_maxHealth, 0f, 1f);
-        m_healthBar.fillAmount = temp;
-        m_healthBar.color = Color.Lerp(m_emptyHealthColor, m_fullHealthColor, Mathf.FloorToInt(temp * 15) * m_yBarSize);
+        float ratio = Mathf.Clamp(p_currHealth / p_maxHealth, 0f, 1f);
+        m_healthBar.fillAmount = ratio;
+        m_healthBar.color = Color.Lerp(m_emptyHealthColor, m_fullHealthColor, Mathf.FloorToInt(ratio * 15) * m_yBarSize);
     }
 }
