@@ -65,10 +65,10 @@ public class OverlayMngr : MonoManager<OverlayMngr>
 
         EnableOverlays(false);
         // After removal the last remaining entry becomes the interactive one.
-        ICanvasInteractable ci =  GetTopOverlay();
-        if(ci != null)
+        ICanvasInteractable lTopOverlay =  GetTopOverlay();
+        if(lTopOverlay != null)
         {
-            ci.EnableInteraction(true);
+            lTopOverlay.EnableInteraction(true);
         }
 
         UpdateSorting();
