@@ -32,8 +32,7 @@ public class Cursor : MonoBehaviour
 	{
 		// Fade in/out cursor
 		if (Input.touchCount > 0) {			
-			Touch touch = Input.GetTouch (0);
-			m_touchPhase = touch.phase;
+			m_touchPhase = Input.GetTouch (0).phase;
 
 			if (m_touchPhase == TouchPhase.Began) {
 				FadeInCursor ();

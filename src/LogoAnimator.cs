@@ -29,8 +29,7 @@ public class LogoAnimator : MonoBehaviour
 
             // Half-speed counter gives a sway period of 4π seconds (about 12.6) within plus or
             // minus m_angleAmplitude degrees around Y 180.
-            Vector3 r = new Vector3(0f, Mathf.Sin(m_counterRotate % (2 * Mathf.PI)) * m_angleAmplitude, 0f); 
-            transform.eulerAngles = (m_initialRotation) + r;
+            transform.eulerAngles = m_initialRotation + new Vector3(0f, Mathf.Sin(m_counterRotate % (2 * Mathf.PI)) * m_angleAmplitude, 0f);
         }   
     }
 
