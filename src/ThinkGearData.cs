@@ -56,7 +56,7 @@ public class ThinkGearData : MonoBehaviour {
 	/// the game is paused. prevRealTime only holds the previous frame's time because Update writes
 	/// it first.
 	/// </summary>
-	private float deltaTime                 { get { return (Time.timeScale > 0.0F ? Time.deltaTime : (float)(Time.realtimeSinceStartup - prevRealTime)); } }
+	private float deltaTime                 { get { return (Time.timeScale > 0.0F ? Time.deltaTime : (Time.realtimeSinceStartup - prevRealTime)); } }
 
 	public bool bIsTurnedOff
 	{
@@ -65,7 +65,7 @@ public class ThinkGearData : MonoBehaviour {
 
 	// We need to enable DontDestroyOnLoad as well as prevent multiple copies.
 	// Here you go, a Singleton pattern!
-	static ThinkGearData m_instance;
+	static ThinkGearData s_instance;
 	/// <summary>
 	/// This returns an existing instance if there is one, otherwise it creates one from the prefab
 	/// at Resources/NeuroSkyThinkGearController/ThinkGearData. If that prefab is missing,
@@ -74,19 +74,17 @@ public class ThinkGearData : MonoBehaviour {
 	public static ThinkGearData Instance
 	{ 
 		get {
-			if (m_instance == null)
+			if (s_instance == null)
 			{
-				m_instance = FindObjectOfType(typeof(ThinkGearData)) as ThinkGearData;
+				s_instance = FindObjectOfType(typeof(ThinkGearData)) as ThinkGearData;
 
-				if (m_instance == null)
+				if (s_instance == null)
 				{
-					var opts = Resources.Load("NeuroSkyThinkGearController/ThinkGearData");
-					GameObject go = Instantiate(opts) as GameObject;
-					m_instance = go.GetComponent<ThinkGearData>();
+					s_instance = (Instantiate(Resources.Load("NeuroSkyThinkGearController/ThinkGearData")) as GameObject).GetComponent<ThinkGearData>();
 				}
 			}
 
-			return m_instance;
+			return s_instance;
 		}
 	}
 
@@ -94,7 +92,7 @@ public class ThinkGearData : MonoBehaviour {
 	{
 		// The static reference is cleared so the next Instance access searches again instead of
 		// returning a destroyed object.
-		m_instance = null;
+		s_instance = null;
 
 		// This unsubscribes the same handlers Start added, so the controller does not keep calling
 		// into a destroyed component.
@@ -146,19 +144,19 @@ public class ThinkGearData : MonoBehaviour {
 	}
 
 
-	static bool _didInit = false;
+	static bool s_didInit = false;
 	/// <summary>
-	/// _didInit makes this run only once per session. The debug Init button calls
+	/// s_didInit makes this run only once per session. The debug Init button calls
 	/// UnityThinkGear.Init directly and skips this guard.
 	/// </summary>
 	public static void Init()
 	{
-		if(_didInit)
+		if(s_didInit)
 		{
 			return;
 		}
 		
-		_didInit = true;
+		s_didInit = true;
 		
 		UnityThinkGear.Init(true);
 	}
@@ -458,28 +456,23 @@ public class ThinkGearData : MonoBehaviour {
 	public static int Delta { get {
 			// This is an integer percentage of the session maximum, e.g. 250/1000 gives 25. The
 			// cast truncates rather than rounds; before any nonzero reading it is 0.
-			int nPercent = ThinkGearData.Instance.m_maxDelta > 0 ? (int)((ThinkGearData.Instance.m_Delta / ThinkGearData.Instance.m_maxDelta) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxDelta > 0 ? (int)((ThinkGearData.Instance.m_Delta / ThinkGearData.Instance.m_maxDelta) * 100.0f) : 0;
 		}}
 	
 	public static int Theta { get {  
-			int nPercent = ThinkGearData.Instance.m_maxTheta > 0 ? (int)((ThinkGearData.Instance.m_Theta / ThinkGearData.Instance.m_maxTheta) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxTheta > 0 ? (int)((ThinkGearData.Instance.m_Theta / ThinkGearData.Instance.m_maxTheta) * 100.0f) : 0;
 		}}
 	
 	public static int Alpha { get {  
-			int nPercent = ThinkGearData.Instance.m_maxAlpha > 0 ? (int)((ThinkGearData.Instance.m_HighAlpha / ThinkGearData.Instance.m_maxAlpha) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxAlpha > 0 ? (int)((ThinkGearData.Instance.m_HighAlpha / ThinkGearData.Instance.m_maxAlpha) * 100.0f) : 0;
 		}}
 
 	public static int Beta { get {  
-			int nPercent = ThinkGearData.Instance.m_maxBeta > 0 ? (int)((ThinkGearData.Instance.m_HighBeta / ThinkGearData.Instance.m_maxBeta) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxBeta > 0 ? (int)((ThinkGearData.Instance.m_HighBeta / ThinkGearData.Instance.m_maxBeta) * 100.0f) : 0;
 		}}
 	
 	public static int Gamma { get {
-			int nPercent = ThinkGearData.Instance.m_maxGamma > 0 ? (int)((ThinkGearData.Instance.m_HighGamma / ThinkGearData.Instance.m_maxGamma) * 100.0f) : 0;
-			return nPercent;
+			return ThinkGearData.Instance.m_maxGamma > 0 ? (int)((ThinkGearData.Instance.m_HighGamma / ThinkGearData.Instance.m_maxGamma) * 100.0f) : 0;
 		}}
 
 	public static bool IsConnected
