@@ -76,7 +76,7 @@ public class CameraController : MonoBehaviour {
 		// Play intro SFX
 		SoundManager.instance.StartBGM(.5f, 3f);
 
-        if ((int)GameData.instance.GetCurrentProgress() < 5)
+        if (GameData.instance.GetCurrentProgress() < Minigames.CrystalCave)
         {
             SoundManager.instance.PlayGameplayClipAtIndex(0, 1f, 0.1f, 1f, false, -1, false);
             // For the first 25 s of the intro, input is replaced by a value above the base
@@ -104,13 +104,13 @@ public class CameraController : MonoBehaviour {
             return;
         }
 
-        int l_attentionValue = ThinkGearData.Meditation;
+        int l_meditationValue = ThinkGearData.Meditation;
         
         if (!m_bEnabled)
         {
             // Until input is enabled, a fixed value one above CAVE_MINDWAVE_BASE[2] stands in for
             // the reading.
-            l_attentionValue = Constants.CAVE_MINDWAVE_BASE[2] + 1;
+            l_meditationValue = Constants.CAVE_MINDWAVE_BASE[2] + 1;
         }
 
         switch (m_cameraState)
@@ -124,7 +124,7 @@ public class CameraController : MonoBehaviour {
                         m_bobSpeed = Mathf.Lerp(m_bobSpeed, m_maxBobSpeed * 0.5f, Time.deltaTime);
                     }
 
-                    if (l_attentionValue >= m_moveThreshold && !m_bStop)
+                    if (l_meditationValue >= m_moveThreshold && !m_bStop)
                     {
                         // m_multiplier ramps up to 1 over about one second, so the bob speeds up
                         // smoothly instead of jumping.
@@ -143,7 +143,7 @@ public class CameraController : MonoBehaviour {
                             -Mathf.Sin(m_timer2 * m_bobSpeed * 2f) * 0.15f,
                             0f);
                     }
-                    else if (l_attentionValue < m_moveThreshold)
+                    else if (l_meditationValue < m_moveThreshold)
                     {
                         VerticalBob(l_incrementVal, 0.15f);
                     }
@@ -199,7 +199,7 @@ public class CameraController : MonoBehaviour {
                         m_tLookPivot.rotation = Quaternion.Lerp(m_tLookPivot.rotation, m_tRootCamera.rotation, Time.deltaTime);
                         m_delay -= Time.deltaTime;
                     }
-                    else if (m_bStop && l_attentionValue >= m_focusThreshold)
+                    else if (m_bStop && l_meditationValue >= m_focusThreshold)
                     {
                         // Focus starts only once the player has stopped and meditation reaches the
                         // cave's focus threshold.
@@ -273,12 +273,12 @@ public class CameraController : MonoBehaviour {
                     VerticalBob(l_incrementVal, 0.3f);
                     // The crystal can detach only after 3 s of focus.
                     m_focusDelay = Mathf.Clamp(m_focusDelay -= Time.deltaTime, 0f, m_focusDelay);
-                    if (l_attentionValue > m_crystalFloatThreshold && !m_bIsDetached && m_focusDelay == 0f)
+                    if (l_meditationValue > m_crystalFloatThreshold && !m_bIsDetached && m_focusDelay == 0f)
                     {
                         l_cave.StartDetachMotion(3f);
                         m_bIsDetached = true;
                     }
-                    else if (l_attentionValue > m_crystalFloatThreshold && m_bIsDetached && !m_bMoveCrystal)
+                    else if (l_meditationValue > m_crystalFloatThreshold && m_bIsDetached && !m_bMoveCrystal)
                     {
                         // The move is retried every frame until StartMoveToTarget reports true.
                         m_bMoveCrystal = l_cave.StartMoveToTarget(m_tLookPivot.position);
@@ -289,10 +289,10 @@ public class CameraController : MonoBehaviour {
 
 						// Dividing by 0.9 makes the progress bar reach full when 90% of the
 						// distance to the goal is covered.
-						float lProgress = Mathf.Clamp01((1f - l_cave.GetDistanceToGoal()) / 0.9f);
-                        CaveManager.instance.IncrementLevelProgressUI(lProgress);
+						float l_progress = Mathf.Clamp01((1f - l_cave.GetDistanceToGoal()) / 0.9f);
+                        CaveManager.instance.IncrementLevelProgressUI(l_progress);
 
-                        if (l_attentionValue > m_crystalMoveThreshold)
+                        if (l_meditationValue > m_crystalMoveThreshold)
                         {
                             l_cave.GetChosenCrystalComponent().SetCrystalColor(l_cave.GetChosenCrystalColor(), 5f);
                             l_cave.ChangeTarget(true);
@@ -319,7 +319,7 @@ public class CameraController : MonoBehaviour {
         enabled = false;
         l_cave.FadeInBlockers(5.0f);
         l_cave.ScaleChosenCrystal(1.75f, 5.0f);
-        HoloMirrorCombiner.instance.LightColorTo((Color)Constants.CRYSTAL_COLORS[l_cave.GetChosenCrystalColor()], 3.0f);
+        HoloMirrorCombiner.instance.LightColorTo(Constants.CRYSTAL_COLORS[l_cave.GetChosenCrystalColor()], 3.0f);
         SoundManager.instance.TransitionBGMLoopTo(SoundManager.BgmLoop.Completed, 5f);
         // Waits 16 s for the completed loop to play before the minigame is recorded as won.
         yield return new WaitForSeconds(16f);
@@ -364,7 +364,7 @@ public class CameraController : MonoBehaviour {
     
     #region CUSTOM FUNCTIONS
 
-    void VerticalBob(float p_incrementVal, float l_amplitude)
+    void VerticalBob(float p_incrementVal, float p_amplitude)
     {
         m_timer2 += p_incrementVal;
         // Only the interval that m_timer falls in is eased; values at 0 or above 2π are left
@@ -378,7 +378,7 @@ public class CameraController : MonoBehaviour {
         }
         m_tBobPivot.localPosition = m_tRootCamera.localPosition + new Vector3(
             Mathf.Sin(m_timer * m_bobSpeed) * 0.75f,
-            -Mathf.Sin(m_timer2 * m_bobSpeed * 0.8f) * l_amplitude,
+            -Mathf.Sin(m_timer2 * m_bobSpeed * 0.8f) * p_amplitude,
             0f);
     }
 
