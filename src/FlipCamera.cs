@@ -10,9 +10,9 @@ public class FlipCamera : MonoBehaviour {
 	
 	void Start () 
 	{
-		Matrix4x4 m = GetComponent<Camera>().projectionMatrix;
-		m *= Matrix4x4.Scale(new Vector3(-1,1,1));
-		GetComponent<Camera>().projectionMatrix = m;
+		Matrix4x4 l_projection = GetComponent<Camera>().projectionMatrix;
+		l_projection *= Matrix4x4.Scale(new Vector3(-1,1,1));
+		GetComponent<Camera>().projectionMatrix = l_projection;
 	} //Start
 
 	void OnPreRender ()
