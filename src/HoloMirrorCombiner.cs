@@ -146,15 +146,15 @@ public class HoloMirrorCombiner : MonoBehaviour
     {
         // Render targets are 75% of the screen, e.g. 1920x1080 gives 1440x810. They are sized
         // once, so later changes in screen size are not followed.
-        int num1 = Mathf.FloorToInt((float) Screen.width * 0.75f);
-        int num2 = Mathf.FloorToInt((float) Screen.height * 0.75f);
+        int width = Mathf.FloorToInt(Screen.width * 0.75f);
+        int height = Mathf.FloorToInt(Screen.height * 0.75f);
         // The cast passes the enum's bit count as the depth argument.
-        this.m_frontHolo = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_leftHolo = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_rightHolo = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_frontAlt = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_leftAlt = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_rightAlt = new RenderTexture(num1, num2, (int) this.m_textureDepth);
+        this.m_frontHolo = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_leftHolo = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_rightHolo = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_frontAlt = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_leftAlt = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_rightAlt = new RenderTexture(width, height, (int) this.m_textureDepth);
         // Must run before the copies below, because they take this camera's custom projection
         // matrix.
         this.SetRenderingRect(this.m_frontHoloCamera, new Rect(0.0f, 0.0f, 1f, 1f));
@@ -207,22 +207,22 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void ResetSideCamerasPosition()
     {
-        Vector3 position = this.transform.position + Vector3.forward * this.m_cameraForwardOffset;
-        Vector3 b = Vector3.forward * this.m_cameraSideOffset;
-        Quaternion quaternion1 = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
-        Quaternion quaternion2 = quaternion1 * this.transform.rotation;
-        Vector3 pos1 = position - quaternion1 * b;
+        Vector3 sideCenter = this.transform.position + Vector3.forward * this.m_cameraForwardOffset;
+        Vector3 sideOffset = Vector3.forward * this.m_cameraSideOffset;
+        Quaternion yaw = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
+        Quaternion leftRotation = yaw * this.transform.rotation;
+        Vector3 leftPos = sideCenter - yaw * sideOffset;
         // Flipping the sign of y mirrors the rotation about the up axis: +angle becomes -angle.
-        // This only holds because quaternion1 rotates about Vector3.up alone.
-        quaternion1.y *= -1f;
-        Quaternion quaternion3 = quaternion1 * this.transform.rotation;
-        Vector3 pos2 = position - quaternion1 * b;
+        // This only holds because yaw rotates about Vector3.up alone.
+        yaw.y *= -1f;
+        Quaternion rightRotation = yaw * this.transform.rotation;
+        Vector3 rightPos = sideCenter - yaw * sideOffset;
         this.SetCamera(this.m_frontHoloCamera, this.transform.position, this.transform.rotation);
-        this.SetCamera(this.m_leftHoloCamera, pos1 + Vector3.down * 2.4f, quaternion2);
-        this.SetCamera(this.m_rightHoloCamera, pos2 + Vector3.down * 2.4f, quaternion3);
+        this.SetCamera(this.m_leftHoloCamera, leftPos + Vector3.down * 2.4f, leftRotation);
+        this.SetCamera(this.m_rightHoloCamera, rightPos + Vector3.down * 2.4f, rightRotation);
         this.SetCamera(this.m_frontAltCamera, this.transform.position, this.transform.rotation);
-        this.SetCamera(this.m_leftAltCamera, pos1 + Vector3.down * 2.4f, quaternion2);
-        this.SetCamera(this.m_rightAltCamera, pos2 + Vector3.down * 2.4f, quaternion3);
+        this.SetCamera(this.m_leftAltCamera, leftPos + Vector3.down * 2.4f, leftRotation);
+        this.SetCamera(this.m_rightAltCamera, rightPos + Vector3.down * 2.4f, rightRotation);
     }
 
     /// <summary>
@@ -233,23 +233,23 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void SetSideCamerasToUpwardView(Vector3 p_offset)
     {
-        Vector3 position = this.transform.position + Vector3.forward * this.m_cameraForwardOffset + p_offset;
-        Vector3 b = Vector3.forward * this.m_cameraSideOffset;
-        Quaternion quaternion1 = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
-        Quaternion quaternion2 = Quaternion.AngleAxis((float) -((double) this.m_frontHoloCamera.fieldOfView / 2.0), Vector3.right);
-        Quaternion quaternion3 = quaternion1 * this.transform.rotation;
-        Vector3 pos1 = position - quaternion1 * b;
-        quaternion1.y *= -1f;
-        Quaternion quaternion4 = quaternion1 * this.transform.rotation;
-        Vector3 pos2 = position - quaternion1 * b;
-        Quaternion quaternion5 = quaternion4 * quaternion2;
-        Quaternion quaternion6 = quaternion3 * quaternion2;
-        this.SetCamera(this.m_frontHoloCamera, this.transform.position + p_offset, this.transform.rotation * quaternion2);
-        this.SetCamera(this.m_leftHoloCamera, pos1, quaternion6);
-        this.SetCamera(this.m_rightHoloCamera, pos2, quaternion5);
-        this.SetCamera(this.m_frontAltCamera, this.transform.position + p_offset, this.transform.rotation * quaternion2);
-        this.SetCamera(this.m_leftAltCamera, pos1, quaternion6);
-        this.SetCamera(this.m_rightAltCamera, pos2, quaternion5);
+        Vector3 sideCenter = this.transform.position + Vector3.forward * this.m_cameraForwardOffset + p_offset;
+        Vector3 sideOffset = Vector3.forward * this.m_cameraSideOffset;
+        Quaternion yaw = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
+        Quaternion pitch = Quaternion.AngleAxis(-this.m_frontHoloCamera.fieldOfView / 2f, Vector3.right);
+        Quaternion leftRotation = yaw * this.transform.rotation;
+        Vector3 leftPos = sideCenter - yaw * sideOffset;
+        yaw.y *= -1f;
+        Quaternion rightRotation = yaw * this.transform.rotation;
+        Vector3 rightPos = sideCenter - yaw * sideOffset;
+        Quaternion rightUpwardRotation = rightRotation * pitch;
+        Quaternion leftUpwardRotation = leftRotation * pitch;
+        this.SetCamera(this.m_frontHoloCamera, this.transform.position + p_offset, this.transform.rotation * pitch);
+        this.SetCamera(this.m_leftHoloCamera, leftPos, leftUpwardRotation);
+        this.SetCamera(this.m_rightHoloCamera, rightPos, rightUpwardRotation);
+        this.SetCamera(this.m_frontAltCamera, this.transform.position + p_offset, this.transform.rotation * pitch);
+        this.SetCamera(this.m_leftAltCamera, leftPos, leftUpwardRotation);
+        this.SetCamera(this.m_rightAltCamera, rightPos, rightUpwardRotation);
     }
 
     public float GetSideHoloCameraZPos()
@@ -267,12 +267,12 @@ public class HoloMirrorCombiner : MonoBehaviour
     public void FollowPosition(Vector3 p_pos, float p_zOffset)
     {
         p_pos.y = this.m_tRightAltCamera.position.y;
-        Vector3 position1 = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
-        Vector3 vector3 = this.m_tRightHoloCamera.position - position1;
-        Vector3 position2 = Vector3.Cross(vector3.normalized, Vector3.up) * p_zOffset;
-        this.m_tRightHoloCamera.position = p_pos + vector3 - position2;
+        Vector3 midpoint = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
+        Vector3 halfSpan = this.m_tRightHoloCamera.position - midpoint;
+        Vector3 depthOffset = Vector3.Cross(halfSpan.normalized, Vector3.up) * p_zOffset;
+        this.m_tRightHoloCamera.position = p_pos + halfSpan - depthOffset;
         this.m_tRightAltCamera.position = this.m_tRightHoloCamera.position;
-        this.m_tLeftHoloCamera.position = p_pos - vector3 - position2;
+        this.m_tLeftHoloCamera.position = p_pos - halfSpan - depthOffset;
         this.m_tLeftAltCamera.position = this.m_tLeftHoloCamera.position;
     }
 
@@ -284,31 +284,31 @@ public class HoloMirrorCombiner : MonoBehaviour
     public void FollowPosition(Vector3 p_pos, float p_zOffset, float lerpVal)
     {
         p_pos.y = this.m_tRightAltCamera.position.y;
-        Vector3 position1 = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
-        Vector3 vector3 = this.m_tRightHoloCamera.position - position1;
-        Vector3 position2 = Vector3.Cross(vector3.normalized, Vector3.up) * p_zOffset;
-        Vector3 position3 = this.m_tRightHoloCamera.position;
-        Vector3 position4 = this.m_tRightAltCamera.position;
-        Vector3 position5 = this.m_tLeftHoloCamera.position;
-        Vector3 position6 = this.m_tLeftAltCamera.position;
-        this.m_tRightHoloCamera.position = Vector3.Lerp(position3, p_pos + vector3 - position2, lerpVal);
-        this.m_tRightAltCamera.position = Vector3.Lerp(position4, this.m_tRightHoloCamera.position, lerpVal);
-        this.m_tLeftHoloCamera.position = Vector3.Lerp(position5, p_pos - vector3 - position2, lerpVal);
-        this.m_tLeftAltCamera.position = Vector3.Lerp(position6, this.m_tLeftHoloCamera.position, lerpVal);
+        Vector3 midpoint = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
+        Vector3 halfSpan = this.m_tRightHoloCamera.position - midpoint;
+        Vector3 depthOffset = Vector3.Cross(halfSpan.normalized, Vector3.up) * p_zOffset;
+        Vector3 rightHoloStart = this.m_tRightHoloCamera.position;
+        Vector3 rightAltStart = this.m_tRightAltCamera.position;
+        Vector3 leftHoloStart = this.m_tLeftHoloCamera.position;
+        Vector3 leftAltStart = this.m_tLeftAltCamera.position;
+        this.m_tRightHoloCamera.position = Vector3.Lerp(rightHoloStart, p_pos + halfSpan - depthOffset, lerpVal);
+        this.m_tRightAltCamera.position = Vector3.Lerp(rightAltStart, this.m_tRightHoloCamera.position, lerpVal);
+        this.m_tLeftHoloCamera.position = Vector3.Lerp(leftHoloStart, p_pos - halfSpan - depthOffset, lerpVal);
+        this.m_tLeftAltCamera.position = Vector3.Lerp(leftAltStart, this.m_tLeftHoloCamera.position, lerpVal);
     }
 
     /// <summary>
-    /// The right camera gets l_offset scaled by half of p_timer. The left camera gets the same
-    /// offset with x negated, so the two move in mirror image. l_offset is a struct parameter, so
+    /// The right camera gets p_offset scaled by half of p_timer. The left camera gets the same
+    /// offset with x negated, so the two move in mirror image. p_offset is a struct parameter, so
     /// negating it does not affect the caller.
     /// </summary>
-    public void FollowPosition2(Vector3 p_pos, Vector3 p_leftDir, Vector3 p_rightDir, Vector3 l_offset, float p_timer)
+    public void FollowPosition2(Vector3 p_pos, Vector3 p_leftDir, Vector3 p_rightDir, Vector3 p_offset, float p_timer)
     {
-        float num = p_timer * 0.5f;
-        this.m_tRightHoloCamera.position = p_pos + p_rightDir + l_offset * num;
+        float offsetScale = p_timer * 0.5f;
+        this.m_tRightHoloCamera.position = p_pos + p_rightDir + p_offset * offsetScale;
         this.m_tRightAltCamera.position = this.m_tRightHoloCamera.position;
-        l_offset.x = -l_offset.x;
-        this.m_tLeftHoloCamera.position = p_pos + p_leftDir + l_offset * num;
+        p_offset.x = -p_offset.x;
+        this.m_tLeftHoloCamera.position = p_pos + p_leftDir + p_offset * offsetScale;
         this.m_tLeftAltCamera.position = this.m_tLeftHoloCamera.position;
     }
 
@@ -319,11 +319,11 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void SetSideHoloCamerasRadius(float radius)
     {
-        Vector3 position = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
-        Vector3 vector3_1 = (this.m_tLeftHoloCamera.position - position).normalized;
-        Vector3 vector3_2 = (this.m_tRightHoloCamera.position - position).normalized;
-        this.m_tRightHoloCamera.position = position + vector3_2 * radius;
-        this.m_tLeftHoloCamera.position = position + vector3_1 * radius;
+        Vector3 midpoint = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
+        Vector3 leftDir = (this.m_tLeftHoloCamera.position - midpoint).normalized;
+        Vector3 rightDir = (this.m_tRightHoloCamera.position - midpoint).normalized;
+        this.m_tRightHoloCamera.position = midpoint + rightDir * radius;
+        this.m_tLeftHoloCamera.position = midpoint + leftDir * radius;
     }
 
     private void Update()
