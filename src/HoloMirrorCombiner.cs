@@ -349,12 +349,12 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     private void SetRenderingRect(Camera p_cam, Rect p_rect)
     {
-        if ((double) p_rect.x < 0.0)
+        if (p_rect.x < 0.0f)
         {
             p_rect.width += p_rect.x;
             p_rect.x = 0.0f;
         }
-        if ((double) p_rect.y < 0.0)
+        if (p_rect.y < 0.0f)
         {
             p_rect.height += p_rect.y;
             p_rect.y = 0.0f;
@@ -371,10 +371,10 @@ public class HoloMirrorCombiner : MonoBehaviour
         // sub-rect. For a rect of x 0.5, width 0.5, the scale is 2, this translation is 1 and the
         // next one is -2, for a total x shift of -1. A full rect (0,0,1,1) gives identity for both
         // matrices.
-        Matrix4x4 matrix4x4_2 = Matrix4x4.TRS(new Vector3(1f / p_rect.width - 1f, 1f / p_rect.height - 1f, 0.0f), Quaternion.identity, new Vector3(1f / p_rect.width, 1f / p_rect.height, 1f));
-        Matrix4x4 matrix4x4_3 = Matrix4x4.TRS(new Vector3((float) (-(double) p_rect.x * 2.0) / p_rect.width, (float) (-(double) p_rect.y * 2.0) / p_rect.height, 0.0f), Quaternion.identity, Vector3.one);
+        Matrix4x4 scale = Matrix4x4.TRS(new Vector3(1f / p_rect.width - 1f, 1f / p_rect.height - 1f, 0.0f), Quaternion.identity, new Vector3(1f / p_rect.width, 1f / p_rect.height, 1f));
+        Matrix4x4 translation = Matrix4x4.TRS(new Vector3(-p_rect.x * 2f / p_rect.width, -p_rect.y * 2f / p_rect.height, 0.0f), Quaternion.identity, Vector3.one);
         // The translation is applied after the scale, so the order of multiplication matters here.
-        p_cam.projectionMatrix = matrix4x4_3 * matrix4x4_2 * projectionMatrix;
+        p_cam.projectionMatrix = translation * scale * projectionMatrix;
     }
 
     /// <summary>
@@ -534,7 +534,7 @@ public class HoloMirrorCombiner : MonoBehaviour
     {
         Color initial = this.m_lightColor;
         float timer = 0.0f;
-        while ((double) timer <= (double) p_time)
+        while (timer <= p_time)
         {
             this.m_lightColor = Color.Lerp(initial, p_color, timer / p_time);
             timer += Time.deltaTime;
@@ -548,22 +548,22 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// changes. Minigames not listed below keep the current material and mode but still get the
     /// screen colour and vignette changes.
     /// </summary>
-    public void SelectRenderingForMinigame(Minigames m_minigame)
+    public void SelectRenderingForMinigame(Minigames p_minigame)
     {
         if (this.m_lerpingDisto)
         {
             this.CancelInvoke("EndDistortionPulse");
             this.EndDistortionPulse();
         }
-        UIController instance = UIController.Instance;
-        if (instance != null)
+        UIController uiController = UIController.Instance;
+        if (uiController != null)
         {
             // The overlay is clear for None, Vader and Emperor and black for every other minigame.
-            instance.SetScreenColor(m_minigame == Minigames.None || m_minigame == Minigames.Vader || m_minigame == Minigames.Emperor ? Color.clear : Color.black);
-            instance.ToggleVignette(false, true);
-            instance.ToggleVignette(false, false);
+            uiController.SetScreenColor(p_minigame == Minigames.None || p_minigame == Minigames.Vader || p_minigame == Minigames.Emperor ? Color.clear : Color.black);
+            uiController.ToggleVignette(false, true);
+            uiController.ToggleVignette(false, false);
         }
-        switch (m_minigame)
+        switch (p_minigame)
         {
             case Minigames.None:
                 this.m_renderMaterial = this.m_fragMixedHoloMat;
@@ -638,41 +638,39 @@ public class HoloMirrorCombiner : MonoBehaviour
         int width = p_source.width;
         int height = p_source.height;
         RenderTextureFormat format = RenderTextureFormat.Default;
-        int width1 = width / 2;
-        int height1 = height / 2;
-        RenderTexture temporary1 = RenderTexture.GetTemporary(width1, height1, 0, format);
-        float num1 = (float) width / (float) height;
+        int halfWidth = width / 2;
+        int halfHeight = height / 2;
+        RenderTexture halfSize = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, format);
+        float aspect = (float) width / height;
         // 0.001953125 is 1/512, the step size per unit of m_blurSpread in texture coordinates.
-        float num2 = 0.001953125f;
-        Graphics.Blit(p_source, temporary1);
-        RenderTexture temporary2 = RenderTexture.GetTemporary(width1, height1, 0, format);
-        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(0.0f, this.m_blurSpread * num2, 0.0f, 0.0f));
-        Graphics.Blit(temporary1, temporary2, this.m_blurAndFlaresCustomMat);
+        float blurStep = 0.001953125f;
+        Graphics.Blit(p_source, halfSize);
+        RenderTexture verticalBlur = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, format);
+        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(0.0f, this.m_blurSpread * blurStep, 0.0f, 0.0f));
+        Graphics.Blit(halfSize, verticalBlur, this.m_blurAndFlaresCustomMat);
         // Each temporary is released as soon as the next pass has read it, so only two half-size
         // textures are held at once.
-        RenderTexture.ReleaseTemporary(temporary1);
-        RenderTexture temporary3 = temporary2;
-        RenderTexture temporary4 = RenderTexture.GetTemporary(width1, height1, 0, format);
+        RenderTexture.ReleaseTemporary(halfSize);
+        RenderTexture blur = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, format);
         // The horizontal step is divided by the aspect ratio so both blur passes spread about the
         // same distance on screen. At 16:9, spread 1.2 gives 1.2/512 vertically and about
         // 0.675/512 horizontally.
-        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(this.m_blurSpread / num1 * num2, 0.0f, 0.0f, 0.0f));
-        Graphics.Blit(temporary3, temporary4, this.m_blurAndFlaresCustomMat);
-        RenderTexture.ReleaseTemporary(temporary3);
-        RenderTexture temporary5 = temporary4;
+        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(this.m_blurSpread / aspect * blurStep, 0.0f, 0.0f, 0.0f));
+        Graphics.Blit(verticalBlur, blur, this.m_blurAndFlaresCustomMat);
+        RenderTexture.ReleaseTemporary(verticalBlur);
         this.m_blendForBloomCustomMat.SetFloat("_Intensity", this.m_bloomIntensity);
         // The colour buffer is a copy, because p_source is also the alt texture written below.
-        RenderTexture temporary6 = RenderTexture.GetTemporary(width, height, 0, format);
-        Graphics.Blit(p_source, temporary6);
-        this.m_blendForBloomCustomMat.SetTexture("_ColorBuffer", temporary6);
+        RenderTexture colorBuffer = RenderTexture.GetTemporary(width, height, 0, format);
+        Graphics.Blit(p_source, colorBuffer);
+        this.m_blendForBloomCustomMat.SetTexture("_ColorBuffer", colorBuffer);
         if (p_type == 0)
-            Graphics.Blit((Texture)temporary5, this.m_frontAlt, this.m_blendForBloomCustomMat, 0);
+            Graphics.Blit(blur, this.m_frontAlt, this.m_blendForBloomCustomMat, 0);
         else if (p_type == 1)
-            Graphics.Blit((Texture)temporary5, this.m_leftAlt, this.m_blendForBloomCustomMat, 0);
+            Graphics.Blit(blur, this.m_leftAlt, this.m_blendForBloomCustomMat, 0);
         else if (p_type == 2)
-            Graphics.Blit((Texture)temporary5, this.m_rightAlt, this.m_blendForBloomCustomMat, 0);
-        RenderTexture.ReleaseTemporary(temporary5);
-        RenderTexture.ReleaseTemporary(temporary6);
+            Graphics.Blit(blur, this.m_rightAlt, this.m_blendForBloomCustomMat, 0);
+        RenderTexture.ReleaseTemporary(blur);
+        RenderTexture.ReleaseTemporary(colorBuffer);
     }
 
     /// <summary>
@@ -699,12 +697,12 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void setFrontCameraYPos(float p_yPos)
     {
-        Vector3 localPosition1 = this.m_tFrontHoloCamera.localPosition;
-        Vector3 localPosition2 = this.m_tFrontAltCamera.localPosition;
-        localPosition1.y = p_yPos;
-        localPosition2.y = p_yPos;
-        this.m_tFrontHoloCamera.localPosition = localPosition1;
-        this.m_tFrontAltCamera.localPosition = localPosition2;
+        Vector3 holoPosition = this.m_tFrontHoloCamera.localPosition;
+        Vector3 altPosition = this.m_tFrontAltCamera.localPosition;
+        holoPosition.y = p_yPos;
+        altPosition.y = p_yPos;
+        this.m_tFrontHoloCamera.localPosition = holoPosition;
+        this.m_tFrontAltCamera.localPosition = altPosition;
     }
 
     /// <summary>
