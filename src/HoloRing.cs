@@ -63,8 +63,8 @@ public class HoloRing : MonoBehaviour
 
     private void initializePossibleScales()
     {
-        // Minigames below 3 keep the default scale and the score of 15.
-        if ((int)BallMinigameManager.instance.currentMinigame < 3)
+        // Minigames before TrainingRemote3 keep the default scale and the score of 15.
+        if (BallMinigameManager.instance.currentMinigame < Minigames.TrainingRemote3)
         {
             return;
         }
@@ -166,7 +166,7 @@ public class HoloRing : MonoBehaviour
         #endregion
 
         #region Vertical Update Logic
-        if ((int)BallMinigameManager.instance.currentMinigame >= 3 && m_isVertical && m_isActive)
+        if (BallMinigameManager.instance.currentMinigame >= Minigames.TrainingRemote3 && m_isVertical && m_isActive)
         {
             // Vertical rings do not move, so they expire after 10 seconds active.
             if (m_secondsActive >= 10)
@@ -210,14 +210,14 @@ public class HoloRing : MonoBehaviour
             if (m_isVertical)
             {
                 pivotOffset = 2f;
-                int yPosRando = Random.Range(0, m_possibleYPositions.Length);
+                int yIndex = Random.Range(0, m_possibleYPositions.Length);
                 // Random.Range with an int maximum excludes it, so this index is already at most
                 // 9.
-                if (yPosRando > 9)
+                if (yIndex > 9)
                 {
-                    yPosRando = 9;
+                    yIndex = 9;
                 }
-                yPos = m_possibleYPositions[yPosRando];
+                yPos = m_possibleYPositions[yIndex];
 
                 m_holoRingTransform.position = new Vector3(m_holoRingTransform.position.x, yPos, m_holoRingTransform.position.z);
 
@@ -226,9 +226,9 @@ public class HoloRing : MonoBehaviour
             }
 
         }
-        else if ((int)BallMinigameManager.instance.currentMinigame >= 3)
+        else if (BallMinigameManager.instance.currentMinigame >= Minigames.TrainingRemote3)
         {
-            int rando = Random.Range(0, 100);
+            int roll = Random.Range(0, 100);
 
             // y position will always be random between these values.
             yPos = m_possibleYPositions[Random.Range(0, 5)];
@@ -238,8 +238,8 @@ public class HoloRing : MonoBehaviour
             {
                 pivotOffset = 0.8f;
 
-                //Sets to left side if rando < 49, otherwise right side
-                int side = rando >= 49 ? (int)MinigameConstants.FieldSide.RIGHT : (int)MinigameConstants.FieldSide.LEFT;
+                //Sets to left side if roll < 49, otherwise right side
+                int side = roll >= 49 ? (int)MinigameConstants.FieldSide.RIGHT : (int)MinigameConstants.FieldSide.LEFT;
 
                 // this ring position is dependent on what was just rolled. right or left
                 m_holoRingTransform.position = new Vector3(m_possibleXPositions[side], yPos, m_holoRingTransform.position.z);

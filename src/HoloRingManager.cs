@@ -41,7 +41,7 @@ public class HoloRingManager : MonoBehaviour
             m_verticalHoloRing.activate();
             m_holoRingTransform = m_verticalHoloRing.transform;
         }
-        else if ((int)BallMinigameManager.instance.currentMinigame >= 3)
+        else if (BallMinigameManager.instance.currentMinigame >= Minigames.TrainingRemote3)
         {
             // 0 to 44 spawns the forward ring and 45 to 89 the horizontal one, an even split.
             int roll = Random.Range(0, 90);
