@@ -183,42 +183,42 @@ public class HoloRingAnimator : MonoBehaviour
 	
 	}
 
-	private float GetRandomRange(float p_range1_1, float p_range1_2, float p_range2_1, float p_range2_2)
+	private float GetRandomRange(float p_min1, float p_max1, float p_min2, float p_max2)
 	{
 		if(UnityEngine.Random.value > 0.5f)
 		{
-			return UnityEngine.Random.Range(p_range1_1, p_range1_2);
+			return UnityEngine.Random.Range(p_min1, p_max1);
 		}
 		else
 		{
-			return UnityEngine.Random.Range(p_range2_1, p_range2_2);
+			return UnityEngine.Random.Range(p_min2, p_max2);
 		}
 	}
 
 	/// <summary>
-	/// Picks from one of two ranges at random, then forces the sign: negative when p_bIsPositive is
+	/// Picks from one of two ranges at random, then forces the sign: negative when p_bNegative is
 	/// true, positive otherwise.
 	/// </summary>
-	private float GetRandomRange(float p_range1_1, float p_range1_2, float p_range2_1, float p_range2_2, bool p_bIsPositive)
+	private float GetRandomRange(float p_min1, float p_max1, float p_min2, float p_max2, bool p_bNegative)
 	{
-		float num = 0;
+		float value = 0;
 
 		if(UnityEngine.Random.value > 0.5f)
 		{
-			num = UnityEngine.Random.Range(p_range1_1, p_range1_2);
+			value = UnityEngine.Random.Range(p_min1, p_max1);
 		}
 		else
 		{
-			num = UnityEngine.Random.Range(p_range2_1, p_range2_2);
+			value = UnityEngine.Random.Range(p_min2, p_max2);
 		}
 
-		if(p_bIsPositive)
+		if(p_bNegative)
 		{
-			return -Mathf.Abs(num);
+			return -Mathf.Abs(value);
 		}
 		else
 		{
-			return Mathf.Abs(num);
+			return Mathf.Abs(value);
 		}
 	}
 
@@ -238,16 +238,16 @@ public class HoloRingAnimator : MonoBehaviour
 
 		// The top ring turns exactly a quarter turn: 0.5 * 180 = 90 degrees on z, negative for
 		// right and positive for left.
-		float val = p_right ? -.5f : .5f;
-		m_angles[3] = m_angles[0] + new Vector3(0,0,val * 180);
+		float halfTurns = p_right ? -.5f : .5f;
+		m_angles[3] = m_angles[0] + new Vector3(0,0,halfTurns * 180);
 
 		// If the ring above turned positive, this ring gets 1 to 2 times 180, i.e. 180 to 360
 		// degrees, the other way. The bottom ring repeats this against the middle ring.
-		val = GetRandomRange(-2, -1, 1, 2, val > 0);
-		m_angles[4] = m_angles[1] + new Vector3(0,0,val * 180);
+		halfTurns = GetRandomRange(-2, -1, 1, 2, halfTurns > 0);
+		m_angles[4] = m_angles[1] + new Vector3(0,0,halfTurns * 180);
 
-		val = GetRandomRange(-2, -1, 1, 2, val > 0);
-		m_angles[5] = m_angles[2] + new Vector3(0,0,val * 180);
+		halfTurns = GetRandomRange(-2, -1, 1, 2, halfTurns > 0);
+		m_angles[5] = m_angles[2] + new Vector3(0,0,halfTurns * 180);
 
 
 		m_timer = 0;
