@@ -146,15 +146,15 @@ public class HoloMirrorCombiner : MonoBehaviour
     {
         // Render targets are 75% of the screen, e.g. 1920x1080 gives 1440x810. They are sized
         // once, so later changes in screen size are not followed.
-        int num1 = Mathf.FloorToInt((float) Screen.width * 0.75f);
-        int num2 = Mathf.FloorToInt((float) Screen.height * 0.75f);
+        int width = Mathf.FloorToInt(Screen.width * 0.75f);
+        int height = Mathf.FloorToInt(Screen.height * 0.75f);
         // The cast passes the enum's bit count as the depth argument.
-        this.m_frontHolo = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_leftHolo = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_rightHolo = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_frontAlt = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_leftAlt = new RenderTexture(num1, num2, (int) this.m_textureDepth);
-        this.m_rightAlt = new RenderTexture(num1, num2, (int) this.m_textureDepth);
+        this.m_frontHolo = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_leftHolo = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_rightHolo = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_frontAlt = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_leftAlt = new RenderTexture(width, height, (int) this.m_textureDepth);
+        this.m_rightAlt = new RenderTexture(width, height, (int) this.m_textureDepth);
         // Must run before the copies below, because they take this camera's custom projection
         // matrix.
         this.SetRenderingRect(this.m_frontHoloCamera, new Rect(0.0f, 0.0f, 1f, 1f));
@@ -207,22 +207,22 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void ResetSideCamerasPosition()
     {
-        Vector3 position = this.transform.position + Vector3.forward * this.m_cameraForwardOffset;
-        Vector3 b = Vector3.forward * this.m_cameraSideOffset;
-        Quaternion quaternion1 = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
-        Quaternion quaternion2 = quaternion1 * this.transform.rotation;
-        Vector3 pos1 = position - quaternion1 * b;
+        Vector3 sideCenter = this.transform.position + Vector3.forward * this.m_cameraForwardOffset;
+        Vector3 sideOffset = Vector3.forward * this.m_cameraSideOffset;
+        Quaternion yaw = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
+        Quaternion leftRotation = yaw * this.transform.rotation;
+        Vector3 leftPos = sideCenter - yaw * sideOffset;
         // Flipping the sign of y mirrors the rotation about the up axis: +angle becomes -angle.
-        // This only holds because quaternion1 rotates about Vector3.up alone.
-        quaternion1.y *= -1f;
-        Quaternion quaternion3 = quaternion1 * this.transform.rotation;
-        Vector3 pos2 = position - quaternion1 * b;
+        // This only holds because yaw rotates about Vector3.up alone.
+        yaw.y *= -1f;
+        Quaternion rightRotation = yaw * this.transform.rotation;
+        Vector3 rightPos = sideCenter - yaw * sideOffset;
         this.SetCamera(this.m_frontHoloCamera, this.transform.position, this.transform.rotation);
-        this.SetCamera(this.m_leftHoloCamera, pos1 + Vector3.down * 2.4f, quaternion2);
-        this.SetCamera(this.m_rightHoloCamera, pos2 + Vector3.down * 2.4f, quaternion3);
+        this.SetCamera(this.m_leftHoloCamera, leftPos + Vector3.down * 2.4f, leftRotation);
+        this.SetCamera(this.m_rightHoloCamera, rightPos + Vector3.down * 2.4f, rightRotation);
         this.SetCamera(this.m_frontAltCamera, this.transform.position, this.transform.rotation);
-        this.SetCamera(this.m_leftAltCamera, pos1 + Vector3.down * 2.4f, quaternion2);
-        this.SetCamera(this.m_rightAltCamera, pos2 + Vector3.down * 2.4f, quaternion3);
+        this.SetCamera(this.m_leftAltCamera, leftPos + Vector3.down * 2.4f, leftRotation);
+        this.SetCamera(this.m_rightAltCamera, rightPos + Vector3.down * 2.4f, rightRotation);
     }
 
     /// <summary>
@@ -233,23 +233,23 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void SetSideCamerasToUpwardView(Vector3 p_offset)
     {
-        Vector3 position = this.transform.position + Vector3.forward * this.m_cameraForwardOffset + p_offset;
-        Vector3 b = Vector3.forward * this.m_cameraSideOffset;
-        Quaternion quaternion1 = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
-        Quaternion quaternion2 = Quaternion.AngleAxis((float) -((double) this.m_frontHoloCamera.fieldOfView / 2.0), Vector3.right);
-        Quaternion quaternion3 = quaternion1 * this.transform.rotation;
-        Vector3 pos1 = position - quaternion1 * b;
-        quaternion1.y *= -1f;
-        Quaternion quaternion4 = quaternion1 * this.transform.rotation;
-        Vector3 pos2 = position - quaternion1 * b;
-        Quaternion quaternion5 = quaternion4 * quaternion2;
-        Quaternion quaternion6 = quaternion3 * quaternion2;
-        this.SetCamera(this.m_frontHoloCamera, this.transform.position + p_offset, this.transform.rotation * quaternion2);
-        this.SetCamera(this.m_leftHoloCamera, pos1, quaternion6);
-        this.SetCamera(this.m_rightHoloCamera, pos2, quaternion5);
-        this.SetCamera(this.m_frontAltCamera, this.transform.position + p_offset, this.transform.rotation * quaternion2);
-        this.SetCamera(this.m_leftAltCamera, pos1, quaternion6);
-        this.SetCamera(this.m_rightAltCamera, pos2, quaternion5);
+        Vector3 sideCenter = this.transform.position + Vector3.forward * this.m_cameraForwardOffset + p_offset;
+        Vector3 sideOffset = Vector3.forward * this.m_cameraSideOffset;
+        Quaternion yaw = Quaternion.AngleAxis(this.m_cameraAngle, Vector3.up);
+        Quaternion pitch = Quaternion.AngleAxis(-this.m_frontHoloCamera.fieldOfView / 2f, Vector3.right);
+        Quaternion leftRotation = yaw * this.transform.rotation;
+        Vector3 leftPos = sideCenter - yaw * sideOffset;
+        yaw.y *= -1f;
+        Quaternion rightRotation = yaw * this.transform.rotation;
+        Vector3 rightPos = sideCenter - yaw * sideOffset;
+        Quaternion rightUpwardRotation = rightRotation * pitch;
+        Quaternion leftUpwardRotation = leftRotation * pitch;
+        this.SetCamera(this.m_frontHoloCamera, this.transform.position + p_offset, this.transform.rotation * pitch);
+        this.SetCamera(this.m_leftHoloCamera, leftPos, leftUpwardRotation);
+        this.SetCamera(this.m_rightHoloCamera, rightPos, rightUpwardRotation);
+        this.SetCamera(this.m_frontAltCamera, this.transform.position + p_offset, this.transform.rotation * pitch);
+        this.SetCamera(this.m_leftAltCamera, leftPos, leftUpwardRotation);
+        this.SetCamera(this.m_rightAltCamera, rightPos, rightUpwardRotation);
     }
 
     public float GetSideHoloCameraZPos()
@@ -267,12 +267,12 @@ public class HoloMirrorCombiner : MonoBehaviour
     public void FollowPosition(Vector3 p_pos, float p_zOffset)
     {
         p_pos.y = this.m_tRightAltCamera.position.y;
-        Vector3 position1 = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
-        Vector3 vector3 = this.m_tRightHoloCamera.position - position1;
-        Vector3 position2 = Vector3.Cross(vector3.normalized, Vector3.up) * p_zOffset;
-        this.m_tRightHoloCamera.position = p_pos + vector3 - position2;
+        Vector3 midpoint = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
+        Vector3 halfSpan = this.m_tRightHoloCamera.position - midpoint;
+        Vector3 depthOffset = Vector3.Cross(halfSpan.normalized, Vector3.up) * p_zOffset;
+        this.m_tRightHoloCamera.position = p_pos + halfSpan - depthOffset;
         this.m_tRightAltCamera.position = this.m_tRightHoloCamera.position;
-        this.m_tLeftHoloCamera.position = p_pos - vector3 - position2;
+        this.m_tLeftHoloCamera.position = p_pos - halfSpan - depthOffset;
         this.m_tLeftAltCamera.position = this.m_tLeftHoloCamera.position;
     }
 
@@ -284,31 +284,31 @@ public class HoloMirrorCombiner : MonoBehaviour
     public void FollowPosition(Vector3 p_pos, float p_zOffset, float lerpVal)
     {
         p_pos.y = this.m_tRightAltCamera.position.y;
-        Vector3 position1 = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
-        Vector3 vector3 = this.m_tRightHoloCamera.position - position1;
-        Vector3 position2 = Vector3.Cross(vector3.normalized, Vector3.up) * p_zOffset;
-        Vector3 position3 = this.m_tRightHoloCamera.position;
-        Vector3 position4 = this.m_tRightAltCamera.position;
-        Vector3 position5 = this.m_tLeftHoloCamera.position;
-        Vector3 position6 = this.m_tLeftAltCamera.position;
-        this.m_tRightHoloCamera.position = Vector3.Lerp(position3, p_pos + vector3 - position2, lerpVal);
-        this.m_tRightAltCamera.position = Vector3.Lerp(position4, this.m_tRightHoloCamera.position, lerpVal);
-        this.m_tLeftHoloCamera.position = Vector3.Lerp(position5, p_pos - vector3 - position2, lerpVal);
-        this.m_tLeftAltCamera.position = Vector3.Lerp(position6, this.m_tLeftHoloCamera.position, lerpVal);
+        Vector3 midpoint = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
+        Vector3 halfSpan = this.m_tRightHoloCamera.position - midpoint;
+        Vector3 depthOffset = Vector3.Cross(halfSpan.normalized, Vector3.up) * p_zOffset;
+        Vector3 rightHoloStart = this.m_tRightHoloCamera.position;
+        Vector3 rightAltStart = this.m_tRightAltCamera.position;
+        Vector3 leftHoloStart = this.m_tLeftHoloCamera.position;
+        Vector3 leftAltStart = this.m_tLeftAltCamera.position;
+        this.m_tRightHoloCamera.position = Vector3.Lerp(rightHoloStart, p_pos + halfSpan - depthOffset, lerpVal);
+        this.m_tRightAltCamera.position = Vector3.Lerp(rightAltStart, this.m_tRightHoloCamera.position, lerpVal);
+        this.m_tLeftHoloCamera.position = Vector3.Lerp(leftHoloStart, p_pos - halfSpan - depthOffset, lerpVal);
+        this.m_tLeftAltCamera.position = Vector3.Lerp(leftAltStart, this.m_tLeftHoloCamera.position, lerpVal);
     }
 
     /// <summary>
-    /// The right camera gets l_offset scaled by half of p_timer. The left camera gets the same
-    /// offset with x negated, so the two move in mirror image. l_offset is a struct parameter, so
+    /// The right camera gets p_offset scaled by half of p_timer. The left camera gets the same
+    /// offset with x negated, so the two move in mirror image. p_offset is a struct parameter, so
     /// negating it does not affect the caller.
     /// </summary>
-    public void FollowPosition2(Vector3 p_pos, Vector3 p_leftDir, Vector3 p_rightDir, Vector3 l_offset, float p_timer)
+    public void FollowPosition2(Vector3 p_pos, Vector3 p_leftDir, Vector3 p_rightDir, Vector3 p_offset, float p_timer)
     {
-        float num = p_timer * 0.5f;
-        this.m_tRightHoloCamera.position = p_pos + p_rightDir + l_offset * num;
+        float offsetScale = p_timer * 0.5f;
+        this.m_tRightHoloCamera.position = p_pos + p_rightDir + p_offset * offsetScale;
         this.m_tRightAltCamera.position = this.m_tRightHoloCamera.position;
-        l_offset.x = -l_offset.x;
-        this.m_tLeftHoloCamera.position = p_pos + p_leftDir + l_offset * num;
+        p_offset.x = -p_offset.x;
+        this.m_tLeftHoloCamera.position = p_pos + p_leftDir + p_offset * offsetScale;
         this.m_tLeftAltCamera.position = this.m_tLeftHoloCamera.position;
     }
 
@@ -319,11 +319,11 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void SetSideHoloCamerasRadius(float radius)
     {
-        Vector3 position = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
-        Vector3 vector3_1 = (this.m_tLeftHoloCamera.position - position).normalized;
-        Vector3 vector3_2 = (this.m_tRightHoloCamera.position - position).normalized;
-        this.m_tRightHoloCamera.position = position + vector3_2 * radius;
-        this.m_tLeftHoloCamera.position = position + vector3_1 * radius;
+        Vector3 midpoint = (this.m_tLeftHoloCamera.position + this.m_tRightHoloCamera.position) * 0.5f;
+        Vector3 leftDir = (this.m_tLeftHoloCamera.position - midpoint).normalized;
+        Vector3 rightDir = (this.m_tRightHoloCamera.position - midpoint).normalized;
+        this.m_tRightHoloCamera.position = midpoint + rightDir * radius;
+        this.m_tLeftHoloCamera.position = midpoint + leftDir * radius;
     }
 
     private void Update()
@@ -349,12 +349,12 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     private void SetRenderingRect(Camera p_cam, Rect p_rect)
     {
-        if ((double) p_rect.x < 0.0)
+        if (p_rect.x < 0.0f)
         {
             p_rect.width += p_rect.x;
             p_rect.x = 0.0f;
         }
-        if ((double) p_rect.y < 0.0)
+        if (p_rect.y < 0.0f)
         {
             p_rect.height += p_rect.y;
             p_rect.y = 0.0f;
@@ -371,10 +371,10 @@ public class HoloMirrorCombiner : MonoBehaviour
         // sub-rect. For a rect of x 0.5, width 0.5, the scale is 2, this translation is 1 and the
         // next one is -2, for a total x shift of -1. A full rect (0,0,1,1) gives identity for both
         // matrices.
-        Matrix4x4 matrix4x4_2 = Matrix4x4.TRS(new Vector3(1f / p_rect.width - 1f, 1f / p_rect.height - 1f, 0.0f), Quaternion.identity, new Vector3(1f / p_rect.width, 1f / p_rect.height, 1f));
-        Matrix4x4 matrix4x4_3 = Matrix4x4.TRS(new Vector3((float) (-(double) p_rect.x * 2.0) / p_rect.width, (float) (-(double) p_rect.y * 2.0) / p_rect.height, 0.0f), Quaternion.identity, Vector3.one);
+        Matrix4x4 scale = Matrix4x4.TRS(new Vector3(1f / p_rect.width - 1f, 1f / p_rect.height - 1f, 0.0f), Quaternion.identity, new Vector3(1f / p_rect.width, 1f / p_rect.height, 1f));
+        Matrix4x4 translation = Matrix4x4.TRS(new Vector3(-p_rect.x * 2f / p_rect.width, -p_rect.y * 2f / p_rect.height, 0.0f), Quaternion.identity, Vector3.one);
         // The translation is applied after the scale, so the order of multiplication matters here.
-        p_cam.projectionMatrix = matrix4x4_3 * matrix4x4_2 * projectionMatrix;
+        p_cam.projectionMatrix = translation * scale * projectionMatrix;
     }
 
     /// <summary>
@@ -534,7 +534,7 @@ public class HoloMirrorCombiner : MonoBehaviour
     {
         Color initial = this.m_lightColor;
         float timer = 0.0f;
-        while ((double) timer <= (double) p_time)
+        while (timer <= p_time)
         {
             this.m_lightColor = Color.Lerp(initial, p_color, timer / p_time);
             timer += Time.deltaTime;
@@ -548,22 +548,22 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// changes. Minigames not listed below keep the current material and mode but still get the
     /// screen colour and vignette changes.
     /// </summary>
-    public void SelectRenderingForMinigame(Minigames m_minigame)
+    public void SelectRenderingForMinigame(Minigames p_minigame)
     {
         if (this.m_lerpingDisto)
         {
             this.CancelInvoke("EndDistortionPulse");
             this.EndDistortionPulse();
         }
-        UIController instance = UIController.Instance;
-        if (instance != null)
+        UIController uiController = UIController.Instance;
+        if (uiController != null)
         {
             // The overlay is clear for None, Vader and Emperor and black for every other minigame.
-            instance.SetScreenColor(m_minigame == Minigames.None || m_minigame == Minigames.Vader || m_minigame == Minigames.Emperor ? Color.clear : Color.black);
-            instance.ToggleVignette(false, true);
-            instance.ToggleVignette(false, false);
+            uiController.SetScreenColor(p_minigame == Minigames.None || p_minigame == Minigames.Vader || p_minigame == Minigames.Emperor ? Color.clear : Color.black);
+            uiController.ToggleVignette(false, true);
+            uiController.ToggleVignette(false, false);
         }
-        switch (m_minigame)
+        switch (p_minigame)
         {
             case Minigames.None:
                 this.m_renderMaterial = this.m_fragMixedHoloMat;
@@ -638,41 +638,39 @@ public class HoloMirrorCombiner : MonoBehaviour
         int width = p_source.width;
         int height = p_source.height;
         RenderTextureFormat format = RenderTextureFormat.Default;
-        int width1 = width / 2;
-        int height1 = height / 2;
-        RenderTexture temporary1 = RenderTexture.GetTemporary(width1, height1, 0, format);
-        float num1 = (float) width / (float) height;
+        int halfWidth = width / 2;
+        int halfHeight = height / 2;
+        RenderTexture halfSize = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, format);
+        float aspect = (float) width / height;
         // 0.001953125 is 1/512, the step size per unit of m_blurSpread in texture coordinates.
-        float num2 = 0.001953125f;
-        Graphics.Blit(p_source, temporary1);
-        RenderTexture temporary2 = RenderTexture.GetTemporary(width1, height1, 0, format);
-        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(0.0f, this.m_blurSpread * num2, 0.0f, 0.0f));
-        Graphics.Blit(temporary1, temporary2, this.m_blurAndFlaresCustomMat);
+        float blurStep = 0.001953125f;
+        Graphics.Blit(p_source, halfSize);
+        RenderTexture verticalBlur = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, format);
+        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(0.0f, this.m_blurSpread * blurStep, 0.0f, 0.0f));
+        Graphics.Blit(halfSize, verticalBlur, this.m_blurAndFlaresCustomMat);
         // Each temporary is released as soon as the next pass has read it, so only two half-size
         // textures are held at once.
-        RenderTexture.ReleaseTemporary(temporary1);
-        RenderTexture temporary3 = temporary2;
-        RenderTexture temporary4 = RenderTexture.GetTemporary(width1, height1, 0, format);
+        RenderTexture.ReleaseTemporary(halfSize);
+        RenderTexture blur = RenderTexture.GetTemporary(halfWidth, halfHeight, 0, format);
         // The horizontal step is divided by the aspect ratio so both blur passes spread about the
         // same distance on screen. At 16:9, spread 1.2 gives 1.2/512 vertically and about
         // 0.675/512 horizontally.
-        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(this.m_blurSpread / num1 * num2, 0.0f, 0.0f, 0.0f));
-        Graphics.Blit(temporary3, temporary4, this.m_blurAndFlaresCustomMat);
-        RenderTexture.ReleaseTemporary(temporary3);
-        RenderTexture temporary5 = temporary4;
+        this.m_blurAndFlaresCustomMat.SetVector("_Offsets", new Vector4(this.m_blurSpread / aspect * blurStep, 0.0f, 0.0f, 0.0f));
+        Graphics.Blit(verticalBlur, blur, this.m_blurAndFlaresCustomMat);
+        RenderTexture.ReleaseTemporary(verticalBlur);
         this.m_blendForBloomCustomMat.SetFloat("_Intensity", this.m_bloomIntensity);
         // The colour buffer is a copy, because p_source is also the alt texture written below.
-        RenderTexture temporary6 = RenderTexture.GetTemporary(width, height, 0, format);
-        Graphics.Blit(p_source, temporary6);
-        this.m_blendForBloomCustomMat.SetTexture("_ColorBuffer", temporary6);
+        RenderTexture colorBuffer = RenderTexture.GetTemporary(width, height, 0, format);
+        Graphics.Blit(p_source, colorBuffer);
+        this.m_blendForBloomCustomMat.SetTexture("_ColorBuffer", colorBuffer);
         if (p_type == 0)
-            Graphics.Blit((Texture)temporary5, this.m_frontAlt, this.m_blendForBloomCustomMat, 0);
+            Graphics.Blit(blur, this.m_frontAlt, this.m_blendForBloomCustomMat, 0);
         else if (p_type == 1)
-            Graphics.Blit((Texture)temporary5, this.m_leftAlt, this.m_blendForBloomCustomMat, 0);
+            Graphics.Blit(blur, this.m_leftAlt, this.m_blendForBloomCustomMat, 0);
         else if (p_type == 2)
-            Graphics.Blit((Texture)temporary5, this.m_rightAlt, this.m_blendForBloomCustomMat, 0);
-        RenderTexture.ReleaseTemporary(temporary5);
-        RenderTexture.ReleaseTemporary(temporary6);
+            Graphics.Blit(blur, this.m_rightAlt, this.m_blendForBloomCustomMat, 0);
+        RenderTexture.ReleaseTemporary(blur);
+        RenderTexture.ReleaseTemporary(colorBuffer);
     }
 
     /// <summary>
@@ -699,12 +697,12 @@ public class HoloMirrorCombiner : MonoBehaviour
     /// </summary>
     public void setFrontCameraYPos(float p_yPos)
     {
-        Vector3 localPosition1 = this.m_tFrontHoloCamera.localPosition;
-        Vector3 localPosition2 = this.m_tFrontAltCamera.localPosition;
-        localPosition1.y = p_yPos;
-        localPosition2.y = p_yPos;
-        this.m_tFrontHoloCamera.localPosition = localPosition1;
-        this.m_tFrontAltCamera.localPosition = localPosition2;
+        Vector3 holoPosition = this.m_tFrontHoloCamera.localPosition;
+        Vector3 altPosition = this.m_tFrontAltCamera.localPosition;
+        holoPosition.y = p_yPos;
+        altPosition.y = p_yPos;
+        this.m_tFrontHoloCamera.localPosition = holoPosition;
+        this.m_tFrontAltCamera.localPosition = altPosition;
     }
 
     /// <summary>
