@@ -160,11 +160,11 @@ public class BallMinigameManager : MonoBehaviour
 				if (m_VOTimer > 15f) {
 					m_yodaGuidance = true;
 					if (m_ballController.GetPosition ().y > l_holoRingPos.y) {
-						int l_txt = UnityEngine.Random.Range (0, 100) > 50 ? 22 : 25;
-						m_minigameSoundManager.PlayGameplayClipAtIndex (l_txt, 0f, 0.5f, 1.0f, false, -1, true);
+						int l_clipIndex = UnityEngine.Random.Range (0, 100) > 50 ? 22 : 25;
+						m_minigameSoundManager.PlayGameplayClipAtIndex (l_clipIndex, 0f, 0.5f, 1.0f, false, -1, true);
 					} else {
-						int l_txt = UnityEngine.Random.Range (0, 100) > 50 ? 21 : 24;
-						m_minigameSoundManager.PlayGameplayClipAtIndex (l_txt, 0f, 0.5f, 1.0f, false, -1, true);
+						int l_clipIndex = UnityEngine.Random.Range (0, 100) > 50 ? 21 : 24;
+						m_minigameSoundManager.PlayGameplayClipAtIndex (l_clipIndex, 0f, 0.5f, 1.0f, false, -1, true);
 					}
 				}
 			}
@@ -527,16 +527,16 @@ public class BallMinigameManager : MonoBehaviour
 		//	NOTE: save and evaluate the score
 		GameData.instance.WonMinigame (Minigames.TrainingRemote4);
 		MainScreenController.Instance.SwitchToGame (MainScreenController.Instance.GetCurrentGame (), true);
-		string m_txt = TextLocalization.Get ("GAME_SCORE") + " " + passScore.ToString ();
+		string l_message = TextLocalization.Get ("GAME_SCORE") + " " + passScore.ToString ();
 		// A new best score is saved only when it strictly beats the stored one; a tie keeps the
 		// old record.
 		if (passScore > GameData.instance.GetBallScore ()) {
 			GameData.instance.SetBallScore (passScore);
-			m_txt = TextLocalization.Get ("GAME_NEWBEST") + " " + m_txt + " !";
+			l_message = TextLocalization.Get ("GAME_NEWBEST") + " " + l_message + " !";
 		}
 
 		UIController.Instance.FadeScreenToColor (Color.clear, 2f, 4f);
-		UIController.Instance.FadeTextInOut (4f, 0f, m_txt);
+		UIController.Instance.FadeTextInOut (4f, 0f, l_message);
 	}
 
 	public void scorePass(int p_value)
@@ -548,14 +548,14 @@ public class BallMinigameManager : MonoBehaviour
 		m_passes += l_value;
 
 		//	NOTE: this is to play yoda voice lines upon passing holorings
-		int l_txtIndex = UnityEngine.Random.Range (15, 21);
-		if (l_txtIndex == m_VOCursor) {
-			if (l_txtIndex < 20)
-				m_VOCursor = l_txtIndex + 1;
+		int l_clipIndex = UnityEngine.Random.Range (15, 21);
+		if (l_clipIndex == m_VOCursor) {
+			if (l_clipIndex < 20)
+				m_VOCursor = l_clipIndex + 1;
 			else
 				m_VOCursor = 15;
 		} else
-			m_VOCursor = l_txtIndex;
+			m_VOCursor = l_clipIndex;
 		// Resetting the timer and the guidance flag re-arms the 15 second hint in Update after
 		// every pass.
 		m_VOTimer = 0f;
