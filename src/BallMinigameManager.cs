@@ -541,10 +541,10 @@ public class BallMinigameManager : MonoBehaviour
 
 	public void scorePass(int p_value)
 	{
-		// Only minigames whose enum value is 3 or more apply the streak multiplier. The multiplier
+		// Only TrainingRemote3 and later apply the streak multiplier. The multiplier
 		// is read before it is raised below, so the first pass after a miss scores p_value times
 		// 1, the next p_value times 2, up to a cap of 5.
-		int l_value = (int)currentMinigame >= 3 ? p_value * m_passScoreMultiplier : p_value;
+		int l_value = currentMinigame >= Minigames.TrainingRemote3 ? p_value * m_passScoreMultiplier : p_value;
 		m_passes += l_value;
 
 		//	NOTE: this is to play yoda voice lines upon passing holorings
@@ -563,7 +563,7 @@ public class BallMinigameManager : MonoBehaviour
 		m_minigameSoundManager.PlayGameplayClipAtIndex (m_VOCursor, 0.5f, 1f, 1.0f, false, -1, false);
 
 		//	NOTE: update the score ticker display
-		if ((int)currentMinigame >= 3)
+		if (currentMinigame >= Minigames.TrainingRemote3)
 			m_scoreTicker.scoreTick (l_value);
 		else if (currentMinigame == Minigames.TrainingRemote2) {
 			LevelProgressBarManager.Instance.SetValue ((float)m_passes / (float)m_passGoal);

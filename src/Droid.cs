@@ -126,10 +126,10 @@ public class Droid : MonoBehaviour
         newScale.x = fillAmount;
         m_forcePushMeterFrame.transform.localScale = newScale;
 
-        // This fires once per activation, and only for type 0, when the ratio first drops below
+        // This fires once per activation, and only for a B1 droid, when the ratio first drops below
         // 0.85. m_passedRatio is set even when no line is played because a source is busy, so no
         // retry happens later.
-        if (m_forcePushMeter.activeSelf && !m_passedRatio && ((int)m_droidType == 0) && ratio < 0.85f)
+        if (m_forcePushMeter.activeSelf && !m_passedRatio && (m_droidType == DroidType.B1_DROID) && ratio < 0.85f)
         {
             m_passedRatio = true;
             if (!m_hasTalked && !SoundManager.instance.IsSFXAlternateSourceBusy(0) && !SoundManager.instance.IsSFXAlternateSourceBusy(5))
@@ -179,11 +179,10 @@ public class Droid : MonoBehaviour
 
         initialRotation = transform.rotation.eulerAngles;
 
-        // The type-0 branch is matched by its numeric value rather than by name.
-        if ((int)m_droidType == 0)
+        if (m_droidType == DroidType.B1_DROID)
         {
             // The aim wait scales with the fire queue position, so later droids in the queue aim
-            // less often. For type 0 at queue position 2, the wait ranges from 0.9 to 6.0 seconds.
+            // less often. For a B1 droid at queue position 2, the wait ranges from 0.9 to 6.0 seconds.
             m_secondsTilAim = UnityEngine.Random.Range(0.3f, 2.0f) * (m_fireQueue + 1);
             m_secondsTilFire = 0.5f;
 
@@ -349,7 +348,7 @@ public class Droid : MonoBehaviour
         if (m_timer >= m_secondsTilAim)
         {
             m_timer = 0.0f;
-            if ((int)m_droidType == 0)
+            if (m_droidType == DroidType.B1_DROID)
             {
                 m_secondsTilAim = UnityEngine.Random.Range(0.3f, 2.0f) * (m_fireQueue + 1);
             }
@@ -502,7 +501,7 @@ public class Droid : MonoBehaviour
 
     public void resetDummyShotCount()
     {
-        if ((int)m_droidType == 0)
+        if (m_droidType == DroidType.B1_DROID)
         {
             m_dummyShotsRemaining = UnityEngine.Random.Range(Constants.DROIDARMY_DUMMYSHOTS_BD[0], Constants.DROIDARMY_DUMMYSHOTS_BD[1]);
         }
@@ -527,7 +526,7 @@ public class Droid : MonoBehaviour
         resetBlasterProjectile();
         m_muzzleFireParticles.Play();
         HoloMirrorCombiner.instance.LightColorTo(Color.red, 0.25f);
-        if((int)m_droidType == 0)
+        if(m_droidType == DroidType.B1_DROID)
         {
             SoundManager.instance.PlayGameplayClipAtIndex(6, 0, 1, 1, false, SoundManager.instance.IsSFXAlternateSourceBusy(1) ? 4 : 1);
         }
@@ -647,7 +646,7 @@ public class Droid : MonoBehaviour
                 m_ragdoll.setBlasterRigidbodyEnabled(true);
             }
 
-            if ((int)m_droidType == 0)
+            if (m_droidType == DroidType.B1_DROID)
             {
                 SoundManager.instance.PlayGameplayClipAtIndex(9, 0, 1, 0.5f, false, 3);
             }
@@ -739,13 +738,13 @@ public class Droid : MonoBehaviour
 
     private void flyAway()
     {
-        if((int)m_droidType == 0)
+        if(m_droidType == DroidType.B1_DROID)
         {
             SoundManager.instance.StopSFXAlternateSource(0);
         }
         SoundManager.instance.PlayGameplayClipAtIndex(UnityEngine.Random.Range(0, 2) == 0 ? 11 : 12, 0, 1, 0.5f, false, 2);
 
-        if ((int)m_droidType == 0)
+        if (m_droidType == DroidType.B1_DROID)
         {
             SoundManager.instance.PlayGameplayClipAtIndex(13, 0.5f, 1, 0.5f, false, 3);
         }
@@ -897,7 +896,7 @@ public class Droid : MonoBehaviour
         {
             DroidMinigameController.instance.waveFinish();
         }
-        else if((int)m_droidType == 0)
+        else if(m_droidType == DroidType.B1_DROID)
         {
             if (DroidMinigameController.instance.currentWave == 2 && DroidController.instance.activeDroidCount == 2)
             {

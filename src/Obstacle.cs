@@ -271,7 +271,7 @@ public class Obstacle : MonoBehaviour {
 		
 		// From the main game onward, speed grows with elapsed time. For example, 100 s adds 0.5 to
 		// the base speed.
-		if ((int)BallMinigameManager.instance.currentMinigame >= (int)Minigames.TrainingRemote3)
+		if (BallMinigameManager.instance.currentMinigame >= Minigames.TrainingRemote3)
 			m_speedModifier += BallMinigameManager.instance.timeElapsed * 0.005f;
 		
 		m_obstacleRigidbody.velocity = Vector3.right * m_speedModifier * orientation;
