@@ -199,7 +199,6 @@ public class XWingController : MonoBehaviour {
 		// Maps progress to height: with the target at 100 and progress 50, y is -16.77 + 0.5 *
 		// 7.27 = -13.135.
 		float progressRate = this.m_progress / this.m_target;
-		float yPos = progressRate * ( this.m_maximumYPos - this.m_minimumYPos ) + this.m_minimumYPos;
 
 		this.m_xwingTransform.localPosition = new Vector3( this.m_xwingTransform.localPosition.x,
 		                                                   Mathf.Lerp( this.m_minimumYPos, this.m_maximumYPos, this.m_progress / this.m_target ),
@@ -235,8 +234,6 @@ public class XWingController : MonoBehaviour {
 
 	void Update() {
 		if( this.m_enabled ) {
-			Vector3 curRotation = this.m_xwingModelTransform.localRotation.eulerAngles;
-
 			if( ThinkGearData.Attention >= m_targetAttention ) {
 				// Progress grows by attention/target minus decay per second; at 1.5x the target
 				// with decay 0.5 it gains 1.0 per second, and at exactly the target with decay 0.5
