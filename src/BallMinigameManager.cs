@@ -431,8 +431,7 @@ public class BallMinigameManager : MonoBehaviour
 		}
 
 		if (!m_bHasReachedBottom && m_bHasReachedTop) {
-			float floorPos = BallController.instance.minimumYPos;
-			if (BallController.instance.ballPosition <= floorPos) {
+			if (BallController.instance.ballPosition <= BallController.instance.minimumYPos) {
 				//	TRIGGER CONGRATULATIONS
 				m_bHasReachedBottom = true;
 				BallController.instance.toggleAbleToMove (false);

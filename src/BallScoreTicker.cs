@@ -34,9 +34,8 @@ public class BallScoreTicker : MonoBehaviour
         m_scoreTickText.color = matColor;
 
         //Position ScoreTicker to be within Ball's transform
-        float yPos = BallController.instance.ballPosition;
         Vector3 currPos = transform.position;
-        currPos.y = yPos;
+        currPos.y = BallController.instance.ballPosition;
         transform.position = currPos;
     }
 

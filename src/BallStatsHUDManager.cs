@@ -92,9 +92,7 @@ public class BallStatsHUDManager : MonoBehaviour
 
         // The value is read from the manager rather than passed in, so call this after lives
         // change.
-        int currLives = BallMinigameManager.instance.livesRemaining;
-
-        m_livesValueLabel.text = currLives.ToString();
+        m_livesValueLabel.text = BallMinigameManager.instance.livesRemaining.ToString();
     }
 
     public void toggleLivesLabelActive(bool p_active)

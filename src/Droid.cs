@@ -119,11 +119,9 @@ public class Droid : MonoBehaviour
     /// </summary>
     private void updateForceMeter()
     {
-        float fillAmount;
         float ratio = m_droidHealth / m_droidMaxHealth;
-        fillAmount = ratio * m_forcePushMeter.transform.localScale.x;
         Vector3 newScale = m_forcePushMeterFrame.transform.localScale;
-        newScale.x = fillAmount;
+        newScale.x = ratio * m_forcePushMeter.transform.localScale.x;
         m_forcePushMeterFrame.transform.localScale = newScale;
 
         // This fires once per activation, and only for a B1 droid, when the ratio first drops below
@@ -134,25 +132,21 @@ public class Droid : MonoBehaviour
             m_passedRatio = true;
             if (!m_hasTalked && !SoundManager.instance.IsSFXAlternateSourceBusy(0) && !SoundManager.instance.IsSFXAlternateSourceBusy(5))
             {
-                int index = 0;
                 if (DroidMinigameController.instance.currentWave == 2 && DroidController.instance.activeDroidCount > 1)
                 {
                     // The int overload of Random.Range excludes its upper bound, so this picks 37
                     // to 40.
-                    index = UnityEngine.Random.Range(37, 41);
-                    SoundManager.instance.PlayGameplayClipAtIndex(index);
+                    SoundManager.instance.PlayGameplayClipAtIndex(UnityEngine.Random.Range(37, 41));
                     m_hasTalked = true;
                 }
                 else if (DroidMinigameController.instance.currentWave == 1 && DroidController.instance.activeDroidCount > 1)
                 {
-                    index = UnityEngine.Random.Range(25, 28);
-                    SoundManager.instance.PlayGameplayClipAtIndex(index);
+                    SoundManager.instance.PlayGameplayClipAtIndex(UnityEngine.Random.Range(25, 28));
                     m_hasTalked = true;
                 }
                 else if(DroidMinigameController.instance.currentWave == 0)
                 {
-                    index = UnityEngine.Random.Range(20, 22);
-                    SoundManager.instance.PlayGameplayClipAtIndex(index);
+                    SoundManager.instance.PlayGameplayClipAtIndex(UnityEngine.Random.Range(20, 22));
                     m_hasTalked = true;
                 }
             }
@@ -900,13 +894,11 @@ public class Droid : MonoBehaviour
         {
             if (DroidMinigameController.instance.currentWave == 2 && DroidController.instance.activeDroidCount == 2)
             {
-                int index = UnityEngine.Random.Range(41, 44);
-                SoundManager.instance.PlayGameplayClipAtIndex(index);
+                SoundManager.instance.PlayGameplayClipAtIndex(UnityEngine.Random.Range(41, 44));
             }
             else if(DroidController.instance.activeDroidCount == 1)
             {
-                int index = UnityEngine.Random.Range(28, 33);
-                SoundManager.instance.PlayGameplayClipAtIndex(index);
+                SoundManager.instance.PlayGameplayClipAtIndex(UnityEngine.Random.Range(28, 33));
             }
         }
         m_bGotDeflected = false;

@@ -31,8 +31,7 @@ public class DroidArmyHUDController : MonoBehaviour {
 		m_healthGauge = transform.Find ("HealthGauge").GetComponent<Image>();
 
 		// Setup canvas for HUD 3D
-		Camera uiCamera = CamerasController.Instance.GetUICamera();
-		m_hudCanvas.worldCamera = uiCamera;
+		m_hudCanvas.worldCamera = CamerasController.Instance.GetUICamera();
 	}
 
 	public void updateHealthGauge() {

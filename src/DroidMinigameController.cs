@@ -95,24 +95,21 @@ public class DroidMinigameController : MonoBehaviour {
 				m_minigameSoundManager.TransitionBGMLoopTo (SoundManager.BgmLoop.Base, 5f);
             }
 
-			int index0 = Random.Range(18, 20);
-			m_minigameSoundManager.PlayGameplayClipAtIndex(index0, 8.5f, 1.0f, 1f, false, -1, true);
+			m_minigameSoundManager.PlayGameplayClipAtIndex(Random.Range(18, 20), 8.5f, 1.0f, 1f, false, -1, true);
 
 			break;
 		case 1:
 			m_concentrationRequired = Constants.DROIDARMY_ATN_PUSH [0];
 			DroidController.instance.spawnWave (2, 0, 0, true);
 
-			int index1 = Random.Range(22, 25);
-			m_minigameSoundManager.PlayGameplayClipAtIndex(index1, 0.1f, 1f, 1f, false, -1, true);
+			m_minigameSoundManager.PlayGameplayClipAtIndex(Random.Range(22, 25), 0.1f, 1f, 1f, false, -1, true);
 
 			break;
 		case 2:
 			m_concentrationRequired = Constants.DROIDARMY_ATN_PUSH [0];
 			DroidController.instance.spawnWave (3, 0, 0, true);
 
-			int index2 = Random.Range(33, 37);
-			m_minigameSoundManager.PlayGameplayClipAtIndex(index2, 0.1f, 1f, 1f, false, -1, true);
+			m_minigameSoundManager.PlayGameplayClipAtIndex(Random.Range(33, 37), 0.1f, 1f, 1f, false, -1, true);
 
 			break;
 		case 3:

@@ -199,8 +199,7 @@ public class Obstacle : MonoBehaviour {
 		resetPosition();
 		m_particles.Play();
 
-		float scaleFactor = m_possibleScales[Random.Range(0,4)];
-		transform.localScale = Vector3.one * scaleFactor;
+		transform.localScale = Vector3.one * m_possibleScales[Random.Range(0,4)];
 		// Random.Range(0,2) picks only the first two speeds of the type's array.
 		m_speedModifier = m_possibleSpeeds[Random.Range(0,2)];
 		
