@@ -278,7 +278,7 @@ public class DroidMinigameController : MonoBehaviour {
 		// Get ready for restart
 		UIController.Instance.FadeScreenToColor(Color.clear, 0.1f, 0.0f);
 		UIController.Instance.ToggleVignette (false, false);
-		HoloMirrorCombiner.instance.SetLightColor ((Color)Constants.HOLO_COLOR);
+		HoloMirrorCombiner.instance.SetLightColor (Constants.HOLO_COLOR);
 		// A negative damage value heals the player, and the clamp caps health at 100.
 		DroidPlayerStats.instance.damagePlayer (-100); // full restore
 		m_gameComplete = false;
