@@ -64,12 +64,12 @@ public class BallStatsHUDManager : MonoBehaviour
     /// Updates the time remaining for the timer labels.  This function will take in a new value and set the label appropriately.
     /// The time, in seconds, will get converted to a string representing the time in minutes and seconds instead.
     /// </summary>
-    /// <param name="m_currentTime">The current time left to display on the label.</param>
-    public void updateTimeLabel(float m_currentTime)
+    /// <param name="p_currentTime">The current time left to display on the label.</param>
+    public void updateTimeLabel(float p_currentTime)
     {
         // Fractions are dropped before splitting, e.g. 125.7 s shows as 2:05.
-        int minutes = (int)m_currentTime / 60;
-        int seconds = (int)m_currentTime % 60;
+        int minutes = (int)p_currentTime / 60;
+        int seconds = (int)p_currentTime % 60;
 
         // Seconds are padded to two digits; minutes are not.
         m_timeLabel.text = minutes.ToString() + ':' + seconds.ToString("00");

@@ -8,10 +8,10 @@ public class Waypoint : MonoBehaviour {
 	// Returns the position of all way points. This is intended to be done ONCE, and cached.
 	public Vector3[] GetPoints() {
 		int len = m_points.Length;
-		Vector3[] t = new Vector3[len];
+		Vector3[] positions = new Vector3[len];
 		for(int i = 0; i < len; i++){
-			t[i] = m_points[i].position;
+			positions[i] = m_points[i].position;
 		}
-		return t;
+		return positions;
 	}
 }
