@@ -160,11 +160,11 @@ public class BallMinigameManager : MonoBehaviour
 				if (m_VOTimer > 15f) {
 					m_yodaGuidance = true;
 					if (m_ballController.GetPosition ().y > l_holoRingPos.y) {
-						int l_txt = UnityEngine.Random.Range (0, 100) > 50 ? 22 : 25;
-						m_minigameSoundManager.PlayGameplayClipAtIndex (l_txt, 0f, 0.5f, 1.0f, false, -1, true);
+						int l_clipIndex = UnityEngine.Random.Range (0, 100) > 50 ? 22 : 25;
+						m_minigameSoundManager.PlayGameplayClipAtIndex (l_clipIndex, 0f, 0.5f, 1.0f, false, -1, true);
 					} else {
-						int l_txt = UnityEngine.Random.Range (0, 100) > 50 ? 21 : 24;
-						m_minigameSoundManager.PlayGameplayClipAtIndex (l_txt, 0f, 0.5f, 1.0f, false, -1, true);
+						int l_clipIndex = UnityEngine.Random.Range (0, 100) > 50 ? 21 : 24;
+						m_minigameSoundManager.PlayGameplayClipAtIndex (l_clipIndex, 0f, 0.5f, 1.0f, false, -1, true);
 					}
 				}
 			}
@@ -431,8 +431,7 @@ public class BallMinigameManager : MonoBehaviour
 		}
 
 		if (!m_bHasReachedBottom && m_bHasReachedTop) {
-			float floorPos = BallController.instance.minimumYPos;
-			if (BallController.instance.ballPosition <= floorPos) {
+			if (BallController.instance.ballPosition <= BallController.instance.minimumYPos) {
 				//	TRIGGER CONGRATULATIONS
 				m_bHasReachedBottom = true;
 				BallController.instance.toggleAbleToMove (false);
@@ -527,35 +526,35 @@ public class BallMinigameManager : MonoBehaviour
 		//	NOTE: save and evaluate the score
 		GameData.instance.WonMinigame (Minigames.TrainingRemote4);
 		MainScreenController.Instance.SwitchToGame (MainScreenController.Instance.GetCurrentGame (), true);
-		string m_txt = TextLocalization.Get ("GAME_SCORE") + " " + passScore.ToString ();
+		string l_message = TextLocalization.Get ("GAME_SCORE") + " " + passScore.ToString ();
 		// A new best score is saved only when it strictly beats the stored one; a tie keeps the
 		// old record.
 		if (passScore > GameData.instance.GetBallScore ()) {
 			GameData.instance.SetBallScore (passScore);
-			m_txt = TextLocalization.Get ("GAME_NEWBEST") + " " + m_txt + " !";
+			l_message = TextLocalization.Get ("GAME_NEWBEST") + " " + l_message + " !";
 		}
 
 		UIController.Instance.FadeScreenToColor (Color.clear, 2f, 4f);
-		UIController.Instance.FadeTextInOut (4f, 0f, m_txt);
+		UIController.Instance.FadeTextInOut (4f, 0f, l_message);
 	}
 
 	public void scorePass(int p_value)
 	{
-		// Only minigames whose enum value is 3 or more apply the streak multiplier. The multiplier
+		// Only TrainingRemote3 and later apply the streak multiplier. The multiplier
 		// is read before it is raised below, so the first pass after a miss scores p_value times
 		// 1, the next p_value times 2, up to a cap of 5.
-		int l_value = (int)currentMinigame >= 3 ? p_value * m_passScoreMultiplier : p_value;
+		int l_value = currentMinigame >= Minigames.TrainingRemote3 ? p_value * m_passScoreMultiplier : p_value;
 		m_passes += l_value;
 
 		//	NOTE: this is to play yoda voice lines upon passing holorings
-		int l_txtIndex = UnityEngine.Random.Range (15, 21);
-		if (l_txtIndex == m_VOCursor) {
-			if (l_txtIndex < 20)
-				m_VOCursor = l_txtIndex + 1;
+		int l_clipIndex = UnityEngine.Random.Range (15, 21);
+		if (l_clipIndex == m_VOCursor) {
+			if (l_clipIndex < 20)
+				m_VOCursor = l_clipIndex + 1;
 			else
 				m_VOCursor = 15;
 		} else
-			m_VOCursor = l_txtIndex;
+			m_VOCursor = l_clipIndex;
 		// Resetting the timer and the guidance flag re-arms the 15 second hint in Update after
 		// every pass.
 		m_VOTimer = 0f;
@@ -563,7 +562,7 @@ public class BallMinigameManager : MonoBehaviour
 		m_minigameSoundManager.PlayGameplayClipAtIndex (m_VOCursor, 0.5f, 1f, 1.0f, false, -1, false);
 
 		//	NOTE: update the score ticker display
-		if ((int)currentMinigame >= 3)
+		if (currentMinigame >= Minigames.TrainingRemote3)
 			m_scoreTicker.scoreTick (l_value);
 		else if (currentMinigame == Minigames.TrainingRemote2) {
 			LevelProgressBarManager.Instance.SetValue ((float)m_passes / (float)m_passGoal);

@@ -199,8 +199,7 @@ public class Obstacle : MonoBehaviour {
 		resetPosition();
 		m_particles.Play();
 
-		float scaleFactor = m_possibleScales[Random.Range(0,4)];
-		transform.localScale = Vector3.one * scaleFactor;
+		transform.localScale = Vector3.one * m_possibleScales[Random.Range(0,4)];
 		// Random.Range(0,2) picks only the first two speeds of the type's array.
 		m_speedModifier = m_possibleSpeeds[Random.Range(0,2)];
 		
@@ -271,7 +270,7 @@ public class Obstacle : MonoBehaviour {
 		
 		// From the main game onward, speed grows with elapsed time. For example, 100 s adds 0.5 to
 		// the base speed.
-		if ((int)BallMinigameManager.instance.currentMinigame >= (int)Minigames.TrainingRemote3)
+		if (BallMinigameManager.instance.currentMinigame >= Minigames.TrainingRemote3)
 			m_speedModifier += BallMinigameManager.instance.timeElapsed * 0.005f;
 		
 		m_obstacleRigidbody.velocity = Vector3.right * m_speedModifier * orientation;
