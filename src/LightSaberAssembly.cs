@@ -46,8 +46,8 @@ public class LightSaberAssembly : MonoBehaviour {
     private float m_currentAssemblyTime;
     private float m_shakeTimer;
     private float m_prevForceStrength;
-    private float l_radius1;
-    private float l_radius2;
+    private float m_radius1;
+    private float m_radius2;
     private Vector3 m_pos1;
     private Vector3 m_pos2;
     private Vector3 m_pos3;
@@ -94,9 +94,9 @@ public class LightSaberAssembly : MonoBehaviour {
     /// <summary>
     /// Per-selection X/Z width of the blade, indexed the same way as m_lightsaberBladeLocYPos.
     /// </summary>
-    private float[] m_lightsaberBladeLocYScale = new float[] { 1.6f, 1.1f, 1.4f, 1.1f, 1.2f, 1.5f };
+    private float[] m_lightsaberBladeLocXZScale = new float[] { 1.6f, 1.1f, 1.4f, 1.1f, 1.2f, 1.5f };
 
-    private float[] m_assemblyTimer = new float[7];
+    private float[] m_totalAssemblyTimes = new float[7];
 
     [SerializeField]
     [Header( "LSRotateToVertical" )]
@@ -265,17 +265,17 @@ public class LightSaberAssembly : MonoBehaviour {
             switch ( i ) {
                 case 0:
                     for ( int j = 0; j < m_gradualAssembleTimes.Length; j++ ) {
-                        m_assemblyTimer[ i ] += m_gradualAssembleTimes[ j ];
+                        m_totalAssemblyTimes[ i ] += m_gradualAssembleTimes[ j ];
                     }
                     break;
                 case 1:
                     for ( int j = 0; j < m_gradualShiftsAssembleTimes.Length; j++ ) {
-                        m_assemblyTimer[ i ] += m_gradualShiftsAssembleTimes[ j ];
+                        m_totalAssemblyTimes[ i ] += m_gradualShiftsAssembleTimes[ j ];
                     }
                     break;
                 case 2:
                     for ( int j = 0; j < m_confidentAssembleTimes.Length; j++ ) {
-                        m_assemblyTimer[i] += m_confidentAssembleTimes[ j ];
+                        m_totalAssemblyTimes[i] += m_confidentAssembleTimes[ j ];
                     }
                     break;
             }
@@ -295,25 +295,25 @@ public class LightSaberAssembly : MonoBehaviour {
         for (int i = 0; i < m_length; i++) {
             // Maps a slot to an index into the player's chosen parts: slot 0 gives 3, 1 gives 2, 4
             // gives 1, 5 gives 0. Slots 2 and 3 fall to the default of 0. For those two slots
-            // GetPrefab ignores the selection index, but _partNum still equals 0 for them.
-            int _partNum = GetPartIndex( i );
-            int _partIndex = l_partsIndex[ _partNum ];
+            // GetPrefab ignores the selection index, but l_partNum still equals 0 for them.
+            int l_partNum = GetPartIndex( i );
+            int l_partIndex = l_partsIndex[ l_partNum ];
 
             l_tAssemblyPositions[ i ] = m_tPositionsHolder.GetChild( i );
             l_tTargetPositions[ i ] = m_tPositionsHolder.GetChild( i + m_length );
 
-            GameObject go = Instantiate( GetPrefab( i, _partIndex ) );
+            GameObject go = Instantiate( GetPrefab( i, l_partIndex ) );
             go.transform.SetParent( m_tPositionsHolder );
             go.transform.localPosition = GetPosition( l_tAssemblyPositions[ i ].localPosition );
-            // Because slots 2, 3 and 5 all yield _partNum 0, the blade is reparented once for each
+            // Because slots 2, 3 and 5 all yield l_partNum 0, the blade is reparented once for each
             // of them. It ends up under slot 5, the last one in the loop, with offsets taken from
             // that slot's selection index.
-            if ( _partNum == 0 ) {
+            if ( l_partNum == 0 ) {
                 m_tLightsaberBlade.SetParent( go.transform );
-                m_tLightsaberBlade.localPosition = new Vector3( 0, m_lightsaberBladeLocYPos[ _partIndex ], 0 );
+                m_tLightsaberBlade.localPosition = new Vector3( 0, m_lightsaberBladeLocYPos[ l_partIndex ], 0 );
                 // The Y scale is set to 0, so the blade has no height along its local up axis at
                 // spawn.
-                m_tLightsaberBlade.localScale = new Vector3( m_lightsaberBladeLocYScale[_partIndex], 0, m_lightsaberBladeLocYScale[ _partIndex ] );
+                m_tLightsaberBlade.localScale = new Vector3( m_lightsaberBladeLocXZScale[l_partIndex], 0, m_lightsaberBladeLocXZScale[ l_partIndex ] );
                 m_tLightsaberBlade.localEulerAngles = Vector3.zero;
             }
             go.transform.localScale *= m_scale;
@@ -326,12 +326,12 @@ public class LightSaberAssembly : MonoBehaviour {
                 // comments on m_scaleMatrix. For example, selection 2 uses rows 6, 7 and 8. Cases
                 // 1 and 3 read column selection[2] * 2 + 1, so selection[2] = 1 reads column 3.
                 // Case 0 reads column selection[1] * 2.
-                int l_arrayIndex = _partIndex * 3;
+                int l_arrayIndex = l_partIndex * 3;
                 // Slot 0 reaches case 3, which sets the factor for slot 0. Slot 4 reaches case 1,
                 // which sets the factor for slot 5. Slot 5 reaches case 0, which multiplies that
-                // same slot 5 factor. Slot 1 yields _partNum 2 and has no case, so it takes no
+                // same slot 5 factor. Slot 1 yields l_partNum 2 and has no case, so it takes no
                 // factor.
-                switch ( _partNum ) {
+                switch ( l_partNum ) {
                     case 0:
                         int l_index = l_partsIndex[ 1 ] * 2;
                         l_bodyScale[ 2 ] *= m_scaleMatrix[ l_arrayIndex, l_index ];
@@ -965,13 +965,13 @@ public class LightSaberAssembly : MonoBehaviour {
     /// index 2 clears m_timer2. Index 0 clears both. Callers such as ConfidentCrystalInsideEnd use
     /// ResetTimers(1) to restart the main timer while a second track on m_timer2 keeps running.
     /// </summary>
-    void ResetTimers(int m_timerIndex=0) {
-        if (m_timerIndex == 0) {
+    void ResetTimers(int p_timerIndex=0) {
+        if (p_timerIndex == 0) {
             m_timer = 0.0f;
             m_timer2 = 0.0f;
-        } else if (m_timerIndex == 1) {
+        } else if (p_timerIndex == 1) {
             m_timer = 0.0f;
-        } else if (m_timerIndex == 2) {
+        } else if (p_timerIndex == 2) {
             m_timer2 = 0.0f;
         }
     }
@@ -982,8 +982,8 @@ public class LightSaberAssembly : MonoBehaviour {
     /// drives m_timer. The clamp makes the value land exactly on 1, which is what the many "== 1"
     /// end checks rely on.
     /// </summary>
-    void RunTimer(float p_speed, int m_timerIndex=0) {
-        switch(m_timerIndex) {
+    void RunTimer(float p_speed, int p_timerIndex=0) {
+        switch(p_timerIndex) {
             case 0:
                 m_timer = Mathf.Clamp( m_timer + ( Time.deltaTime / p_speed ), 0, 1 );
                 break;
@@ -1081,8 +1081,8 @@ public class LightSaberAssembly : MonoBehaviour {
             m_lightSaberPart[ 4 ].SetInitRotation();
             // The radii are measured when this step ends, so the circular move keeps each part at
             // its current distance from the crystal.
-            l_radius1 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 1 ].GetPosition() );
-            l_radius2 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 4 ].GetPosition() );
+            m_radius1 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 1 ].GetPosition() );
+            m_radius2 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 4 ].GetPosition() );
         }
     }
 
@@ -1150,8 +1150,8 @@ public class LightSaberAssembly : MonoBehaviour {
         float cos = Mathf.Cos( l_easing );
         float sin = Mathf.Sin( l_easing );
 
-        m_lightSaberPart[ 1 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( cos, 0, sin ) * l_radius1;
-        m_lightSaberPart[ 4 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( -cos, 0, -sin ) * l_radius2;
+        m_lightSaberPart[ 1 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( cos, 0, sin ) * m_radius1;
+        m_lightSaberPart[ 4 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( -cos, 0, -sin ) * m_radius2;
     }
 
     void ConfidentSwitchTopCircularMoveEnd() {
@@ -1187,27 +1187,27 @@ public class LightSaberAssembly : MonoBehaviour {
     void GradualShiftsHandleSwitchTopCapFollowTarget1() {
         // The multipliers make these parts reach the end of their easing input at m_timer ≈ 0.83
         // (1.2) and ≈ 0.67 (1.5), before the step ends.
-        float l_easing = GGEaseFunctions.CubicEaseIn( m_timer * 1.2f );
-        float l2_easing = GGEaseFunctions.CubicEaseIn( m_timer * 1.5f );
-        m_lightSaberPart[ 1 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 1 ].GetPosition(), m_lightSaberPart[ 1 ].GetTarget1Position(), l2_easing );
-        m_lightSaberPart[ 4 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 4 ].GetPosition(), m_lightSaberPart[ 4 ].GetTarget1Position(), l2_easing );
-        m_lightSaberPart[ 0 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 0 ].GetPosition(), m_lightSaberPart[ 0 ].GetTarget1Position(), l_easing );
-        m_lightSaberPart[ 5 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 5 ].GetPosition(), m_lightSaberPart[ 5 ].GetTarget1Position(), l_easing );
+        float l_capEasing = GGEaseFunctions.CubicEaseIn( m_timer * 1.2f );
+        float l_switchTopEasing = GGEaseFunctions.CubicEaseIn( m_timer * 1.5f );
+        m_lightSaberPart[ 1 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 1 ].GetPosition(), m_lightSaberPart[ 1 ].GetTarget1Position(), l_switchTopEasing );
+        m_lightSaberPart[ 4 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 4 ].GetPosition(), m_lightSaberPart[ 4 ].GetTarget1Position(), l_switchTopEasing );
+        m_lightSaberPart[ 0 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 0 ].GetPosition(), m_lightSaberPart[ 0 ].GetTarget1Position(), l_capEasing );
+        m_lightSaberPart[ 5 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 5 ].GetPosition(), m_lightSaberPart[ 5 ].GetTarget1Position(), l_capEasing );
         // Every part turns toward the inside part's current rotation, so they line up with it.
-        m_lightSaberPart[ 1 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 1 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l2_easing );
-        m_lightSaberPart[ 4 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 4 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l2_easing );
-        m_lightSaberPart[ 0 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[0].GetRotation(), m_lightSaberPart[2].GetRotation(), l_easing );
-        m_lightSaberPart[ 5 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[5].GetRotation(), m_lightSaberPart[2].GetRotation(), l_easing );
+        m_lightSaberPart[ 1 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 1 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l_switchTopEasing );
+        m_lightSaberPart[ 4 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 4 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l_switchTopEasing );
+        m_lightSaberPart[ 0 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[0].GetRotation(), m_lightSaberPart[2].GetRotation(), l_capEasing );
+        m_lightSaberPart[ 5 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[5].GetRotation(), m_lightSaberPart[2].GetRotation(), l_capEasing );
     }
 
     void GradualShiftsLightsaberPositionRotate() {
         // crossed f(a,b) = 30sin(2pi b) + 60sin(2 pi a)
-        float l_easing = GGEaseFunctions.SinusoidalEaseInOut( m_timer );
-        float l2_easing = GGEaseFunctions.CubicEaseInOut( m_timer );
+        float l_yawEasing = GGEaseFunctions.SinusoidalEaseInOut( m_timer );
+        float l_rollEasing = GGEaseFunctions.CubicEaseInOut( m_timer );
         float pi2 = Mathf.PI * 2f;
         // Yaw swings up to ±60° and roll up to ±30°. Both are sines of a full period, so they
         // return to 0 when the timer reaches 1.
-        m_tPositionsHolder.eulerAngles = new Vector3( 0f, 60f * Mathf.Sin( l_easing * pi2 ), 30f * Mathf.Sin( l2_easing * pi2 ) );
+        m_tPositionsHolder.eulerAngles = new Vector3( 0f, 60f * Mathf.Sin( l_yawEasing * pi2 ), 30f * Mathf.Sin( l_rollEasing * pi2 ) );
     }
 
     void GradualShiftsHandleSwitchTopCapFollowTarget1End() {
@@ -1272,19 +1272,19 @@ public class LightSaberAssembly : MonoBehaviour {
     void GradualShiftsHandleSwitchTopCapFloat() {
         // float value here is equal to the % of timer2.
         float l_ratio = Mathf.Sin(m_timer2 * Mathf.PI);
-        Vector3 posAssign = m_lightSaberPart[ 1 ].GetTransform().position;
-        posAssign.y += l_ratio * 0.1f;
-        m_lightSaberPart[ 1 ].GetTransform().position = posAssign;
-        posAssign = m_lightSaberPart[ 4 ].GetTransform().position;
-        posAssign.y -= l_ratio * 0.02f;
-        m_lightSaberPart[ 4 ].GetTransform().position = posAssign;
+        Vector3 l_position = m_lightSaberPart[ 1 ].GetTransform().position;
+        l_position.y += l_ratio * 0.1f;
+        m_lightSaberPart[ 1 ].GetTransform().position = l_position;
+        l_position = m_lightSaberPart[ 4 ].GetTransform().position;
+        l_position.y -= l_ratio * 0.02f;
+        m_lightSaberPart[ 4 ].GetTransform().position = l_position;
 
-        posAssign = m_lightSaberPart[ 0 ].GetTransform().position;
-        posAssign.y -= l_ratio * 0.5f;
-        m_lightSaberPart[ 0 ].GetTransform().position = posAssign;
-        posAssign = m_lightSaberPart[ 5 ].GetTransform().position;
-        posAssign.y += l_ratio * 0.25f;
-        m_lightSaberPart[ 5 ].GetTransform().position = posAssign;
+        l_position = m_lightSaberPart[ 0 ].GetTransform().position;
+        l_position.y -= l_ratio * 0.5f;
+        m_lightSaberPart[ 0 ].GetTransform().position = l_position;
+        l_position = m_lightSaberPart[ 5 ].GetTransform().position;
+        l_position.y += l_ratio * 0.25f;
+        m_lightSaberPart[ 5 ].GetTransform().position = l_position;
     }
 
     void GradualShiftsLightsaberPositionRotate2() {
@@ -1546,8 +1546,8 @@ public class LightSaberAssembly : MonoBehaviour {
         m_bIsAssembling = true;
 
         // this for loop simply re-init pos and rot.
-        int maxPartIdx = m_lightSaberPart.Length;
-        for(int i = 0; i < maxPartIdx; i++) {
+        int l_partCount = m_lightSaberPart.Length;
+        for(int i = 0; i < l_partCount; i++) {
             m_lightSaberPart[i].SetInitPosition();
             m_lightSaberPart[i].SetInitRotation();
         }
@@ -1652,8 +1652,8 @@ public class LightSaberAssembly : MonoBehaviour {
         m_bIsAssembling = true;
 
         // this for loop simply re-init pos and rot.
-        int maxPartIdx = m_lightSaberPart.Length;
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        int l_partCount = m_lightSaberPart.Length;
+        for ( int i = 0; i < l_partCount; i++ ) {
             m_lightSaberPart[ i ].SetInitPosition();
             m_lightSaberPart[ i ].SetInitRotation();
         }
@@ -1835,8 +1835,8 @@ public class LightSaberAssembly : MonoBehaviour {
     IEnumerator AlternateGradualAnimation() {
         m_bIsAssembling = true;
 
-        int maxPartIdx = m_lightSaberPart.Length;
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        int l_partCount = m_lightSaberPart.Length;
+        for ( int i = 0; i < l_partCount; i++ ) {
             m_lightSaberPart[ i ].SetInitPosition();
             m_lightSaberPart[ i ].SetInitRotation();
         }
@@ -1844,7 +1844,7 @@ public class LightSaberAssembly : MonoBehaviour {
         float sec = 0;
         float easings = 0;
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             sec = 0;
             // Each part gets a fresh random target orientation for each pass.
             Quaternion l_randomRotation = Quaternion.Euler( new Vector3( Random.Range( -180f, 180f ), Random.Range( -180f, 180f ), Random.Range( -180f, 180f ) ) );
@@ -1863,7 +1863,7 @@ public class LightSaberAssembly : MonoBehaviour {
             yield return null;
         }
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             sec = 0;
             Quaternion l_randomRotation = Quaternion.Euler( new Vector3( Random.Range( -180f, 180f ), Random.Range( -180f, 180f ), Random.Range( -180f, 180f ) ) );
             while ( sec < 1 ) {
@@ -1882,7 +1882,7 @@ public class LightSaberAssembly : MonoBehaviour {
             yield return null;
         }
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             sec = 0;
             Quaternion l_randomRotation = Quaternion.Euler( new Vector3( Random.Range( -180f, 180f ), Random.Range( -180f, 180f ), Random.Range( -180f, 180f ) ) );
             while ( sec < 1 ) {
@@ -1911,7 +1911,7 @@ public class LightSaberAssembly : MonoBehaviour {
             yield return null;
         }
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             // The crystal and inside part were placed by the previous loop and are skipped here.
             if ( i == 3 || i == 2 ) continue;
             sec = 0;
@@ -2053,6 +2053,6 @@ public class LightSaberAssembly : MonoBehaviour {
         public void SetLocalScale(Vector3 p_scale) { l_t.localScale = p_scale; }
         public void SetCollider(bool p_isEnabled) { l_collider.enabled = p_isEnabled; }
         public Material GetMaterial() { return l_renderer.material; }
-        public void SetMaterial(Material l_new) { l_renderer.material = l_new; }
+        public void SetMaterial(Material p_material) { l_renderer.material = p_material; }
     }
 }
