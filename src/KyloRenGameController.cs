@@ -168,13 +168,13 @@ public class KyloRenGameController : MonoBehaviour {
         m_particlesLightsaber.SetMaterial (ParticlesLightsaber.BladeColor.Blue);
 
         Renderer[] renderers = m_goTreeRoot.GetComponentsInChildren<Renderer> ();
-        Material[] matArr2 = new Material[2]{ m_trunkMatRef2, m_stemMatRef2 };
+        Material[] treeMaterials = new Material[2]{ m_trunkMatRef2, m_stemMatRef2 };
         for (int i = 0; i < renderers.Length; i++) {
             // trunk or stem
             if (renderers[i].materials.Length == 2) {
-                renderers[i].materials = matArr2;
+                renderers[i].materials = treeMaterials;
             } else {
-                renderers[i].material = matArr2[0];
+                renderers[i].material = treeMaterials[0];
             }
         }
     }
@@ -339,11 +339,11 @@ public class KyloRenGameController : MonoBehaviour {
                     // Attention at or below its lower value pulls toward Kylo Ren, at or above
                     // its upper value pulls toward the player, and anything between counts as
                     // neither. The pair rises with difficulty from (25, 50) up to (40, 70).
-                    bool pullWayFromPlayer = attention <= m_currentPullThreshold.min;
-                    bool pullWayFromKyloRen = attention >= m_currentPullThreshold.max;
+                    bool pullAwayFromPlayer = attention <= m_currentPullThreshold.min;
+                    bool pullAwayFromKyloRen = attention >= m_currentPullThreshold.max;
 
                     // struggling
-                    if (m_randomPullIntervalTimer > 0 && pullWayFromKyloRen) {
+                    if (m_randomPullIntervalTimer > 0 && pullAwayFromKyloRen) {
                         m_randomPullIntervalTimer = Mathf.Clamp (m_randomPullIntervalTimer - Time.deltaTime, 0, m_randomPullIntervalTimer);
                     } else if (m_randomPullIntervalTimer == 0) {
                         m_randomPullIntervalTimer = -1;
@@ -359,13 +359,13 @@ public class KyloRenGameController : MonoBehaviour {
                     MoveCameraToLightsaber ();
                     
                     Vector3 lightsaberLocalPos = m_tLightsaber.localPosition;
-                    if (pullWayFromPlayer) {
+                    if (pullAwayFromPlayer) {
                         // m_currentPosLerpRate acts as a signed z velocity, clamped to
                         // ±m_posLerpRate. Positive values carry the saber toward +z, the losing
                         // end. Negative values carry it toward -z, the winning end.
                         m_currentPosLerpRate = Mathf.Clamp (m_currentPosLerpRate + m_midAirAcceleration * Time.deltaTime, -m_posLerpRate, m_posLerpRate);
                         m_glowColorLerpVal = Mathf.Clamp01 (m_glowColorLerpVal + Time.deltaTime * GLOW_COLOR_LERP_RATE);
-                    } else if (pullWayFromKyloRen) {
+                    } else if (pullAwayFromKyloRen) {
                         // With m_randomPullMultiplier = 1 this accelerates toward -z. During a
                         // random pull (multiplier -2) it accelerates toward +z at 40 units/s² with
                         // the default acceleration of 20.
@@ -396,7 +396,7 @@ public class KyloRenGameController : MonoBehaviour {
                     // one cycle takes 20 s.
                     m_zRotTimer = (m_zRotTimer + Time.deltaTime * m_zRotTimerSpeed) % 1.0f;
 
-                    if (pullWayFromPlayer || pullWayFromKyloRen) {
+                    if (pullAwayFromPlayer || pullAwayFromKyloRen) {
                         m_idleTimer = 0;
                         // While someone is pulling, the shake follows the inverted smoothed
                         // attention directly, and the idle z wobble eases back to 0 at 2 units/s.
@@ -462,13 +462,13 @@ public class KyloRenGameController : MonoBehaviour {
                     // Win requires z ≤ -m_maxZPos while the player keeps pulling strongly for
                     // m_durationToMaintainMidair seconds in a row. Any gap resets the timer.
                     // NextState moves MidAir to Win.
-                    if (currentZPos <= -m_maxZPos && pullWayFromKyloRen) {
+                    if (currentZPos <= -m_maxZPos && pullAwayFromKyloRen) {
                         m_goalTimer += Time.deltaTime;
                         if (m_goalTimer >= m_durationToMaintainMidair) {
                             NextState ();
                         }
                         m_loseTimer = 0;
-                    } else if (currentZPos >= m_maxZPos && pullWayFromPlayer) {
+                    } else if (currentZPos >= m_maxZPos && pullAwayFromPlayer) {
                         m_loseTimer += Time.deltaTime;
                         if (m_loseTimer >= m_durationToMaintainMidair) {
                             // Lose is set directly instead of through NextState, because the state
@@ -765,14 +765,14 @@ public class KyloRenGameController : MonoBehaviour {
             _tRightCam.localRotation = Quaternion.Lerp (_initRightLocRot, Quaternion.Euler (m_initRightHoloEuler), val);
             _tFrontCam.localRotation = Quaternion.Lerp (_initFrontLocRot, Quaternion.Euler (m_initFrontHoloEuler), val);
 
-            var _pos1 = _tLeftCam.localPosition;
-            var _pos2 = _tRightCam.localPosition;
+            var _leftPos = _tLeftCam.localPosition;
+            var _rightPos = _tRightCam.localPosition;
             // This blends from the camera's current y, not the initial one, so it converges faster
             // than val alone would suggest.
-            _pos1.y = Mathf.Lerp (_pos1.y, _targetLeftPos.y, val);
-            _pos2.y = Mathf.Lerp (_pos2.y, _targetRightPos.y, val);
-            _tLeftCam.localPosition = _pos1;
-            _tRightCam.localPosition = _pos2;
+            _leftPos.y = Mathf.Lerp (_leftPos.y, _targetLeftPos.y, val);
+            _rightPos.y = Mathf.Lerp (_rightPos.y, _targetRightPos.y, val);
+            _tLeftCam.localPosition = _leftPos;
+            _tRightCam.localPosition = _rightPos;
 
             _tFrontCam.localPosition = Vector3.Lerp (_initFrontLocPos, m_initFrontHoloLocPos, val);
 
@@ -965,30 +965,30 @@ public class KyloRenGameController : MonoBehaviour {
         TweenCustom.Add (gameObject, 0.0f, 1.0f, isWin ? m_rollDuration : 5f, (float val) => {
             _tRootCam.position = Vector3.Lerp (_initPos, _targetPos, val);
 
-            Vector3 _pos1 = _tLeftCam.localPosition;
-            Vector3 _pos2 = _tRightCam.localPosition;
+            Vector3 _leftPos = _tLeftCam.localPosition;
+            Vector3 _rightPos = _tRightCam.localPosition;
             if (isWin) {
-                _pos1 = new Vector3 (Mathf.Lerp (_initLeftCamLocPos.x, m_targetLeftCameraXLocPosOnWin, val),
-                    _pos1.y, _pos1.z);
-                _pos2 = new Vector3 (Mathf.Lerp (_initRightCamLocPos.x, m_targetRightCameraXLocPosOnWin, val),
-                    _pos2.y, _pos2.z);
-                _tLeftCam.localPosition = _pos1;
-                _tRightCam.localPosition = _pos2;
+                _leftPos = new Vector3 (Mathf.Lerp (_initLeftCamLocPos.x, m_targetLeftCameraXLocPosOnWin, val),
+                    _leftPos.y, _leftPos.z);
+                _rightPos = new Vector3 (Mathf.Lerp (_initRightCamLocPos.x, m_targetRightCameraXLocPosOnWin, val),
+                    _rightPos.y, _rightPos.z);
+                _tLeftCam.localPosition = _leftPos;
+                _tRightCam.localPosition = _rightPos;
                 HoloMirrorCombiner.instance.FollowPosition (m_tLightsaber.position, 0);
             } else {
                 // Only x is taken from the lerp. y and z are re-read from the camera's current
                 // local position so other systems can move them during the tween.
-                _pos1 = new Vector3 (Mathf.Lerp (_initLeftCamLocXPos, -90.469f, val),
-                    _pos1.y, _pos1.z);
-                _pos2 = new Vector3 (Mathf.Lerp (_initRightCamLocXPos, 90.469f, val),
-                    _pos2.y, _pos2.z);
+                _leftPos = new Vector3 (Mathf.Lerp (_initLeftCamLocXPos, -90.469f, val),
+                    _leftPos.y, _leftPos.z);
+                _rightPos = new Vector3 (Mathf.Lerp (_initRightCamLocXPos, 90.469f, val),
+                    _rightPos.y, _rightPos.z);
                 HoloMirrorCombiner.instance.FollowPosition (m_tLightsaber.position, 0, val);
 
-                Vector3 _tRightLocPos = _tRightCam.localPosition;
-                _tRightCam.localPosition = new Vector3 (_pos2.x, _tRightLocPos.y, _tRightLocPos.z);
+                Vector3 _rightLocPos = _tRightCam.localPosition;
+                _tRightCam.localPosition = new Vector3 (_rightPos.x, _rightLocPos.y, _rightLocPos.z);
 
-                Vector3 _tLeftLocPos = _tLeftCam.localPosition;
-                _tLeftCam.localPosition = new Vector3 (_pos1.x, _tLeftLocPos.y, _tLeftLocPos.z);
+                Vector3 _leftLocPos = _tLeftCam.localPosition;
+                _tLeftCam.localPosition = new Vector3 (_leftPos.x, _leftLocPos.y, _leftLocPos.z);
             }
         }, ease, () => {
         }, false);
