@@ -439,8 +439,7 @@ public class KyloRenGameController : MonoBehaviour {
                     // reached.
                     lightsaberLocalPos.z = Mathf.Clamp (lightsaberLocalPos.z + m_currentPosLerpRate * Time.deltaTime, -m_zTugDistance, m_zTugDistance);
                     m_tLightsaber.localPosition = lightsaberLocalPos;
-                    Vector3 pos = m_tLightsaber.localPosition;
-                    float currentZPos = pos.z;
+                    float currentZPos = m_tLightsaber.localPosition.z;
                     // Maps z from [+100, -100] to [0, 1]. For example, z = 100 gives 0, z = 0
                     // gives 0.5 and z = -100 gives 1.
                     float normalizedZPos = (m_zTugDistance - currentZPos) / (2 * m_zTugDistance);
@@ -499,16 +498,13 @@ public class KyloRenGameController : MonoBehaviour {
                     }
 
                     Vector3 _initPos = m_tLightsaber.position;
-                    Vector3 _lEulers = m_tLightsaberRotPivot1.eulerAngles;
                     Vector3 _initLRPEuler = m_tLightsaberRotPivot1.localEulerAngles;
-                    float _initLRPEulerX = _initLRPEuler.x;
                     // -1440 degrees gives four full spins around x during the 2 s flight to the
                     // player.
                     float _targetXEuler = -1440;
                     Transform _tRootCam = m_camerasController.GetRootCameraTransform ();
                     Vector3 _lightsaberToRootCameraDir = _tRootCam.position - m_tLightsaber.position;
-                    var pos = m_tLightsaber.position;
-                    float _diff = pos.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
+                    float _diff = m_tLightsaber.position.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
                     m_tLightsaber.localRotation = m_tGoalPlayer.localRotation;
                     TweenCustom.Add (gameObject, 0.0f, 1.0f, 2.0f, (float val) => {
                         m_tLightsaber.position = Vector3.Lerp (_initPos, m_tGoalPlayer.position, val);
@@ -516,7 +512,7 @@ public class KyloRenGameController : MonoBehaviour {
                         // tween (val × 6 clamped to 1). It goes from 0.5 down to 0.
                         float _weight = Mathf.Clamp (val * 6, 0.0f, 1.0f);
                         m_animController.SetLayerWeight (1, 0.5f - _weight * 0.5f);
-                        m_tLightsaberRotPivot1.localEulerAngles = new Vector3 (Mathf.Lerp (_initLRPEulerX, _targetXEuler, val),
+                        m_tLightsaberRotPivot1.localEulerAngles = new Vector3 (Mathf.Lerp (_initLRPEuler.x, _targetXEuler, val),
                             0,
                             0);
                         // The root camera keeps its initial offset from the saber, so the view
@@ -553,8 +549,7 @@ public class KyloRenGameController : MonoBehaviour {
                     float _targetXEuler = -720;
                     Transform _tRootCam = m_camerasController.GetRootCameraTransform ();
                     Vector3 _lightsaberToRootCameraDir = _tRootCam.position - m_tLightsaber.position;
-                    var pos = m_tLightsaber.position;
-                    float _diff = pos.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
+                    float _diff = m_tLightsaber.position.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
                     Quaternion _initRot = m_tEnemy.localRotation;
                     Quaternion _targetRot = Quaternion.Euler (new Vector3 (0, 333.2266f, 0));
                     TweenCustom.Add (gameObject, 0.0f, 1.0f, 2.5f, (float val) => {
@@ -606,8 +601,7 @@ public class KyloRenGameController : MonoBehaviour {
         if ((m_kyloRenRandomAnimDurationTimer -= Time.deltaTime) <= 0) {
             m_kyloRenRandomAnimDurationTimer = UnityEngine.Random.Range (m_kyloRenRandomAnimDurationInterval.min, m_kyloRenRandomAnimDurationInterval.max);
             int _randIdx = UnityEngine.Random.Range (0, Constants.KYLOREN_ANIM_STRUGGLE.Length);
-            string _anim = Constants.KYLOREN_ANIM_STRUGGLE [_randIdx];
-            m_animController.PlayAnimation (_anim, 1f);
+            m_animController.PlayAnimation (Constants.KYLOREN_ANIM_STRUGGLE [_randIdx], 1f);
         }
     }
 
@@ -747,8 +741,6 @@ public class KyloRenGameController : MonoBehaviour {
         Quaternion _initRightLocRot = _tRightCam.localRotation;
 
         Vector3 _initFrontLocPos = _tFrontCam.localPosition;
-        Vector3 _initLeftCamLocPos = _tLeftCam.localPosition;
-        Vector3 _initRightCamLocPos = _tRightCam.localPosition;
 
         Vector3 _targetLeftPos = m_initLeftHoloLocPos;
         // Side cameras move in to x = ±44.3 in their target pose, but only the y component of the
@@ -756,9 +748,6 @@ public class KyloRenGameController : MonoBehaviour {
         _targetLeftPos.x = -44.3f;
         Vector3 _targetRightPos = m_initRightHoloLocPos;
         _targetRightPos.x = 44.3f;
-
-        float _initRightCamLocXPos = _tRightCam.localPosition.x;
-        float _initLeftCamLocXPos = _tLeftCam.localPosition.x;
 
         TweenCustom.Add (m_camerasController.GetRootCameraTransform ().gameObject, 0.0f, 1.0f, m_groundToMidairDuration, (float val) => {
             _tLeftCam.localRotation = Quaternion.Lerp (_initLeftLocRot, Quaternion.Euler (m_initLeftHoloEuler), val);
@@ -840,7 +829,6 @@ public class KyloRenGameController : MonoBehaviour {
                 0,
                 UnityEngine.Random.Range (-4.0f, 4.0f) * attentionPercent
             );
-            Vector3 pos = m_tLightsaber.position;
             m_tLightsaberZPivot2.localPosition = new Vector3 (
                 0f,
                 0f,
