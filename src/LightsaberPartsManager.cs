@@ -80,7 +80,7 @@ public class LightsaberPartsManager : MonoBehaviour
 		InstantiateFromList(GameData.instance.m_part3Prefabs, out m_parts[2]);
 		InstantiateFromList(GameData.instance.m_part4Prefabs, out m_parts[3]);
 		
-		int l_holder = 1;
+		int l_direction = 1;
 		float offset = 0f;
 		m_carrousel = new LightsaberCarrouselRow[m_nRows];
 		for (int i = 0; i < m_nRows; i++)
@@ -94,9 +94,9 @@ public class LightsaberPartsManager : MonoBehaviour
 			l_go.AddComponent< LightsaberCarrouselRow >();
 			l_go.transform.SetParent(this.transform);
 			m_carrousel[i] = l_go.GetComponent< LightsaberCarrouselRow >();
-			m_carrousel[i].Initialize(m_parts[i], m_indexLightsabersUpgrade, l_go.transform, m_radius, l_holder);
-			// Rows alternate in sign, which is passed to each row as l_holder.
-			l_holder *= -1;
+			m_carrousel[i].Initialize(m_parts[i], m_indexLightsabersUpgrade, l_go.transform, m_radius, l_direction);
+			// Rows alternate in sign, which is passed to each row as l_direction.
+			l_direction *= -1;
 		}
 		
 		m_chosenParts = new int[m_nRows];
@@ -159,7 +159,7 @@ public class LightsaberPartsManager : MonoBehaviour
 			// outside calls.
 			if (m_currentMark >= m_timerMarks.Length)
 			{
-				Transform[] l_t = new Transform[m_nRows];
+				Transform[] l_tParts = new Transform[m_nRows];
 				//				Changes the BGM a little 
 				m_minigameAudioManager.TransitionBGMLoopTo(SoundManager.BgmLoop.Completed, 5f);
 				
@@ -167,19 +167,19 @@ public class LightsaberPartsManager : MonoBehaviour
 				{
 					// This needs every m_chosenParts entry to be set. It keeps the -1 from Start
 					// until its row is selected.
-					l_t[i] = m_parts[i][m_chosenParts[i]].transform;
-					LightsaberPart l_lp = l_t[i].GetComponent< LightsaberPart >();
+					l_tParts[i] = m_parts[i][m_chosenParts[i]].transform;
+					LightsaberPart l_lp = l_tParts[i].GetComponent< LightsaberPart >();
 					l_lp.Pause();
 				}
 				
 				// The pivot sits halfway between the first and last chosen parts, so the whole
 				// assembly turns about its middle.
-				m_tMiddlePos.position = (l_t[0].position + l_t[3].position) * 0.5f;
+				m_tMiddlePos.position = (l_tParts[0].position + l_tParts[3].position) * 0.5f;
 				for (int j = 0; j < m_nRows; j++)
 				{
 					// Each part's holder row is reparented, not the part itself, so all four turn
 					// together with the pivot.
-					l_t[j].parent.SetParent(m_tMiddlePos);
+					l_tParts[j].parent.SetParent(m_tMiddlePos);
 				}
 				
 				
@@ -196,7 +196,7 @@ public class LightsaberPartsManager : MonoBehaviour
 					GGEaseFunctions.CubicEaseInOut,
 					delegate()
 					{
-						SpreadOutParts(l_t);
+						SpreadOutParts(l_tParts);
 					});
 				
 				m_getInput = false;
@@ -388,32 +388,32 @@ public class LightsaberPartsManager : MonoBehaviour
 	
 	private float GetCenterToEndDistance(Transform p_tPart)
 	{
-		Transform l_head;
+		Transform l_tEnd;
 		// "Tail" is checked before "Head". A part with neither counts as having zero length.
-		if ((l_head = p_tPart.FindChild("Tail")) != null || (l_head = p_tPart.FindChild("Head")) != null)
+		if ((l_tEnd = p_tPart.FindChild("Tail")) != null || (l_tEnd = p_tPart.FindChild("Head")) != null)
 		{
-			return (Vector3.Distance(p_tPart.position, l_head.position));
+			return (Vector3.Distance(p_tPart.position, l_tEnd.position));
 		}
 		return 0.0f;
 	}
 	
-	private void SpreadOutParts(Transform[] l_t)
+	private void SpreadOutParts(Transform[] p_tParts)
 	{
 		float[] l_distances = new float[m_nRows];
 		for (int i = 0; i < m_nRows; i++)
 		{
-			l_distances[i] = GetCenterToEndDistance(l_t[i]);
+			l_distances[i] = GetCenterToEndDistance(p_tParts[i]);
 			// The holders are put back under this object before they move, so the pivot's rotation
 			// no longer drives them.
-			l_t[i].parent.SetParent(this.transform);
+			p_tParts[i].parent.SetParent(this.transform);
 		}
 		
 		Vector3[] l_initPos = new Vector3[4]
 		{
-			l_t[0].position,
-			l_t[1].position,
-			l_t[2].position,
-			l_t[3].position
+			p_tParts[0].position,
+			p_tParts[1].position,
+			p_tParts[2].position,
+			p_tParts[3].position
 		};
 		
 		Vector3[] l_targetPos = new Vector3[4];
@@ -429,9 +429,9 @@ public class LightsaberPartsManager : MonoBehaviour
 		TweenCustom.Add(gameObject, 0f, 1f, 2f, 
 			delegate(float p_percent)
 			{
-				for (int i = 0; i < l_t.Length; i++)
+				for (int i = 0; i < p_tParts.Length; i++)
 				{
-					l_t[i].position = Vector3.Lerp(l_initPos[i], l_targetPos[i], p_percent);
+					p_tParts[i].position = Vector3.Lerp(l_initPos[i], l_targetPos[i], p_percent);
 				}
 			},
 			GGEaseFunctions.CubicEaseInOut,
@@ -439,8 +439,8 @@ public class LightsaberPartsManager : MonoBehaviour
 			{
 				for (int i = 0; i < m_nRows; i++)
 				{
-					LightsaberPart l_lp = l_t[i].GetComponent< LightsaberPart >();
-					l_lp.SetRealPosition(l_t[i].localPosition);
+					LightsaberPart l_lp = p_tParts[i].GetComponent< LightsaberPart >();
+					l_lp.SetRealPosition(p_tParts[i].localPosition);
 					l_lp.Float();
 				}
 				End();
