@@ -168,8 +168,7 @@ public class LightsaberPartsManager : MonoBehaviour
 					// This needs every m_chosenParts entry to be set. It keeps the -1 from Start
 					// until its row is selected.
 					l_tParts[i] = m_parts[i][m_chosenParts[i]].transform;
-					LightsaberPart l_lp = l_tParts[i].GetComponent< LightsaberPart >();
-					l_lp.Pause();
+					l_tParts[i].GetComponent< LightsaberPart >().Pause();
 				}
 				
 				// The pivot sits halfway between the first and last chosen parts, so the whole
@@ -293,7 +292,7 @@ public class LightsaberPartsManager : MonoBehaviour
 		p_objects = new GameObject[p_prefabs.Length];
 		for (int i = 0; i < p_prefabs.Length; i++)
 		{
-			p_objects[i] = Instantiate(p_prefabs[i]) as GameObject;
+			p_objects[i] = Instantiate(p_prefabs[i]);
 			p_objects[i].AddComponent< LightsaberPart >();
 			
 			p_objects[i].layer = m_holoLayer;
