@@ -72,7 +72,7 @@ public class CaveManager : MonoBehaviour {
 
         // The initial fork lives outside the pool. It is only hidden later, never returned, so it
         // can't be picked again as an extra fork.
-        m_initialFork = (Instantiate(m_initialForkPrefab, m_t.position, Quaternion.identity) as GameObject).transform;  //Create initial fork with a special prefab.
+        m_initialFork = Instantiate(m_initialForkPrefab, m_t.position, Quaternion.identity).transform;  //Create initial fork with a special prefab.
         m_initialFork.GetComponent<Fork>().SetCrystalMaterials(m_emissiveCrystalMat);
         m_initialFork.SetParent(CaveScreenLoader.Instance.GetTransform());
 
@@ -113,7 +113,7 @@ public class CaveManager : MonoBehaviour {
         //Instantiate all the actual prefabs into the pool (persistency).
         GameObject go;
         for (int i = 0; i < m_forkPrefabs.Length; i++) {
-            go = Instantiate(m_forkPrefabs[i], m_t.position, Quaternion.identity) as GameObject;
+            go = Instantiate(m_forkPrefabs[i], m_t.position, Quaternion.identity);
             go.GetComponent<Fork>().SetCrystalMaterials(m_emissiveCrystalMat);
             go.transform.SetParent(CaveScreenLoader.Instance.GetTransform());
             go.SetActive(false);
@@ -121,7 +121,7 @@ public class CaveManager : MonoBehaviour {
         }
 
         for (int i = 0; i < m_cavePrefabs.Length; i++) {
-            go = Instantiate(m_cavePrefabs[i], m_t.position, Quaternion.identity) as GameObject;
+            go = Instantiate(m_cavePrefabs[i], m_t.position, Quaternion.identity);
             go.GetComponent<CrystalCave>().SetCrystalMaterials(m_emissiveCrystalMat);
             go.transform.SetParent(CaveScreenLoader.Instance.GetTransform());
             // The end cave behaviour stays disabled until the player actually enters the cave in
