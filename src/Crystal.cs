@@ -48,22 +48,22 @@ public class Crystal : MonoBehaviour {
         // Time.time is wrapped to 2π before it is multiplied by m_lerpFactor, so the sine jumps at
         // every wrap unless the factor is a whole number. Negative sine values clamp in Lerp, so
         // the light rests at its minimum for half of each cycle.
-        float val = Mathf.Sin(m_lerpFactor * (Time.time % (Mathf.PI * 2)));
+        float pulse = Mathf.Sin(m_lerpFactor * (Time.time % (Mathf.PI * 2)));
 
-        m_haloLight.range = Mathf.Lerp(m_rangeFrom, m_rangeTo, val);
-        m_haloLight.intensity = Mathf.Lerp(m_intensityFrom, m_intensityTo, val);
+        m_haloLight.range = Mathf.Lerp(m_rangeFrom, m_rangeTo, pulse);
+        m_haloLight.intensity = Mathf.Lerp(m_intensityFrom, m_intensityTo, pulse);
 
         if (m_coloring) {
             m_counter += Time.deltaTime;
-            float val2; 
+            float colorProgress; 
             if (m_counter > m_colorLerpTime) {
-                val2 = 1;
+                colorProgress = 1;
                 m_coloring = false;
                 m_counter = 0;
             } else {
-                val2 = m_counter / m_colorLerpTime;
+                colorProgress = m_counter / m_colorLerpTime;
             }
-            m_currentColor = Color.Lerp(m_colorFrom, m_colorTo, val2);
+            m_currentColor = Color.Lerp(m_colorFrom, m_colorTo, colorProgress);
             m_haloLight.color = m_currentColor;
             m_crystalMaterial.color = m_currentColor;
 

@@ -44,15 +44,15 @@ public class CrystalCave : MonoBehaviour {
 	/// cave is created. The pool makes caves in CaveManager.Awake.
 	/// </summary>
 	private readonly float m_focusThreshold = Constants.CAVE_FOCUS_THRESHOLD[(int) GameData.instance.GetDifficultySetting()];
-	private readonly float m_crytalFloatThreshold = Constants.CAVE_FLOAT_THRESHOLD[(int) GameData.instance.GetDifficultySetting()];
-	private readonly float m_crytalMoveThreshold = Constants.CAVE_MOVE_THRESHOLD[(int) GameData.instance.GetDifficultySetting()];
+	private readonly float m_crystalFloatThreshold = Constants.CAVE_FLOAT_THRESHOLD[(int) GameData.instance.GetDifficultySetting()];
+	private readonly float m_crystalMoveThreshold = Constants.CAVE_MOVE_THRESHOLD[(int) GameData.instance.GetDifficultySetting()];
 	
 	public float m_floatingAmplitude = .07f;
 	float m_epsilon = 2f;	
 	Vector3 m_targetPos;
 	Vector3 m_crystalPos;
 	Vector3 m_playerPos;
-	Quaternion randomRotation;
+	Quaternion m_randomRotation;
 	float m_distance = -1f;
 	bool m_bIsMovingToPlayer;
 	float m_currDistance;
@@ -63,12 +63,12 @@ public class CrystalCave : MonoBehaviour {
 
 		//Arrange crystal list.
 		m_crystals = new List<Transform>();
-		Transform buffer = transform.FindChild("Crystals");
-		foreach(Transform child in buffer){
+		Transform crystalsHolder = transform.FindChild("Crystals");
+		foreach(Transform child in crystalsHolder){
 			m_crystals.Add(child);
 		}
 		
-		randomRotation = UnityEngine.Random.rotation;
+		m_randomRotation = UnityEngine.Random.rotation;
 	}
 	
 	void Start(){
@@ -77,14 +77,14 @@ public class CrystalCave : MonoBehaviour {
 		m_chosen = m_crystals[m_crystalPick];
         m_chosenCrystal = m_chosen.GetComponent<Crystal>();
         //In which difficulty?
-        int difficultyColor = Constants.CRYSTAL_COLORS.Length;
+        int availableColors = Constants.CRYSTAL_COLORS.Length;
         if (GameData.instance.GetDifficultySetting() == DifficultySetting.Padawan) {
-            difficultyColor = 3;
+            availableColors = 3;
         } else if (GameData.instance.GetDifficultySetting() == DifficultySetting.JediKnight) {
-            difficultyColor = 4;
+            availableColors = 4;
         }
         
-        m_chosenColor = UnityEngine.Random.Range(1, difficultyColor);
+        m_chosenColor = UnityEngine.Random.Range(1, availableColors);
         m_chosenCrystal.m_crystalColorIndex = m_chosenColor;
         m_coreEffect = m_chosen.Find("CoreEffect").GetComponent<ParticleSystem>();
 
@@ -123,11 +123,11 @@ public class CrystalCave : MonoBehaviour {
 			                                -Mathf.Sin(time) * m_floatingAmplitude * .1f, 
 			                                 Mathf.Cos(time) * m_floatingAmplitude * .1f);
 			//Slightly rotates the crystal
-			m_chosen.rotation = Quaternion.Slerp(m_chosen.rotation, randomRotation, .25f * Time.deltaTime);
+			m_chosen.rotation = Quaternion.Slerp(m_chosen.rotation, m_randomRotation, .25f * Time.deltaTime);
 			// Compares Euler angles, so wraps such as 359° against 1° can delay picking a new
 			// target rotation.
-			if(Vector3.Distance(m_chosen.rotation.eulerAngles, randomRotation.eulerAngles) < m_epsilon){
-				randomRotation = Random.rotation;
+			if(Vector3.Distance(m_chosen.rotation.eulerAngles, m_randomRotation.eulerAngles) < m_epsilon){
+				m_randomRotation = Random.rotation;
 			}
 		}
 	}
@@ -191,10 +191,10 @@ public class CrystalCave : MonoBehaviour {
 			// Eases by 20% of the remaining distance per second, so the crystal only comes near
 			// the target and never lands on it. m_epsilon (2) is the end condition.
 			m_chosen.position = Vector3.Lerp(m_chosen.position, m_targetPos, .2f * Time.deltaTime);
-			m_chosen.rotation = Quaternion.Slerp(m_chosen.rotation, randomRotation, .4f * Time.deltaTime);
+			m_chosen.rotation = Quaternion.Slerp(m_chosen.rotation, m_randomRotation, .4f * Time.deltaTime);
 			
-			if(Vector3.Distance(m_chosen.rotation.eulerAngles, randomRotation.eulerAngles) < m_epsilon){
-				randomRotation = Random.rotation;
+			if(Vector3.Distance(m_chosen.rotation.eulerAngles, m_randomRotation.eulerAngles) < m_epsilon){
+				m_randomRotation = Random.rotation;
 			}
 			yield return null;
 		}
@@ -312,8 +312,8 @@ public class CrystalCave : MonoBehaviour {
     }
 
 	public float GetFocusThreshold(){ return m_focusThreshold; }
-	public float GetFloatThreshold(){ return m_crytalFloatThreshold; }
-	public float GetMoveThreshold(){ return m_crytalMoveThreshold; }
+	public float GetFloatThreshold(){ return m_crystalFloatThreshold; }
+	public float GetMoveThreshold(){ return m_crystalMoveThreshold; }
 	public float GetDistance(){ return m_currDistance; }
 	public float GetProgressToTarget(){
 		return Mathf.Clamp(Vector3.Distance(m_chosen.position, m_crystalPos) / Vector3.Distance(m_crystalPos, m_targetPos), 0f, 1f);
@@ -324,9 +324,9 @@ public class CrystalCave : MonoBehaviour {
 	}
 	#endregion
 
-    public void SetCrystalMaterials(Material mat) {
+    public void SetCrystalMaterials(Material p_material) {
         for (int i = 0; i < m_crystalRenderers.Length; i++) {
-            m_crystalRenderers[i].material = mat;
+            m_crystalRenderers[i].material = p_material;
         }
     }
 }

@@ -50,9 +50,9 @@ public class Fork : MonoBehaviour {
         }
     }
 
-    public void SetCrystalMaterials(Material mat) {
+    public void SetCrystalMaterials(Material p_material) {
         for (int i = 0; i < m_crystalRenderers.Length; i++) {
-            m_crystalRenderers[i].material = mat;
+            m_crystalRenderers[i].material = p_material;
         }
     }
 }
