@@ -294,8 +294,7 @@ public class CrystalCave : MonoBehaviour {
 		if(m_distance == -1f)
 			return 1f;
 		float dist = Vector3.Distance(m_playerPos, m_chosen.position);
-		float ratio = Mathf.Clamp(dist / m_distance, 0.4f, 1f);
-		return ratio;
+		return Mathf.Clamp(dist / m_distance, 0.4f, 1f);
 	}
 	#endregion
 
