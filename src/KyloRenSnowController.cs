@@ -16,7 +16,7 @@ public class KyloRenSnowController : MonoBehaviour
 	
 	private ParticleSystem m_ps;
 	private Vector3 m_dir = new Vector3(0.0f, -10.0f, 0.0f);
-	private bool isChangingDirection = false;
+	private bool m_isChangingDirection = false;
 	
 	
 
@@ -45,9 +45,9 @@ public class KyloRenSnowController : MonoBehaviour
 	public void SetIntensity(float intensity, float transitionDuration = 0.5f, float startLifetime = 0)
 	{
 		// A call made while a transition is still running is dropped, not queued.
-		if (isChangingDirection)
+		if (m_isChangingDirection)
 			return;
-		isChangingDirection = true;
+		m_isChangingDirection = true;
 		Vector3 _startDir = m_dir;
 		// Example with defaults and intensity 0.5: x is 30 or -30, y is -40, z is between -30 and
 		// 30. Mathf.Lerp clamps intensity to 0..1.
@@ -65,6 +65,6 @@ public class KyloRenSnowController : MonoBehaviour
 		TweenCustom.Add(gameObject, 0.0f, 1.0f, transitionDuration, 
 						value => { m_dir = Vector3.Lerp(_startDir, _targetDir, value); 
 									m_ps.maxParticles =(int)Mathf.Lerp(_currParticlesCount, _targetParticlesCount, value); }, 
-						() => isChangingDirection = false, false);
+						() => m_isChangingDirection = false, false);
 	}
 }
