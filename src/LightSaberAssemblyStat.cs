@@ -14,8 +14,8 @@ public class LightSaberAssemblyStat : MonoBehaviour {
     private int m_baseLevel;
     public float m_interval = 0.5f;
 
-    private int m_maxCounter = 0;
-    private List<int> m_list = new List<int>();
+    private int m_sampleCount = 0;
+    private List<int> m_samples = new List<int>();
 
     private float m_timer = 0f;
 
@@ -128,22 +128,22 @@ public class LightSaberAssemblyStat : MonoBehaviour {
     void ResetValues()
     {
         m_timer = 0f;
-        m_maxCounter = 0;
+        m_sampleCount = 0;
     }
 
     void SetValue(int p_val)
     {
-        // The list never shrinks. Only the first m_maxCounter entries belong to the current run,
+        // The list never shrinks. Only the first m_sampleCount entries belong to the current run,
         // and older entries past that point are stale.
-        m_maxCounter++;
+        m_sampleCount++;
 
-        if (m_list.Count < m_maxCounter)
+        if (m_samples.Count < m_sampleCount)
         {
-            m_list.Add(p_val);
+            m_samples.Add(p_val);
         }
         else
         {
-            m_list[m_maxCounter - 1] = p_val;
+            m_samples[m_sampleCount - 1] = p_val;
         }
     }
 
@@ -151,12 +151,12 @@ public class LightSaberAssemblyStat : MonoBehaviour {
     {
         float total = 0f;
 
-        for (int i = 0; i < m_maxCounter; i++)
+        for (int i = 0; i < m_sampleCount; i++)
         {
-            total += m_list[i];
+            total += m_samples[i];
         }
 
-        total = total / (float)m_maxCounter;
+        total = total / (float)m_sampleCount;
 
         return total;
     }
@@ -165,11 +165,11 @@ public class LightSaberAssemblyStat : MonoBehaviour {
     {
         float total = 0f;
 
-        for (int i = 0; i < m_maxCounter; i++)
+        for (int i = 0; i < m_sampleCount; i++)
         {
-            total += Mathf.Pow((m_list[i] - p_average), 2f);
+            total += Mathf.Pow((m_samples[i] - p_average), 2f);
         }
-        total = total / (float)m_maxCounter;
+        total = total / (float)m_sampleCount;
 
         return total;
     }
