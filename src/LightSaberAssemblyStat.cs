@@ -156,7 +156,7 @@ public class LightSaberAssemblyStat : MonoBehaviour {
             total += m_samples[i];
         }
 
-        total = total / (float)m_sampleCount;
+        total = total / m_sampleCount;
 
         return total;
     }
@@ -169,7 +169,7 @@ public class LightSaberAssemblyStat : MonoBehaviour {
         {
             total += Mathf.Pow((m_samples[i] - p_average), 2f);
         }
-        total = total / (float)m_sampleCount;
+        total = total / m_sampleCount;
 
         return total;
     }
