@@ -1987,72 +1987,72 @@ public class LightSaberAssembly : MonoBehaviour {
     /// stored init position, rotation or head offset would stay stale.
     /// </summary>
     struct LightSaberPart {
-        Transform l_t;
-        Transform l_tMesh;
-        Transform l_tHead;
-        Transform l_tTail;
-        Transform l_tTarget1;
-        Transform l_tTarget2;
-        Rigidbody l_rb;
-        bool l_bIsLifted;
-        Vector3 l_initPos;
-        Quaternion l_initRotation;
-        Vector3 l_initEuler;
-        Collider l_collider;
-        MeshRenderer l_renderer;
-        Vector3 l_centerToHeadDir;
+        Transform m_t;
+        Transform m_tMesh;
+        Transform m_tHead;
+        Transform m_tTail;
+        Transform m_tTarget1;
+        Transform m_tTarget2;
+        Rigidbody m_rb;
+        bool m_bIsLifted;
+        Vector3 m_initPos;
+        Quaternion m_initRotation;
+        Vector3 m_initEuler;
+        Collider m_collider;
+        MeshRenderer m_renderer;
+        Vector3 m_centerToHeadDir;
         public LightSaberPart( Transform p_t, Rigidbody p_rb, Transform p_tTarget1, Transform p_tTarget2 ) {
-            l_t = p_t;
+            m_t = p_t;
             // FindChild looks up direct children by name. Head and Tail must exist on a prefab
             // before the head offset or tail getters are used on it. A missing Mesh child leaves
             // the renderer null, and material calls then need it.
-            l_tMesh = l_t.FindChild( "Mesh" );
-            l_tHead = l_t.FindChild( "Head" );
-            l_tTail = l_t.FindChild( "Tail" );
-            l_rb = p_rb;
-            l_tTarget1 = p_tTarget1;
-            l_tTarget2 = p_tTarget2;
-            l_bIsLifted = false;
+            m_tMesh = m_t.FindChild( "Mesh" );
+            m_tHead = m_t.FindChild( "Head" );
+            m_tTail = m_t.FindChild( "Tail" );
+            m_rb = p_rb;
+            m_tTarget1 = p_tTarget1;
+            m_tTarget2 = p_tTarget2;
+            m_bIsLifted = false;
             // The init position starts at the spawn position. Init rotation and the head offset
             // stay at identity and zero until their setters run.
-            l_initPos = l_t.position;
-            l_collider = l_t.GetComponent<Collider>();
-            l_initRotation = Quaternion.identity;
-            l_initEuler = Vector3.zero;
-            l_centerToHeadDir = Vector3.zero;
-            if ( l_tMesh != null ) {
-                l_renderer = l_tMesh.GetComponent<MeshRenderer>();
+            m_initPos = m_t.position;
+            m_collider = m_t.GetComponent<Collider>();
+            m_initRotation = Quaternion.identity;
+            m_initEuler = Vector3.zero;
+            m_centerToHeadDir = Vector3.zero;
+            if ( m_tMesh != null ) {
+                m_renderer = m_tMesh.GetComponent<MeshRenderer>();
             } else {
-                l_renderer = null;
+                m_renderer = null;
             }
         }
-        public Transform GetTransform() { return l_t; }
-        public Rigidbody GetRigidbody() { return l_rb; }
-        public Vector3 GetPosition() { return l_t.position; }
-        public Quaternion GetRotation() { return l_t.rotation; }
-        public Quaternion GetTailRotation() { return l_tTail.rotation; }
-        public Vector3 GetTailPosition() { return l_tTail.position; }
+        public Transform GetTransform() { return m_t; }
+        public Rigidbody GetRigidbody() { return m_rb; }
+        public Vector3 GetPosition() { return m_t.position; }
+        public Quaternion GetRotation() { return m_t.rotation; }
+        public Quaternion GetTailRotation() { return m_tTail.rotation; }
+        public Vector3 GetTailPosition() { return m_tTail.position; }
         public void SetCenterToHeadDir() {
             // Stored as a world-space vector. It is only valid while the part keeps the pose it
             // had when this was set.
-            l_centerToHeadDir = l_tHead.position - l_t.position;
+            m_centerToHeadDir = m_tHead.position - m_t.position;
         }
-        public Vector3 GetCenterToHeadDir() { return l_centerToHeadDir; }
-        public Vector3 GetTailDirection() { return l_tTail.up; }
-        public Vector3 GetTarget1Position() { return l_tTarget1.position; }
-        public Vector3 GetTarget2Position() { return l_tTarget2.position; }
-        public void MoveToTarget2Position() { l_t.position = l_tTarget2.position; }
-        public bool IsLifted() { return l_bIsLifted; }
-        public void SetIsLifted(bool p_bIsLifted) { l_bIsLifted = p_bIsLifted; }
-        public Vector3 GetInitPosition() { return l_initPos; }
-        public void SetInitPosition() { l_initPos = l_t.position; }
-        public void SetInitRotation() { l_initRotation = l_t.rotation; }
-        public Quaternion GetInitRot() { return l_initRotation; }
-        public void SetInitEuler() { l_initEuler = l_t.eulerAngles; }
-        public Vector3 GetInitEuler() { return l_initEuler; }
-        public void SetLocalScale(Vector3 p_scale) { l_t.localScale = p_scale; }
-        public void SetCollider(bool p_isEnabled) { l_collider.enabled = p_isEnabled; }
-        public Material GetMaterial() { return l_renderer.material; }
-        public void SetMaterial(Material p_material) { l_renderer.material = p_material; }
+        public Vector3 GetCenterToHeadDir() { return m_centerToHeadDir; }
+        public Vector3 GetTailDirection() { return m_tTail.up; }
+        public Vector3 GetTarget1Position() { return m_tTarget1.position; }
+        public Vector3 GetTarget2Position() { return m_tTarget2.position; }
+        public void MoveToTarget2Position() { m_t.position = m_tTarget2.position; }
+        public bool IsLifted() { return m_bIsLifted; }
+        public void SetIsLifted(bool p_bIsLifted) { m_bIsLifted = p_bIsLifted; }
+        public Vector3 GetInitPosition() { return m_initPos; }
+        public void SetInitPosition() { m_initPos = m_t.position; }
+        public void SetInitRotation() { m_initRotation = m_t.rotation; }
+        public Quaternion GetInitRot() { return m_initRotation; }
+        public void SetInitEuler() { m_initEuler = m_t.eulerAngles; }
+        public Vector3 GetInitEuler() { return m_initEuler; }
+        public void SetLocalScale(Vector3 p_scale) { m_t.localScale = p_scale; }
+        public void SetCollider(bool p_isEnabled) { m_collider.enabled = p_isEnabled; }
+        public Material GetMaterial() { return m_renderer.material; }
+        public void SetMaterial(Material p_material) { m_renderer.material = p_material; }
     }
 }
