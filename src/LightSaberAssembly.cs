@@ -1289,11 +1289,11 @@ public class LightSaberAssembly : MonoBehaviour {
 
     void GradualShiftsLightsaberPositionRotate2() {
         // The spin rate grows with m_timer2, and each part has its own rate and direction.
-        float l_rotate_ratio = m_timer2 * Time.deltaTime;
-        m_lightSaberPart[ 1 ].GetTransform().RotateAround( m_lightSaberPart[ 1 ].GetTransform().up, l_rotate_ratio * 8f);
-        m_lightSaberPart[ 4 ].GetTransform().RotateAround( m_lightSaberPart[ 4 ].GetTransform().up, l_rotate_ratio * -6f );
-        m_lightSaberPart[ 0 ].GetTransform().RotateAround( m_lightSaberPart[ 0 ].GetTransform().up, l_rotate_ratio * -11f );
-        m_lightSaberPart[ 5 ].GetTransform().RotateAround( m_lightSaberPart[ 5 ].GetTransform().up, l_rotate_ratio * 7f );
+        float l_rotateRatio = m_timer2 * Time.deltaTime;
+        m_lightSaberPart[ 1 ].GetTransform().RotateAround( m_lightSaberPart[ 1 ].GetTransform().up, l_rotateRatio * 8f);
+        m_lightSaberPart[ 4 ].GetTransform().RotateAround( m_lightSaberPart[ 4 ].GetTransform().up, l_rotateRatio * -6f );
+        m_lightSaberPart[ 0 ].GetTransform().RotateAround( m_lightSaberPart[ 0 ].GetTransform().up, l_rotateRatio * -11f );
+        m_lightSaberPart[ 5 ].GetTransform().RotateAround( m_lightSaberPart[ 5 ].GetTransform().up, l_rotateRatio * 7f );
     }
 
     void GradualShiftsHandleSwitchTopCapToMidPos1() {
