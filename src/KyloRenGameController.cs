@@ -168,13 +168,13 @@ public class KyloRenGameController : MonoBehaviour {
         m_particlesLightsaber.SetMaterial (ParticlesLightsaber.BladeColor.Blue);
 
         Renderer[] renderers = m_goTreeRoot.GetComponentsInChildren<Renderer> ();
-        Material[] matArr2 = new Material[2]{ m_trunkMatRef2, m_stemMatRef2 };
+        Material[] treeMaterials = new Material[2]{ m_trunkMatRef2, m_stemMatRef2 };
         for (int i = 0; i < renderers.Length; i++) {
             // trunk or stem
             if (renderers[i].materials.Length == 2) {
-                renderers[i].materials = matArr2;
+                renderers[i].materials = treeMaterials;
             } else {
-                renderers[i].material = matArr2[0];
+                renderers[i].material = treeMaterials[0];
             }
         }
     }
@@ -339,11 +339,11 @@ public class KyloRenGameController : MonoBehaviour {
                     // Attention at or below its lower value pulls toward Kylo Ren, at or above
                     // its upper value pulls toward the player, and anything between counts as
                     // neither. The pair rises with difficulty from (25, 50) up to (40, 70).
-                    bool pullWayFromPlayer = attention <= m_currentPullThreshold.min;
-                    bool pullWayFromKyloRen = attention >= m_currentPullThreshold.max;
+                    bool pullAwayFromPlayer = attention <= m_currentPullThreshold.min;
+                    bool pullAwayFromKyloRen = attention >= m_currentPullThreshold.max;
 
                     // struggling
-                    if (m_randomPullIntervalTimer > 0 && pullWayFromKyloRen) {
+                    if (m_randomPullIntervalTimer > 0 && pullAwayFromKyloRen) {
                         m_randomPullIntervalTimer = Mathf.Clamp (m_randomPullIntervalTimer - Time.deltaTime, 0, m_randomPullIntervalTimer);
                     } else if (m_randomPullIntervalTimer == 0) {
                         m_randomPullIntervalTimer = -1;
@@ -359,13 +359,13 @@ public class KyloRenGameController : MonoBehaviour {
                     MoveCameraToLightsaber ();
                     
                     Vector3 lightsaberLocalPos = m_tLightsaber.localPosition;
-                    if (pullWayFromPlayer) {
+                    if (pullAwayFromPlayer) {
                         // m_currentPosLerpRate acts as a signed z velocity, clamped to
                         // ±m_posLerpRate. Positive values carry the saber toward +z, the losing
                         // end. Negative values carry it toward -z, the winning end.
                         m_currentPosLerpRate = Mathf.Clamp (m_currentPosLerpRate + m_midAirAcceleration * Time.deltaTime, -m_posLerpRate, m_posLerpRate);
                         m_glowColorLerpVal = Mathf.Clamp01 (m_glowColorLerpVal + Time.deltaTime * GLOW_COLOR_LERP_RATE);
-                    } else if (pullWayFromKyloRen) {
+                    } else if (pullAwayFromKyloRen) {
                         // With m_randomPullMultiplier = 1 this accelerates toward -z. During a
                         // random pull (multiplier -2) it accelerates toward +z at 40 units/s² with
                         // the default acceleration of 20.
@@ -396,7 +396,7 @@ public class KyloRenGameController : MonoBehaviour {
                     // one cycle takes 20 s.
                     m_zRotTimer = (m_zRotTimer + Time.deltaTime * m_zRotTimerSpeed) % 1.0f;
 
-                    if (pullWayFromPlayer || pullWayFromKyloRen) {
+                    if (pullAwayFromPlayer || pullAwayFromKyloRen) {
                         m_idleTimer = 0;
                         // While someone is pulling, the shake follows the inverted smoothed
                         // attention directly, and the idle z wobble eases back to 0 at 2 units/s.
@@ -439,8 +439,7 @@ public class KyloRenGameController : MonoBehaviour {
                     // reached.
                     lightsaberLocalPos.z = Mathf.Clamp (lightsaberLocalPos.z + m_currentPosLerpRate * Time.deltaTime, -m_zTugDistance, m_zTugDistance);
                     m_tLightsaber.localPosition = lightsaberLocalPos;
-                    Vector3 pos = m_tLightsaber.localPosition;
-                    float currentZPos = pos.z;
+                    float currentZPos = m_tLightsaber.localPosition.z;
                     // Maps z from [+100, -100] to [0, 1]. For example, z = 100 gives 0, z = 0
                     // gives 0.5 and z = -100 gives 1.
                     float normalizedZPos = (m_zTugDistance - currentZPos) / (2 * m_zTugDistance);
@@ -462,13 +461,13 @@ public class KyloRenGameController : MonoBehaviour {
                     // Win requires z ≤ -m_maxZPos while the player keeps pulling strongly for
                     // m_durationToMaintainMidair seconds in a row. Any gap resets the timer.
                     // NextState moves MidAir to Win.
-                    if (currentZPos <= -m_maxZPos && pullWayFromKyloRen) {
+                    if (currentZPos <= -m_maxZPos && pullAwayFromKyloRen) {
                         m_goalTimer += Time.deltaTime;
                         if (m_goalTimer >= m_durationToMaintainMidair) {
                             NextState ();
                         }
                         m_loseTimer = 0;
-                    } else if (currentZPos >= m_maxZPos && pullWayFromPlayer) {
+                    } else if (currentZPos >= m_maxZPos && pullAwayFromPlayer) {
                         m_loseTimer += Time.deltaTime;
                         if (m_loseTimer >= m_durationToMaintainMidair) {
                             // Lose is set directly instead of through NextState, because the state
@@ -499,16 +498,13 @@ public class KyloRenGameController : MonoBehaviour {
                     }
 
                     Vector3 _initPos = m_tLightsaber.position;
-                    Vector3 _lEulers = m_tLightsaberRotPivot1.eulerAngles;
                     Vector3 _initLRPEuler = m_tLightsaberRotPivot1.localEulerAngles;
-                    float _initLRPEulerX = _initLRPEuler.x;
                     // -1440 degrees gives four full spins around x during the 2 s flight to the
                     // player.
                     float _targetXEuler = -1440;
                     Transform _tRootCam = m_camerasController.GetRootCameraTransform ();
                     Vector3 _lightsaberToRootCameraDir = _tRootCam.position - m_tLightsaber.position;
-                    var pos = m_tLightsaber.position;
-                    float _diff = pos.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
+                    float _diff = m_tLightsaber.position.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
                     m_tLightsaber.localRotation = m_tGoalPlayer.localRotation;
                     TweenCustom.Add (gameObject, 0.0f, 1.0f, 2.0f, (float val) => {
                         m_tLightsaber.position = Vector3.Lerp (_initPos, m_tGoalPlayer.position, val);
@@ -516,7 +512,7 @@ public class KyloRenGameController : MonoBehaviour {
                         // tween (val × 6 clamped to 1). It goes from 0.5 down to 0.
                         float _weight = Mathf.Clamp (val * 6, 0.0f, 1.0f);
                         m_animController.SetLayerWeight (1, 0.5f - _weight * 0.5f);
-                        m_tLightsaberRotPivot1.localEulerAngles = new Vector3 (Mathf.Lerp (_initLRPEulerX, _targetXEuler, val),
+                        m_tLightsaberRotPivot1.localEulerAngles = new Vector3 (Mathf.Lerp (_initLRPEuler.x, _targetXEuler, val),
                             0,
                             0);
                         // The root camera keeps its initial offset from the saber, so the view
@@ -553,8 +549,7 @@ public class KyloRenGameController : MonoBehaviour {
                     float _targetXEuler = -720;
                     Transform _tRootCam = m_camerasController.GetRootCameraTransform ();
                     Vector3 _lightsaberToRootCameraDir = _tRootCam.position - m_tLightsaber.position;
-                    var pos = m_tLightsaber.position;
-                    float _diff = pos.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
+                    float _diff = m_tLightsaber.position.z - HoloMirrorCombiner.instance.GetSideHoloCameraZPos ();
                     Quaternion _initRot = m_tEnemy.localRotation;
                     Quaternion _targetRot = Quaternion.Euler (new Vector3 (0, 333.2266f, 0));
                     TweenCustom.Add (gameObject, 0.0f, 1.0f, 2.5f, (float val) => {
@@ -606,8 +601,7 @@ public class KyloRenGameController : MonoBehaviour {
         if ((m_kyloRenRandomAnimDurationTimer -= Time.deltaTime) <= 0) {
             m_kyloRenRandomAnimDurationTimer = UnityEngine.Random.Range (m_kyloRenRandomAnimDurationInterval.min, m_kyloRenRandomAnimDurationInterval.max);
             int _randIdx = UnityEngine.Random.Range (0, Constants.KYLOREN_ANIM_STRUGGLE.Length);
-            string _anim = Constants.KYLOREN_ANIM_STRUGGLE [_randIdx];
-            m_animController.PlayAnimation (_anim, 1f);
+            m_animController.PlayAnimation (Constants.KYLOREN_ANIM_STRUGGLE [_randIdx], 1f);
         }
     }
 
@@ -747,8 +741,6 @@ public class KyloRenGameController : MonoBehaviour {
         Quaternion _initRightLocRot = _tRightCam.localRotation;
 
         Vector3 _initFrontLocPos = _tFrontCam.localPosition;
-        Vector3 _initLeftCamLocPos = _tLeftCam.localPosition;
-        Vector3 _initRightCamLocPos = _tRightCam.localPosition;
 
         Vector3 _targetLeftPos = m_initLeftHoloLocPos;
         // Side cameras move in to x = ±44.3 in their target pose, but only the y component of the
@@ -757,22 +749,19 @@ public class KyloRenGameController : MonoBehaviour {
         Vector3 _targetRightPos = m_initRightHoloLocPos;
         _targetRightPos.x = 44.3f;
 
-        float _initRightCamLocXPos = _tRightCam.localPosition.x;
-        float _initLeftCamLocXPos = _tLeftCam.localPosition.x;
-
         TweenCustom.Add (m_camerasController.GetRootCameraTransform ().gameObject, 0.0f, 1.0f, m_groundToMidairDuration, (float val) => {
             _tLeftCam.localRotation = Quaternion.Lerp (_initLeftLocRot, Quaternion.Euler (m_initLeftHoloEuler), val);
             _tRightCam.localRotation = Quaternion.Lerp (_initRightLocRot, Quaternion.Euler (m_initRightHoloEuler), val);
             _tFrontCam.localRotation = Quaternion.Lerp (_initFrontLocRot, Quaternion.Euler (m_initFrontHoloEuler), val);
 
-            var _pos1 = _tLeftCam.localPosition;
-            var _pos2 = _tRightCam.localPosition;
+            var _leftPos = _tLeftCam.localPosition;
+            var _rightPos = _tRightCam.localPosition;
             // This blends from the camera's current y, not the initial one, so it converges faster
             // than val alone would suggest.
-            _pos1.y = Mathf.Lerp (_pos1.y, _targetLeftPos.y, val);
-            _pos2.y = Mathf.Lerp (_pos2.y, _targetRightPos.y, val);
-            _tLeftCam.localPosition = _pos1;
-            _tRightCam.localPosition = _pos2;
+            _leftPos.y = Mathf.Lerp (_leftPos.y, _targetLeftPos.y, val);
+            _rightPos.y = Mathf.Lerp (_rightPos.y, _targetRightPos.y, val);
+            _tLeftCam.localPosition = _leftPos;
+            _tRightCam.localPosition = _rightPos;
 
             _tFrontCam.localPosition = Vector3.Lerp (_initFrontLocPos, m_initFrontHoloLocPos, val);
 
@@ -840,7 +829,6 @@ public class KyloRenGameController : MonoBehaviour {
                 0,
                 UnityEngine.Random.Range (-4.0f, 4.0f) * attentionPercent
             );
-            Vector3 pos = m_tLightsaber.position;
             m_tLightsaberZPivot2.localPosition = new Vector3 (
                 0f,
                 0f,
@@ -965,30 +953,30 @@ public class KyloRenGameController : MonoBehaviour {
         TweenCustom.Add (gameObject, 0.0f, 1.0f, isWin ? m_rollDuration : 5f, (float val) => {
             _tRootCam.position = Vector3.Lerp (_initPos, _targetPos, val);
 
-            Vector3 _pos1 = _tLeftCam.localPosition;
-            Vector3 _pos2 = _tRightCam.localPosition;
+            Vector3 _leftPos = _tLeftCam.localPosition;
+            Vector3 _rightPos = _tRightCam.localPosition;
             if (isWin) {
-                _pos1 = new Vector3 (Mathf.Lerp (_initLeftCamLocPos.x, m_targetLeftCameraXLocPosOnWin, val),
-                    _pos1.y, _pos1.z);
-                _pos2 = new Vector3 (Mathf.Lerp (_initRightCamLocPos.x, m_targetRightCameraXLocPosOnWin, val),
-                    _pos2.y, _pos2.z);
-                _tLeftCam.localPosition = _pos1;
-                _tRightCam.localPosition = _pos2;
+                _leftPos = new Vector3 (Mathf.Lerp (_initLeftCamLocPos.x, m_targetLeftCameraXLocPosOnWin, val),
+                    _leftPos.y, _leftPos.z);
+                _rightPos = new Vector3 (Mathf.Lerp (_initRightCamLocPos.x, m_targetRightCameraXLocPosOnWin, val),
+                    _rightPos.y, _rightPos.z);
+                _tLeftCam.localPosition = _leftPos;
+                _tRightCam.localPosition = _rightPos;
                 HoloMirrorCombiner.instance.FollowPosition (m_tLightsaber.position, 0);
             } else {
                 // Only x is taken from the lerp. y and z are re-read from the camera's current
                 // local position so other systems can move them during the tween.
-                _pos1 = new Vector3 (Mathf.Lerp (_initLeftCamLocXPos, -90.469f, val),
-                    _pos1.y, _pos1.z);
-                _pos2 = new Vector3 (Mathf.Lerp (_initRightCamLocXPos, 90.469f, val),
-                    _pos2.y, _pos2.z);
+                _leftPos = new Vector3 (Mathf.Lerp (_initLeftCamLocXPos, -90.469f, val),
+                    _leftPos.y, _leftPos.z);
+                _rightPos = new Vector3 (Mathf.Lerp (_initRightCamLocXPos, 90.469f, val),
+                    _rightPos.y, _rightPos.z);
                 HoloMirrorCombiner.instance.FollowPosition (m_tLightsaber.position, 0, val);
 
-                Vector3 _tRightLocPos = _tRightCam.localPosition;
-                _tRightCam.localPosition = new Vector3 (_pos2.x, _tRightLocPos.y, _tRightLocPos.z);
+                Vector3 _rightLocPos = _tRightCam.localPosition;
+                _tRightCam.localPosition = new Vector3 (_rightPos.x, _rightLocPos.y, _rightLocPos.z);
 
-                Vector3 _tLeftLocPos = _tLeftCam.localPosition;
-                _tLeftCam.localPosition = new Vector3 (_pos1.x, _tLeftLocPos.y, _tLeftLocPos.z);
+                Vector3 _leftLocPos = _tLeftCam.localPosition;
+                _tLeftCam.localPosition = new Vector3 (_leftPos.x, _leftLocPos.y, _leftLocPos.z);
             }
         }, ease, () => {
         }, false);

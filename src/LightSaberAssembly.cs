@@ -46,8 +46,8 @@ public class LightSaberAssembly : MonoBehaviour {
     private float m_currentAssemblyTime;
     private float m_shakeTimer;
     private float m_prevForceStrength;
-    private float l_radius1;
-    private float l_radius2;
+    private float m_radius1;
+    private float m_radius2;
     private Vector3 m_pos1;
     private Vector3 m_pos2;
     private Vector3 m_pos3;
@@ -94,9 +94,9 @@ public class LightSaberAssembly : MonoBehaviour {
     /// <summary>
     /// Per-selection X/Z width of the blade, indexed the same way as m_lightsaberBladeLocYPos.
     /// </summary>
-    private float[] m_lightsaberBladeLocYScale = new float[] { 1.6f, 1.1f, 1.4f, 1.1f, 1.2f, 1.5f };
+    private float[] m_lightsaberBladeLocXZScale = new float[] { 1.6f, 1.1f, 1.4f, 1.1f, 1.2f, 1.5f };
 
-    private float[] m_assemblyTimer = new float[7];
+    private float[] m_totalAssemblyTimes = new float[7];
 
     [SerializeField]
     [Header( "LSRotateToVertical" )]
@@ -265,17 +265,17 @@ public class LightSaberAssembly : MonoBehaviour {
             switch ( i ) {
                 case 0:
                     for ( int j = 0; j < m_gradualAssembleTimes.Length; j++ ) {
-                        m_assemblyTimer[ i ] += m_gradualAssembleTimes[ j ];
+                        m_totalAssemblyTimes[ i ] += m_gradualAssembleTimes[ j ];
                     }
                     break;
                 case 1:
                     for ( int j = 0; j < m_gradualShiftsAssembleTimes.Length; j++ ) {
-                        m_assemblyTimer[ i ] += m_gradualShiftsAssembleTimes[ j ];
+                        m_totalAssemblyTimes[ i ] += m_gradualShiftsAssembleTimes[ j ];
                     }
                     break;
                 case 2:
                     for ( int j = 0; j < m_confidentAssembleTimes.Length; j++ ) {
-                        m_assemblyTimer[i] += m_confidentAssembleTimes[ j ];
+                        m_totalAssemblyTimes[i] += m_confidentAssembleTimes[ j ];
                     }
                     break;
             }
@@ -295,25 +295,25 @@ public class LightSaberAssembly : MonoBehaviour {
         for (int i = 0; i < m_length; i++) {
             // Maps a slot to an index into the player's chosen parts: slot 0 gives 3, 1 gives 2, 4
             // gives 1, 5 gives 0. Slots 2 and 3 fall to the default of 0. For those two slots
-            // GetPrefab ignores the selection index, but _partNum still equals 0 for them.
-            int _partNum = GetPartIndex( i );
-            int _partIndex = l_partsIndex[ _partNum ];
+            // GetPrefab ignores the selection index, but l_partNum still equals 0 for them.
+            int l_partNum = GetPartIndex( i );
+            int l_partIndex = l_partsIndex[ l_partNum ];
 
             l_tAssemblyPositions[ i ] = m_tPositionsHolder.GetChild( i );
             l_tTargetPositions[ i ] = m_tPositionsHolder.GetChild( i + m_length );
 
-            GameObject go = Instantiate( GetPrefab( i, _partIndex ) );
+            GameObject go = Instantiate( GetPrefab( i, l_partIndex ) );
             go.transform.SetParent( m_tPositionsHolder );
             go.transform.localPosition = GetPosition( l_tAssemblyPositions[ i ].localPosition );
-            // Because slots 2, 3 and 5 all yield _partNum 0, the blade is reparented once for each
+            // Because slots 2, 3 and 5 all yield l_partNum 0, the blade is reparented once for each
             // of them. It ends up under slot 5, the last one in the loop, with offsets taken from
             // that slot's selection index.
-            if ( _partNum == 0 ) {
+            if ( l_partNum == 0 ) {
                 m_tLightsaberBlade.SetParent( go.transform );
-                m_tLightsaberBlade.localPosition = new Vector3( 0, m_lightsaberBladeLocYPos[ _partIndex ], 0 );
+                m_tLightsaberBlade.localPosition = new Vector3( 0, m_lightsaberBladeLocYPos[ l_partIndex ], 0 );
                 // The Y scale is set to 0, so the blade has no height along its local up axis at
                 // spawn.
-                m_tLightsaberBlade.localScale = new Vector3( m_lightsaberBladeLocYScale[_partIndex], 0, m_lightsaberBladeLocYScale[ _partIndex ] );
+                m_tLightsaberBlade.localScale = new Vector3( m_lightsaberBladeLocXZScale[l_partIndex], 0, m_lightsaberBladeLocXZScale[ l_partIndex ] );
                 m_tLightsaberBlade.localEulerAngles = Vector3.zero;
             }
             go.transform.localScale *= m_scale;
@@ -326,12 +326,12 @@ public class LightSaberAssembly : MonoBehaviour {
                 // comments on m_scaleMatrix. For example, selection 2 uses rows 6, 7 and 8. Cases
                 // 1 and 3 read column selection[2] * 2 + 1, so selection[2] = 1 reads column 3.
                 // Case 0 reads column selection[1] * 2.
-                int l_arrayIndex = _partIndex * 3;
+                int l_arrayIndex = l_partIndex * 3;
                 // Slot 0 reaches case 3, which sets the factor for slot 0. Slot 4 reaches case 1,
                 // which sets the factor for slot 5. Slot 5 reaches case 0, which multiplies that
-                // same slot 5 factor. Slot 1 yields _partNum 2 and has no case, so it takes no
+                // same slot 5 factor. Slot 1 yields l_partNum 2 and has no case, so it takes no
                 // factor.
-                switch ( _partNum ) {
+                switch ( l_partNum ) {
                     case 0:
                         int l_index = l_partsIndex[ 1 ] * 2;
                         l_bodyScale[ 2 ] *= m_scaleMatrix[ l_arrayIndex, l_index ];
@@ -965,13 +965,13 @@ public class LightSaberAssembly : MonoBehaviour {
     /// index 2 clears m_timer2. Index 0 clears both. Callers such as ConfidentCrystalInsideEnd use
     /// ResetTimers(1) to restart the main timer while a second track on m_timer2 keeps running.
     /// </summary>
-    void ResetTimers(int m_timerIndex=0) {
-        if (m_timerIndex == 0) {
+    void ResetTimers(int p_timerIndex=0) {
+        if (p_timerIndex == 0) {
             m_timer = 0.0f;
             m_timer2 = 0.0f;
-        } else if (m_timerIndex == 1) {
+        } else if (p_timerIndex == 1) {
             m_timer = 0.0f;
-        } else if (m_timerIndex == 2) {
+        } else if (p_timerIndex == 2) {
             m_timer2 = 0.0f;
         }
     }
@@ -982,8 +982,8 @@ public class LightSaberAssembly : MonoBehaviour {
     /// drives m_timer. The clamp makes the value land exactly on 1, which is what the many "== 1"
     /// end checks rely on.
     /// </summary>
-    void RunTimer(float p_speed, int m_timerIndex=0) {
-        switch(m_timerIndex) {
+    void RunTimer(float p_speed, int p_timerIndex=0) {
+        switch(p_timerIndex) {
             case 0:
                 m_timer = Mathf.Clamp( m_timer + ( Time.deltaTime / p_speed ), 0, 1 );
                 break;
@@ -1081,8 +1081,8 @@ public class LightSaberAssembly : MonoBehaviour {
             m_lightSaberPart[ 4 ].SetInitRotation();
             // The radii are measured when this step ends, so the circular move keeps each part at
             // its current distance from the crystal.
-            l_radius1 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 1 ].GetPosition() );
-            l_radius2 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 4 ].GetPosition() );
+            m_radius1 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 1 ].GetPosition() );
+            m_radius2 = Vector3.Distance( m_lightSaberPart[ 3 ].GetPosition(), m_lightSaberPart[ 4 ].GetPosition() );
         }
     }
 
@@ -1150,8 +1150,8 @@ public class LightSaberAssembly : MonoBehaviour {
         float cos = Mathf.Cos( l_easing );
         float sin = Mathf.Sin( l_easing );
 
-        m_lightSaberPart[ 1 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( cos, 0, sin ) * l_radius1;
-        m_lightSaberPart[ 4 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( -cos, 0, -sin ) * l_radius2;
+        m_lightSaberPart[ 1 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( cos, 0, sin ) * m_radius1;
+        m_lightSaberPart[ 4 ].GetTransform().position = m_lightSaberPart[ 3 ].GetPosition() + new Vector3( -cos, 0, -sin ) * m_radius2;
     }
 
     void ConfidentSwitchTopCircularMoveEnd() {
@@ -1187,27 +1187,27 @@ public class LightSaberAssembly : MonoBehaviour {
     void GradualShiftsHandleSwitchTopCapFollowTarget1() {
         // The multipliers make these parts reach the end of their easing input at m_timer ≈ 0.83
         // (1.2) and ≈ 0.67 (1.5), before the step ends.
-        float l_easing = GGEaseFunctions.CubicEaseIn( m_timer * 1.2f );
-        float l2_easing = GGEaseFunctions.CubicEaseIn( m_timer * 1.5f );
-        m_lightSaberPart[ 1 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 1 ].GetPosition(), m_lightSaberPart[ 1 ].GetTarget1Position(), l2_easing );
-        m_lightSaberPart[ 4 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 4 ].GetPosition(), m_lightSaberPart[ 4 ].GetTarget1Position(), l2_easing );
-        m_lightSaberPart[ 0 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 0 ].GetPosition(), m_lightSaberPart[ 0 ].GetTarget1Position(), l_easing );
-        m_lightSaberPart[ 5 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 5 ].GetPosition(), m_lightSaberPart[ 5 ].GetTarget1Position(), l_easing );
+        float l_capEasing = GGEaseFunctions.CubicEaseIn( m_timer * 1.2f );
+        float l_switchTopEasing = GGEaseFunctions.CubicEaseIn( m_timer * 1.5f );
+        m_lightSaberPart[ 1 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 1 ].GetPosition(), m_lightSaberPart[ 1 ].GetTarget1Position(), l_switchTopEasing );
+        m_lightSaberPart[ 4 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 4 ].GetPosition(), m_lightSaberPart[ 4 ].GetTarget1Position(), l_switchTopEasing );
+        m_lightSaberPart[ 0 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 0 ].GetPosition(), m_lightSaberPart[ 0 ].GetTarget1Position(), l_capEasing );
+        m_lightSaberPart[ 5 ].GetTransform().position = Vector3.Lerp( m_lightSaberPart[ 5 ].GetPosition(), m_lightSaberPart[ 5 ].GetTarget1Position(), l_capEasing );
         // Every part turns toward the inside part's current rotation, so they line up with it.
-        m_lightSaberPart[ 1 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 1 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l2_easing );
-        m_lightSaberPart[ 4 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 4 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l2_easing );
-        m_lightSaberPart[ 0 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[0].GetRotation(), m_lightSaberPart[2].GetRotation(), l_easing );
-        m_lightSaberPart[ 5 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[5].GetRotation(), m_lightSaberPart[2].GetRotation(), l_easing );
+        m_lightSaberPart[ 1 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 1 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l_switchTopEasing );
+        m_lightSaberPart[ 4 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[ 4 ].GetRotation(), m_lightSaberPart[ 2 ].GetRotation(), l_switchTopEasing );
+        m_lightSaberPart[ 0 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[0].GetRotation(), m_lightSaberPart[2].GetRotation(), l_capEasing );
+        m_lightSaberPart[ 5 ].GetTransform().rotation = Quaternion.Lerp( m_lightSaberPart[5].GetRotation(), m_lightSaberPart[2].GetRotation(), l_capEasing );
     }
 
     void GradualShiftsLightsaberPositionRotate() {
         // crossed f(a,b) = 30sin(2pi b) + 60sin(2 pi a)
-        float l_easing = GGEaseFunctions.SinusoidalEaseInOut( m_timer );
-        float l2_easing = GGEaseFunctions.CubicEaseInOut( m_timer );
+        float l_yawEasing = GGEaseFunctions.SinusoidalEaseInOut( m_timer );
+        float l_rollEasing = GGEaseFunctions.CubicEaseInOut( m_timer );
         float pi2 = Mathf.PI * 2f;
         // Yaw swings up to ±60° and roll up to ±30°. Both are sines of a full period, so they
         // return to 0 when the timer reaches 1.
-        m_tPositionsHolder.eulerAngles = new Vector3( 0f, 60f * Mathf.Sin( l_easing * pi2 ), 30f * Mathf.Sin( l2_easing * pi2 ) );
+        m_tPositionsHolder.eulerAngles = new Vector3( 0f, 60f * Mathf.Sin( l_yawEasing * pi2 ), 30f * Mathf.Sin( l_rollEasing * pi2 ) );
     }
 
     void GradualShiftsHandleSwitchTopCapFollowTarget1End() {
@@ -1272,28 +1272,28 @@ public class LightSaberAssembly : MonoBehaviour {
     void GradualShiftsHandleSwitchTopCapFloat() {
         // float value here is equal to the % of timer2.
         float l_ratio = Mathf.Sin(m_timer2 * Mathf.PI);
-        Vector3 posAssign = m_lightSaberPart[ 1 ].GetTransform().position;
-        posAssign.y += l_ratio * 0.1f;
-        m_lightSaberPart[ 1 ].GetTransform().position = posAssign;
-        posAssign = m_lightSaberPart[ 4 ].GetTransform().position;
-        posAssign.y -= l_ratio * 0.02f;
-        m_lightSaberPart[ 4 ].GetTransform().position = posAssign;
+        Vector3 l_position = m_lightSaberPart[ 1 ].GetTransform().position;
+        l_position.y += l_ratio * 0.1f;
+        m_lightSaberPart[ 1 ].GetTransform().position = l_position;
+        l_position = m_lightSaberPart[ 4 ].GetTransform().position;
+        l_position.y -= l_ratio * 0.02f;
+        m_lightSaberPart[ 4 ].GetTransform().position = l_position;
 
-        posAssign = m_lightSaberPart[ 0 ].GetTransform().position;
-        posAssign.y -= l_ratio * 0.5f;
-        m_lightSaberPart[ 0 ].GetTransform().position = posAssign;
-        posAssign = m_lightSaberPart[ 5 ].GetTransform().position;
-        posAssign.y += l_ratio * 0.25f;
-        m_lightSaberPart[ 5 ].GetTransform().position = posAssign;
+        l_position = m_lightSaberPart[ 0 ].GetTransform().position;
+        l_position.y -= l_ratio * 0.5f;
+        m_lightSaberPart[ 0 ].GetTransform().position = l_position;
+        l_position = m_lightSaberPart[ 5 ].GetTransform().position;
+        l_position.y += l_ratio * 0.25f;
+        m_lightSaberPart[ 5 ].GetTransform().position = l_position;
     }
 
     void GradualShiftsLightsaberPositionRotate2() {
         // The spin rate grows with m_timer2, and each part has its own rate and direction.
-        float l_rotate_ratio = m_timer2 * Time.deltaTime;
-        m_lightSaberPart[ 1 ].GetTransform().RotateAround( m_lightSaberPart[ 1 ].GetTransform().up, l_rotate_ratio * 8f);
-        m_lightSaberPart[ 4 ].GetTransform().RotateAround( m_lightSaberPart[ 4 ].GetTransform().up, l_rotate_ratio * -6f );
-        m_lightSaberPart[ 0 ].GetTransform().RotateAround( m_lightSaberPart[ 0 ].GetTransform().up, l_rotate_ratio * -11f );
-        m_lightSaberPart[ 5 ].GetTransform().RotateAround( m_lightSaberPart[ 5 ].GetTransform().up, l_rotate_ratio * 7f );
+        float l_rotateRatio = m_timer2 * Time.deltaTime;
+        m_lightSaberPart[ 1 ].GetTransform().RotateAround( m_lightSaberPart[ 1 ].GetTransform().up, l_rotateRatio * 8f);
+        m_lightSaberPart[ 4 ].GetTransform().RotateAround( m_lightSaberPart[ 4 ].GetTransform().up, l_rotateRatio * -6f );
+        m_lightSaberPart[ 0 ].GetTransform().RotateAround( m_lightSaberPart[ 0 ].GetTransform().up, l_rotateRatio * -11f );
+        m_lightSaberPart[ 5 ].GetTransform().RotateAround( m_lightSaberPart[ 5 ].GetTransform().up, l_rotateRatio * 7f );
     }
 
     void GradualShiftsHandleSwitchTopCapToMidPos1() {
@@ -1546,8 +1546,8 @@ public class LightSaberAssembly : MonoBehaviour {
         m_bIsAssembling = true;
 
         // this for loop simply re-init pos and rot.
-        int maxPartIdx = m_lightSaberPart.Length;
-        for(int i = 0; i < maxPartIdx; i++) {
+        int l_partCount = m_lightSaberPart.Length;
+        for(int i = 0; i < l_partCount; i++) {
             m_lightSaberPart[i].SetInitPosition();
             m_lightSaberPart[i].SetInitRotation();
         }
@@ -1652,8 +1652,8 @@ public class LightSaberAssembly : MonoBehaviour {
         m_bIsAssembling = true;
 
         // this for loop simply re-init pos and rot.
-        int maxPartIdx = m_lightSaberPart.Length;
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        int l_partCount = m_lightSaberPart.Length;
+        for ( int i = 0; i < l_partCount; i++ ) {
             m_lightSaberPart[ i ].SetInitPosition();
             m_lightSaberPart[ i ].SetInitRotation();
         }
@@ -1835,8 +1835,8 @@ public class LightSaberAssembly : MonoBehaviour {
     IEnumerator AlternateGradualAnimation() {
         m_bIsAssembling = true;
 
-        int maxPartIdx = m_lightSaberPart.Length;
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        int l_partCount = m_lightSaberPart.Length;
+        for ( int i = 0; i < l_partCount; i++ ) {
             m_lightSaberPart[ i ].SetInitPosition();
             m_lightSaberPart[ i ].SetInitRotation();
         }
@@ -1844,7 +1844,7 @@ public class LightSaberAssembly : MonoBehaviour {
         float sec = 0;
         float easings = 0;
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             sec = 0;
             // Each part gets a fresh random target orientation for each pass.
             Quaternion l_randomRotation = Quaternion.Euler( new Vector3( Random.Range( -180f, 180f ), Random.Range( -180f, 180f ), Random.Range( -180f, 180f ) ) );
@@ -1863,7 +1863,7 @@ public class LightSaberAssembly : MonoBehaviour {
             yield return null;
         }
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             sec = 0;
             Quaternion l_randomRotation = Quaternion.Euler( new Vector3( Random.Range( -180f, 180f ), Random.Range( -180f, 180f ), Random.Range( -180f, 180f ) ) );
             while ( sec < 1 ) {
@@ -1882,7 +1882,7 @@ public class LightSaberAssembly : MonoBehaviour {
             yield return null;
         }
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             sec = 0;
             Quaternion l_randomRotation = Quaternion.Euler( new Vector3( Random.Range( -180f, 180f ), Random.Range( -180f, 180f ), Random.Range( -180f, 180f ) ) );
             while ( sec < 1 ) {
@@ -1911,7 +1911,7 @@ public class LightSaberAssembly : MonoBehaviour {
             yield return null;
         }
 
-        for ( int i = 0; i < maxPartIdx; i++ ) {
+        for ( int i = 0; i < l_partCount; i++ ) {
             // The crystal and inside part were placed by the previous loop and are skipped here.
             if ( i == 3 || i == 2 ) continue;
             sec = 0;
@@ -1987,72 +1987,72 @@ public class LightSaberAssembly : MonoBehaviour {
     /// stored init position, rotation or head offset would stay stale.
     /// </summary>
     struct LightSaberPart {
-        Transform l_t;
-        Transform l_tMesh;
-        Transform l_tHead;
-        Transform l_tTail;
-        Transform l_tTarget1;
-        Transform l_tTarget2;
-        Rigidbody l_rb;
-        bool l_bIsLifted;
-        Vector3 l_initPos;
-        Quaternion l_initRotation;
-        Vector3 l_initEuler;
-        Collider l_collider;
-        MeshRenderer l_renderer;
-        Vector3 l_centerToHeadDir;
+        Transform m_t;
+        Transform m_tMesh;
+        Transform m_tHead;
+        Transform m_tTail;
+        Transform m_tTarget1;
+        Transform m_tTarget2;
+        Rigidbody m_rb;
+        bool m_bIsLifted;
+        Vector3 m_initPos;
+        Quaternion m_initRotation;
+        Vector3 m_initEuler;
+        Collider m_collider;
+        MeshRenderer m_renderer;
+        Vector3 m_centerToHeadDir;
         public LightSaberPart( Transform p_t, Rigidbody p_rb, Transform p_tTarget1, Transform p_tTarget2 ) {
-            l_t = p_t;
+            m_t = p_t;
             // FindChild looks up direct children by name. Head and Tail must exist on a prefab
             // before the head offset or tail getters are used on it. A missing Mesh child leaves
             // the renderer null, and material calls then need it.
-            l_tMesh = l_t.FindChild( "Mesh" );
-            l_tHead = l_t.FindChild( "Head" );
-            l_tTail = l_t.FindChild( "Tail" );
-            l_rb = p_rb;
-            l_tTarget1 = p_tTarget1;
-            l_tTarget2 = p_tTarget2;
-            l_bIsLifted = false;
+            m_tMesh = m_t.FindChild( "Mesh" );
+            m_tHead = m_t.FindChild( "Head" );
+            m_tTail = m_t.FindChild( "Tail" );
+            m_rb = p_rb;
+            m_tTarget1 = p_tTarget1;
+            m_tTarget2 = p_tTarget2;
+            m_bIsLifted = false;
             // The init position starts at the spawn position. Init rotation and the head offset
             // stay at identity and zero until their setters run.
-            l_initPos = l_t.position;
-            l_collider = l_t.GetComponent<Collider>();
-            l_initRotation = Quaternion.identity;
-            l_initEuler = Vector3.zero;
-            l_centerToHeadDir = Vector3.zero;
-            if ( l_tMesh != null ) {
-                l_renderer = l_tMesh.GetComponent<MeshRenderer>();
+            m_initPos = m_t.position;
+            m_collider = m_t.GetComponent<Collider>();
+            m_initRotation = Quaternion.identity;
+            m_initEuler = Vector3.zero;
+            m_centerToHeadDir = Vector3.zero;
+            if ( m_tMesh != null ) {
+                m_renderer = m_tMesh.GetComponent<MeshRenderer>();
             } else {
-                l_renderer = null;
+                m_renderer = null;
             }
         }
-        public Transform GetTransform() { return l_t; }
-        public Rigidbody GetRigidbody() { return l_rb; }
-        public Vector3 GetPosition() { return l_t.position; }
-        public Quaternion GetRotation() { return l_t.rotation; }
-        public Quaternion GetTailRotation() { return l_tTail.rotation; }
-        public Vector3 GetTailPosition() { return l_tTail.position; }
+        public Transform GetTransform() { return m_t; }
+        public Rigidbody GetRigidbody() { return m_rb; }
+        public Vector3 GetPosition() { return m_t.position; }
+        public Quaternion GetRotation() { return m_t.rotation; }
+        public Quaternion GetTailRotation() { return m_tTail.rotation; }
+        public Vector3 GetTailPosition() { return m_tTail.position; }
         public void SetCenterToHeadDir() {
             // Stored as a world-space vector. It is only valid while the part keeps the pose it
             // had when this was set.
-            l_centerToHeadDir = l_tHead.position - l_t.position;
+            m_centerToHeadDir = m_tHead.position - m_t.position;
         }
-        public Vector3 GetCenterToHeadDir() { return l_centerToHeadDir; }
-        public Vector3 GetTailDirection() { return l_tTail.up; }
-        public Vector3 GetTarget1Position() { return l_tTarget1.position; }
-        public Vector3 GetTarget2Position() { return l_tTarget2.position; }
-        public void MoveToTarget2Position() { l_t.position = l_tTarget2.position; }
-        public bool IsLifted() { return l_bIsLifted; }
-        public void SetIsLifted(bool p_bIsLifted) { l_bIsLifted = p_bIsLifted; }
-        public Vector3 GetInitPosition() { return l_initPos; }
-        public void SetInitPosition() { l_initPos = l_t.position; }
-        public void SetInitRotation() { l_initRotation = l_t.rotation; }
-        public Quaternion GetInitRot() { return l_initRotation; }
-        public void SetInitEuler() { l_initEuler = l_t.eulerAngles; }
-        public Vector3 GetInitEuler() { return l_initEuler; }
-        public void SetLocalScale(Vector3 p_scale) { l_t.localScale = p_scale; }
-        public void SetCollider(bool p_isEnabled) { l_collider.enabled = p_isEnabled; }
-        public Material GetMaterial() { return l_renderer.material; }
-        public void SetMaterial(Material l_new) { l_renderer.material = l_new; }
+        public Vector3 GetCenterToHeadDir() { return m_centerToHeadDir; }
+        public Vector3 GetTailDirection() { return m_tTail.up; }
+        public Vector3 GetTarget1Position() { return m_tTarget1.position; }
+        public Vector3 GetTarget2Position() { return m_tTarget2.position; }
+        public void MoveToTarget2Position() { m_t.position = m_tTarget2.position; }
+        public bool IsLifted() { return m_bIsLifted; }
+        public void SetIsLifted(bool p_bIsLifted) { m_bIsLifted = p_bIsLifted; }
+        public Vector3 GetInitPosition() { return m_initPos; }
+        public void SetInitPosition() { m_initPos = m_t.position; }
+        public void SetInitRotation() { m_initRotation = m_t.rotation; }
+        public Quaternion GetInitRot() { return m_initRotation; }
+        public void SetInitEuler() { m_initEuler = m_t.eulerAngles; }
+        public Vector3 GetInitEuler() { return m_initEuler; }
+        public void SetLocalScale(Vector3 p_scale) { m_t.localScale = p_scale; }
+        public void SetCollider(bool p_isEnabled) { m_collider.enabled = p_isEnabled; }
+        public Material GetMaterial() { return m_renderer.material; }
+        public void SetMaterial(Material p_material) { m_renderer.material = p_material; }
     }
 }
