@@ -150,7 +150,7 @@ public class DefenderController : MonoBehaviour
 
         m_lightsaberBlade.CreateParticles();
 
-        m_weaponTrail.MyColor = (Color)Constants.CRYSTAL_COLORS[GameData.instance.GetLightsaberColor()];
+        m_weaponTrail.MyColor = Constants.CRYSTAL_COLORS[GameData.instance.GetLightsaberColor()];
         m_weaponTrail.Deactivate();
 
         m_defenderClashState = DefenderClashState.REST;

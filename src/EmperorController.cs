@@ -118,8 +118,8 @@ public class EmperorController : MonoBehaviour
         yield return new WaitForSeconds(p_delay);
 
         MainScreenController.Instance.FadeLogo(false, p_value, p_time);
-        HoloMirrorCombiner.instance.LightColorTo(p_value ? (Color)Constants.VADER_COLOR :
-                                                           (Color)Constants.EMPEROR_COLOR,
+        HoloMirrorCombiner.instance.LightColorTo(p_value ? Constants.VADER_COLOR :
+                                                           Constants.EMPEROR_COLOR,
                                                  p_time);
 
         m_logoShown = p_value;        

@@ -53,7 +53,7 @@ public class LightningQuadsConnectedLine
 
             for (int i = iLastCount; i < p_count; ++i)
             {
-                tempConnectedLines[i] = GameObject.Instantiate(m_prefab) as GameObject;
+                tempConnectedLines[i] = GameObject.Instantiate(m_prefab);
                 tempConnectedLines[i].transform.SetParent(m_poolParent);
                 tempConnectedLines[i].transform.position = m_poolDump;
             }
