@@ -201,10 +201,9 @@ public class DefenderController : MonoBehaviour
             // Passing 0 means the object has flown past the force point.
             if (l_dot >= 0f)
             {
-                float l_dist = 0;
                 if (!m_forceObjects[i].IsDeflected() && m_forceObjects[i].IsThrown() )
                 {
-                    if ((l_dist = Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position)) <= m_radius)
+                    if (Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position) <= m_radius)
                     {
                         if(m_bUseForce)
                         {
@@ -328,10 +327,9 @@ public class DefenderController : MonoBehaviour
 
             if (l_dot >= 0f)
             {
-                float l_dist = 0;
                 if (!m_forceObjects[i].IsDeflected() && m_forceObjects[i].IsThrown())
                 {
-                    if ((l_dist = Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position)) <= m_radius)
+                    if (Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position) <= m_radius)
                     {
                         if (m_bUseForce)
                         {

@@ -94,7 +94,6 @@ public class EmperorAnimation : MonoBehaviour
 
     public void playDialogueAnimation(int p_dialogueIndex, float p_crossFadeDuration = DIALOGUE_TRANSITION)
     {
-        string animationName = m_dialogueAnimationNames[p_dialogueIndex];
-        m_animator.CrossFade(animationName, p_crossFadeDuration);
+        m_animator.CrossFade(m_dialogueAnimationNames[p_dialogueIndex], p_crossFadeDuration);
     }
 }

@@ -135,8 +135,7 @@ public class LightningController : MonoBehaviour
         m_baseMidPos = new Vector3[m_midLength];
         m_randScales = new float[m_midLength];
 
-        Vector3[] verts = new Vector3[m_length];    // dummy variable
-        m_mesh.vertices = verts;	// set some vertices to initialize
+        m_mesh.vertices = new Vector3[m_length];	// set some vertices to initialize
     }
 
     public virtual void RandomizeValues()
@@ -153,8 +152,7 @@ public class LightningController : MonoBehaviour
         Vector3 normAB = (l_linePointB - l_linePointA).normalized;
         Vector3 projPX = l_linePointB + Vector3.Dot(l_point - l_linePointB, normAB) * normAB;
 
-        Vector3 dirToCenter = projPX - l_point;
-        return dirToCenter;
+        return projPX - l_point;
     }
 
     float GetDistanceFactor(int p_index, float p_targetIndex, bool p_bAllowNegative = false)

@@ -97,9 +97,7 @@ public class LightningQuadsConnectedLine
         LightningQuadsLine temp = m_connectedLine[p_segmentIndex].GetComponent<LightningQuadsLine>();
 
         Vector3 vecTempSub = p_end - p_start;
-        float fTempLength = vecTempSub.magnitude;
-
-        temp.SetScale(fTempLength, p_thickness);
+        temp.SetScale(vecTempSub.magnitude, p_thickness);
 
         m_connectedLine[p_segmentIndex].transform.position = (p_end + p_start) * 0.5f;
 

@@ -256,8 +256,7 @@ public class VaderController : MonoBehaviour
         }
 
         // Lerp vader position
-        float tForLerp = Mathf.Clamp(m_timer - 1f, 0f, 1f);
-        m_t.localPosition = Vector3.Lerp(m_vaderInitPos, m_vaderEndPos, tForLerp);
+        m_t.localPosition = Vector3.Lerp(m_vaderInitPos, m_vaderEndPos, Mathf.Clamp(m_timer - 1f, 0f, 1f));
 
         // Counting time for next action
         m_timer = Mathf.Clamp(m_timer + Time.deltaTime, 0f, 4f);
@@ -347,8 +346,7 @@ public class VaderController : MonoBehaviour
             return null;
         }
 
-        int randomIndex = Random.Range(0, c);
-        return inactiveObjects[randomIndex];
+        return inactiveObjects[Random.Range(0, c)];
     }
 
     private ForceObject GetActiveObject()
@@ -373,8 +371,7 @@ public class VaderController : MonoBehaviour
             return null;
         }
 
-        int randomIndex = Random.Range(0, c);
-        return activeObjects[randomIndex];
+        return activeObjects[Random.Range(0, c)];
     }
 
     private void DropActiveCubes()
@@ -433,8 +430,7 @@ public class VaderController : MonoBehaviour
             bool successfulClash = false;
             bool ableToBlock = false;
         
-            float delaySeconds = Random.Range(1.5f, 2f);        
-            yield return new WaitForSeconds(delaySeconds);
+            yield return new WaitForSeconds(Random.Range(1.5f, 2f));
             changeClashState(VaderClashState.CLASHING);
             SoundManager.instance.PlayGameplayClipAtIndex((int)VaderGameSounds.Clash, 0f, 1f, 1f, false, -1, true);
             yield return new WaitForSeconds(0.3f);
