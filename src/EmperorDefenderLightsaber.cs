@@ -113,9 +113,9 @@ public class EmperorDefenderLightsaber : MonoBehaviour
         // In the defensive pose the x tilt also wobbles by up to 0.15 degrees per frame.
         if (m_state == EmperorDefenderState.IdleDefensive)
         {
-            float zRot = Mathf.Sin(Time.time * 0.75f) * 0.15f;
+            float xRot = Mathf.Sin(Time.time * 0.75f) * 0.15f;
             Vector3 eulerRotation = transform.localRotation.eulerAngles;
-            eulerRotation += new Vector3(zRot, 0.0f, 0.0f);
+            eulerRotation += new Vector3(xRot, 0.0f, 0.0f);
             transform.localRotation = Quaternion.Euler(eulerRotation);
         }
     }
@@ -128,8 +128,8 @@ public class EmperorDefenderLightsaber : MonoBehaviour
     {
         Vector3 eulerRotation = transform.rotation.eulerAngles;
         float xRot = Mathf.Sin(Time.time * p_intensity);
-        float yRot = Mathf.Sin(Time.time * p_intensity);
-        eulerRotation += new Vector3(xRot, 0.0f, yRot);
+        float zRot = Mathf.Sin(Time.time * p_intensity);
+        eulerRotation += new Vector3(xRot, 0.0f, zRot);
         transform.rotation = Quaternion.Euler(eulerRotation);
     }
 
@@ -212,10 +212,10 @@ public class EmperorDefenderLightsaber : MonoBehaviour
             case EmperorDefenderState.DeflectClash:
                 // The chosen index is kept so LightningManager can aim the deflected bolt at the
                 // matching baked set; 0, 1 and 2 map to sets 1, 2 and 3.
-                int x = Random.Range(0, m_clashPositions.Length);
-                m_clashPositionIndex = x;
-                StartCoroutine(moveToPoint(m_clashPositions[x], 0.5f));
-                StartCoroutine(rotateToAngle(m_clashRotations[x], 0.5f));
+                int poseIndex = Random.Range(0, m_clashPositions.Length);
+                m_clashPositionIndex = poseIndex;
+                StartCoroutine(moveToPoint(m_clashPositions[poseIndex], 0.5f));
+                StartCoroutine(rotateToAngle(m_clashRotations[poseIndex], 0.5f));
                 break;
             case EmperorDefenderState.DeflectLose:
                 StartCoroutine(moveToPoint(m_deflectLosePosition, 0.5f));
@@ -321,7 +321,7 @@ public class EmperorDefenderLightsaber : MonoBehaviour
     /// <summary>
     /// Returns the index chosen at the last Clash, not a newly picked one.
     /// </summary>
-    public int GetNextClashPosition()
+    public int GetClashPositionIndex()
     {
         return m_clashPositionIndex;
     }

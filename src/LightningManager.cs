@@ -63,13 +63,13 @@ public class LightningManager : MonoBehaviour
         m_lightning.BakeAnimationSet(2, bakedSources, m_bakedDeflectsB[0].position, m_bakedDeflectsB[1].position, true);
         m_lightning.BakeAnimationSet(3, bakedSources, m_bakedDeflectsC[0].position, m_bakedDeflectsC[1].position, true);
 
-        Vector3[] m_bakedDeflectsReturnV3 = new Vector3[m_bakedDeflectsReturn.Length];
+        Vector3[] bakedReturnSources = new Vector3[m_bakedDeflectsReturn.Length];
         for (int j = 0; j < m_bakedDeflectsReturn.Length; j++)
         {
-            m_bakedDeflectsReturnV3[j] = m_bakedDeflectsReturn[j].position;
+            bakedReturnSources[j] = m_bakedDeflectsReturn[j].position;
         }
         // Return bolts spread along the line from the first to the last emperor end point.
-        m_lightning.BakeAnimationSet(4, m_bakedDeflectsReturnV3, m_emperorEnds[0].position, m_emperorEnds[m_emperorEnds.Length - 1].position, false);
+        m_lightning.BakeAnimationSet(4, bakedReturnSources, m_emperorEnds[0].position, m_emperorEnds[m_emperorEnds.Length - 1].position, false);
 	}
 
     public void StartLightnings1(bool p_bIsDeflected)
@@ -84,9 +84,8 @@ public class LightningManager : MonoBehaviour
         }
         if (p_bIsDeflected)
         {
-            int x = m_defender.GetNextClashPosition();
             // Set index is 1 plus the clash pose index, so the bolt hits where the blade moved to.
-            m_lightning.StartBakedAnimationSet(1 + x, 3.5f);
+            m_lightning.StartBakedAnimationSet(1 + m_defender.GetClashPositionIndex(), 3.5f);
         }
         else
         {
@@ -108,8 +107,7 @@ public class LightningManager : MonoBehaviour
         }
         if (p_bIsDeflected)
         {
-            int x = m_defender.GetNextClashPosition();
-            m_lightning.StartBakedAnimationSet(1 + x, 5);
+            m_lightning.StartBakedAnimationSet(1 + m_defender.GetClashPositionIndex(), 5);
         }
         else
         {
@@ -129,8 +127,7 @@ public class LightningManager : MonoBehaviour
         }
         if (p_bIsDeflected)
         {
-            int x = m_defender.GetNextClashPosition();
-            m_lightning.StartBakedAnimationSet(1 + x, 8);
+            m_lightning.StartBakedAnimationSet(1 + m_defender.GetClashPositionIndex(), 8);
         }
         else
         {
