@@ -160,25 +160,25 @@ public class DefenderController : MonoBehaviour
 
     void SetActions()
     {
-        VaderGameController.Instance.SetSetBoolFunc(SetUseForce);
+        VaderGameController.Instance.SetSetSuccess(SetUseForce);
         VaderGameController.Instance.SetDeflect(Deflect);
         VaderGameController.Instance.SetReturn(Return);
         VaderGameController.Instance.SetPreLightsaber(PreLightsaber);
         VaderGameController.Instance.SetLightsaber(Lightsaber);
         VaderGameController.Instance.SetWin(Win);
         VaderGameController.Instance.SetLose(Lose);
-        VaderGameController.Instance.SetTransitionToLightsaber(TLightsaber);
+        VaderGameController.Instance.SetTransitionToLightsaber(TransitionToLightsaber);
     }
 
-    public void SetUseForce(bool l_bUseForce)
+    public void SetUseForce(bool p_bUseForce)
     {
-        m_bUseForce = l_bUseForce;
+        m_bUseForce = p_bUseForce;
     }
 
     /// <summary>
     /// Resetting the timer is all this transition does here.
     /// </summary>
-    void TLightsaber()
+    void TransitionToLightsaber()
     {
         m_timer = 0;
 
@@ -597,9 +597,9 @@ public class DefenderController : MonoBehaviour
             case DefenderClashState.CLASHING:
                 // Picks one of the three clash poses; position and rotation share the index so
                 // they stay paired.
-                int rnd = Random.Range(0, m_clashingPositions.Length);
-                StartCoroutine(moveToPoint(m_clashingPositions[rnd], 0.5f, false));
-                StartCoroutine(rotateToAngle(m_clashingRotations[rnd], .5f));
+                int poseIndex = Random.Range(0, m_clashingPositions.Length);
+                StartCoroutine(moveToPoint(m_clashingPositions[poseIndex], 0.5f, false));
+                StartCoroutine(rotateToAngle(m_clashingRotations[poseIndex], .5f));
                 break;
 
             case DefenderClashState.CLASH_LOSE:

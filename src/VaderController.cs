@@ -104,11 +104,11 @@ public class VaderController : MonoBehaviour
         VaderGameController.Instance.SetLightsaber(Lightsaber);
         VaderGameController.Instance.SetWin(Win);
         VaderGameController.Instance.SetLose(Lose);
-        VaderGameController.Instance.SetTransitionToPreLightsaber(TPreLightsaber);
-        VaderGameController.Instance.SetTransitionToLightsaber(TLightsaber);
+        VaderGameController.Instance.SetTransitionToPreLightsaber(TransitionToPreLightsaber);
+        VaderGameController.Instance.SetTransitionToLightsaber(TransitionToLightsaber);
     }
 
-    private void TPreLightsaber()
+    private void TransitionToPreLightsaber()
     {
         m_dirToLeftCam = CamerasController.Instance.GetLeftCamera().transform.position - m_t.position;
         m_dirToRightCam = CamerasController.Instance.GetRightCamera().transform.position - m_t.position;
@@ -120,7 +120,7 @@ public class VaderController : MonoBehaviour
         }
     }
 
-    private void TLightsaber()
+    private void TransitionToLightsaber()
     {        
         m_timer = 2f;
     }
@@ -327,51 +327,51 @@ public class VaderController : MonoBehaviour
 
     private ForceObject GetInactiveObject()
     {
-        int c = 0;
-        // The buffer is as long as the full box list; only the first c entries are filled, so the
+        int count = 0;
+        // The buffer is as long as the full box list; only the first count entries are filled, so the
         // random pick stays within them.
         ForceObject[] inactiveObjects = new ForceObject[m_length];
         for (int i = 0; i < m_length; i++)
         {
             if (!m_forceObjects[i].IsActivated() && !m_forceObjects[i].IsThrown())
             {
-                inactiveObjects[c] = m_forceObjects[i];
-                c++;
+                inactiveObjects[count] = m_forceObjects[i];
+                count++;
             }
         }
 
         // There is no object for activation
-        if (c == 0)
+        if (count == 0)
         {
             return null;
         }
 
-        return inactiveObjects[Random.Range(0, c)];
+        return inactiveObjects[Random.Range(0, count)];
     }
 
     private ForceObject GetActiveObject()
     {
-        int c = 0;
+        int count = 0;
         ForceObject[] activeObjects = new ForceObject[m_length];
         for (int i = 0; i < m_length; i++)
         {
             if (m_forceObjects[i].IsActivated() && !m_forceObjects[i].IsThrown())
             {
-                activeObjects[c] = m_forceObjects[i];
-                c++;
+                activeObjects[count] = m_forceObjects[i];
+                count++;
                 // Only the first two active boxes in array order are picked from, matching the two
                 // hand slots.
-                if (c == 2)
+                if (count == 2)
                     break;
             }
         }
 
-        if (c == 0)
+        if (count == 0)
         {
             return null;
         }
 
-        return activeObjects[Random.Range(0, c)];
+        return activeObjects[Random.Range(0, count)];
     }
 
     private void DropActiveCubes()

@@ -95,7 +95,7 @@ public class VaderGameController : MonoBehaviour
     /// All Set* methods append with +=, so registering the same handler twice makes it run twice
     /// per call.
     /// </summary>
-    public void SetSetBoolFunc(Action<bool> p_action) { m_actSetSuccess += p_action; }
+    public void SetSetSuccess(Action<bool> p_action) { m_actSetSuccess += p_action; }
     public void SetDeflect(Action p_action) { m_actDeflect += p_action; }
     public void SetReturn(Action p_action) { m_actReturn += p_action; }
     public void SetPreLightsaber(Action p_action) { m_actPreLightsaber += p_action; }
@@ -167,10 +167,10 @@ public class VaderGameController : MonoBehaviour
                 {
                     // Same threshold as m_attentionBase, but the difficulty is read again here, so
                     // a changed setting takes effect during the lightsaber phase.
-                    bool bIsSuccessfull1 = ThinkGearData.Attention 
+                    bool bIsClashSuccessful = ThinkGearData.Attention 
                         >= Constants.VADER_MINDWAVE_BASE[(int)GameData.instance.GetDifficultySetting()];
-                    DefenderController.Instance.StartClash(bIsSuccessfull1);
-                    VaderController.Instance.StartClash(bIsSuccessfull1);
+                    DefenderController.Instance.StartClash(bIsClashSuccessful);
+                    VaderController.Instance.StartClash(bIsClashSuccessful);
                     m_delay = 10f;
                 }
                 break;
