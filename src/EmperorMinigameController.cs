@@ -30,9 +30,9 @@ public class EmperorMinigameController : MonoBehaviour
     private void Start()
     {
         SoundManager.instance.PlayGameplayClipAtIndex(0, 1.0f, 0.1f, 1.0f, false, -1, false);
-        int x = GameData.instance.GetLightsaberColor();
+        int lightsaberColor = GameData.instance.GetLightsaberColor();
         // A stored colour of 0 is mapped to 1, so the blade always gets a non-zero colour.
-        m_lightsaberBlade.SetMaterial((ParticlesLightsaber.BladeColor)(x != 0 ? x : 1));
+        m_lightsaberBlade.SetMaterial((ParticlesLightsaber.BladeColor)(lightsaberColor != 0 ? lightsaberColor : 1));
         m_lightsaberBlade.CreateParticles();
     }
 

@@ -69,8 +69,8 @@ public class ForceLightning : LightningController
                 }
             case LightningState.Normal:
                 {
-                    Vector3[] verts2 = new Vector3[m_length];//top
-                    Vector3[] verts = new Vector3[m_length];//bottom
+                    Vector3[] vertsTop = new Vector3[m_length];
+                    Vector3[] vertsBottom = new Vector3[m_length];
 
                     for (int i = 0; i < m_midLength; i++)
                     {
@@ -80,8 +80,8 @@ public class ForceLightning : LightningController
                     for (int i = 0; i < m_length; i++)
                     {
                         int index = (int)(i * 0.25f);
-                        verts2[i] = m_curBaseMidPos[index] + m_normals[i] * m_randScales[index];
-                        verts[i] = verts2[i] + m_normals[i] * 0.5f;
+                        vertsTop[i] = m_curBaseMidPos[index] + m_normals[i] * m_randScales[index];
+                        vertsBottom[i] = vertsTop[i] + m_normals[i] * 0.5f;
                     }
 
                     if (m_timer <= 0)
@@ -99,7 +99,7 @@ public class ForceLightning : LightningController
                             // the start.
                             for (int i = 0; i < m_floorIndexCounter * 4; i++)
                             {
-                                verts2[i] = m_curBaseMidPos[m_floorIndexCounter];
+                                vertsTop[i] = m_curBaseMidPos[m_floorIndexCounter];
                             }
                             m_floorIndexCounter = Mathf.Clamp(m_floorIndexCounter + m_crawlSpeed, 0, m_midLength - 1);
                         }
@@ -115,7 +115,7 @@ public class ForceLightning : LightningController
                     m_timer = Mathf.Clamp(m_timer - Time.deltaTime, 0, m_timer);
                     m_timer2 = Mathf.Clamp(m_timer2 - Time.deltaTime, 0, m_timer2);
 
-                    m_mesh.vertices = verts2;
+                    m_mesh.vertices = vertsTop;
                     break;
                 }
         }

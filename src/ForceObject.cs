@@ -181,10 +181,10 @@ public class ForceObject : MonoBehaviour
         StartCoroutine(CRRemove());
     }
 
-    IEnumerator CRResetPosition(float m_timer)
+    IEnumerator CRResetPosition(float p_delay)
     {
         m_bIsResetting = true;
-        yield return new WaitForSeconds(m_timer);
+        yield return new WaitForSeconds(p_delay);
         Color l_col = m_originalColor;
         // After 2 s the object fades out at 1 alpha per second, snaps home with cleared flags,
         // then fades back in. Removal cuts both fades short.

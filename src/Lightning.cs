@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class Lightning : MonoBehaviour
 {
-	delegate float EnvelopeDelegate (float p);
+	delegate float EnvelopeDelegate (float p_position);
 
 	public int m_boltsCount = 4;
 	public int m_branches = 4;
@@ -132,12 +132,12 @@ public class Lightning : MonoBehaviour
 	{
 		// The pool must hold at least p_count entries; m_bakedFactor of 2 or more keeps 4 extra
 		// entries after the in-use ones are taken out.
-		int[] l_newPlaceHolder = new int[p_count];
+		int[] l_newInUse = new int[p_count];
 		p_bolts = new List<Vector3>[p_count * (m_branches + 1)];
 
 		for (int i = 0; i < p_count; i++) {
 			int l_rand = UnityEngine.Random.Range (0, p_bakedIndex.Count);
-			l_newPlaceHolder [i] = p_bakedIndex [l_rand];; 
+			l_newInUse [i] = p_bakedIndex [l_rand];; 
 
 			for (int j = 0; j < m_branches + 1; j++) {
 				p_bolts [i * (m_branches + 1) + j] = p_bakedBolts [p_bakedIndex [l_rand] + j];
@@ -147,7 +147,7 @@ public class Lightning : MonoBehaviour
 
 		// On the very first pick p_bakedInUse is empty, so nothing returns to the pool.
 		p_bakedIndex.AddRange (p_bakedInUse);
-		p_bakedInUse = l_newPlaceHolder;
+		p_bakedInUse = l_newInUse;
 	}
 
 	// Compute and store several animations of bolts. Independent of the animation and drawing stage, coroutines can be speeded up according to need.
@@ -283,9 +283,9 @@ public class Lightning : MonoBehaviour
 		l_positions.Sort ();
 
 		// Compute the possible offset constrains
-		float l_sway = 1f / p_sway;
+		float l_inverseSway = 1f / p_sway;
 		float l_prevSway = 0f;
-		float l_position0 = l_positions [0];
+		float l_prevPosition = l_positions [0];
 
 		l_normal = Quaternion.AngleAxis (UnityEngine.Random.Range (0f, 360f), l_direction) * l_normal;
 
@@ -296,7 +296,7 @@ public class Lightning : MonoBehaviour
 			float l_currentSway = UnityEngine.Random.Range (-p_sway, p_sway);
 			// Pulls each offset toward the previous one, more when the points are close, so the
 			// bolt stays continuous.
-			l_currentSway -= (l_currentSway - l_prevSway) * (1 - l_length * l_sway * (l_positions [i] - l_position0));
+			l_currentSway -= (l_currentSway - l_prevSway) * (1 - l_length * l_inverseSway * (l_positions [i] - l_prevPosition));
 			l_currentSway *= l_envelope;
 
 			// 2 - Spin the subdiving plane
@@ -307,7 +307,7 @@ public class Lightning : MonoBehaviour
 
 			l_points.Add (l_point);
 			l_prevSway = l_currentSway;
-			l_position0 = l_positions [i];
+			l_prevPosition = l_positions [i];
 		}
 		return l_points;
 	}
@@ -322,10 +322,10 @@ public class Lightning : MonoBehaviour
 		return p_position > .95f ? 20 * (1 - p_position) : 1;
 	}
 
-	float ExpEnvelope (float p)
+	float ExpEnvelope (float p_position)
 	{
 		// Grows only from 1 at the start to about 1.035 at the end.
-		return Mathf.Pow (2, p * .05f);
+		return Mathf.Pow (2, p_position * .05f);
 	}
 
 	/// <summary>

@@ -147,12 +147,12 @@ public class LightningController : MonoBehaviour
         m_bStop = true;
     }
 
-    Vector3 GetDirToCenter(Vector3 l_point, Vector3 l_linePointA, Vector3 l_linePointB)
+    Vector3 GetDirToCenter(Vector3 p_point, Vector3 p_linePointA, Vector3 p_linePointB)
     {
-        Vector3 normAB = (l_linePointB - l_linePointA).normalized;
-        Vector3 projPX = l_linePointB + Vector3.Dot(l_point - l_linePointB, normAB) * normAB;
+        Vector3 normAB = (p_linePointB - p_linePointA).normalized;
+        Vector3 projPX = p_linePointB + Vector3.Dot(p_point - p_linePointB, normAB) * normAB;
 
-        return projPX - l_point;
+        return projPX - p_point;
     }
 
     float GetDistanceFactor(int p_index, float p_targetIndex, bool p_bAllowNegative = false)

@@ -94,15 +94,15 @@ public class LightningQuadsConnectedLine
     /// </summary>
     public LightningQuadsLine Draw(int p_segmentIndex, Vector3 p_start, Vector3 p_end, float p_thickness = 1.0f)
     {
-        LightningQuadsLine temp = m_connectedLine[p_segmentIndex].GetComponent<LightningQuadsLine>();
+        LightningQuadsLine quadsLine = m_connectedLine[p_segmentIndex].GetComponent<LightningQuadsLine>();
 
-        Vector3 vecTempSub = p_end - p_start;
-        temp.SetScale(vecTempSub.magnitude, p_thickness);
+        Vector3 vecSegment = p_end - p_start;
+        quadsLine.SetScale(vecSegment.magnitude, p_thickness);
 
         m_connectedLine[p_segmentIndex].transform.position = (p_end + p_start) * 0.5f;
 
-        m_connectedLine[p_segmentIndex].transform.rotation = Quaternion.LookRotation(vecTempSub);
+        m_connectedLine[p_segmentIndex].transform.rotation = Quaternion.LookRotation(vecSegment);
         
-        return temp;
+        return quadsLine;
     }
 }

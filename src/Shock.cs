@@ -124,15 +124,15 @@ public class Shock : LightningController
                     m_ceilIndexCounter = Mathf.Clamp(m_ceilIndexCounter + m_trailSpeed, 0, m_midLength - 1);
                 }
 
-                Vector3[] verts2 = new Vector3[m_length];    // crawl
+                Vector3[] vertsCrawl = new Vector3[m_length];
 
                 // add missing
                 float missingX = (m_currEndPos.x - m_currStartPos.x) / m_midLength;
                 for (int i = 0; i < m_floorIndexCounter * 4; i++)
                 {
-                    verts2[i] = m_curBaseMidPos[m_floorIndexCounter];
-                    verts2[i].x = missingX * m_floorIndexCounter;
-                    verts2[i].x = m_curBaseMidPos[0].x + missingX * m_floorIndexCounter;
+                    vertsCrawl[i] = m_curBaseMidPos[m_floorIndexCounter];
+                    vertsCrawl[i].x = missingX * m_floorIndexCounter;
+                    vertsCrawl[i].x = m_curBaseMidPos[0].x + missingX * m_floorIndexCounter;
                 }
 
                 // x steps by missingX from the start, e.g. ends 0 and 8 with 40 points put index
@@ -140,28 +140,28 @@ public class Shock : LightningController
                 for (int i = m_floorIndexCounter * 4; i < m_ceilIndexCounter * 4; i++)
                 {
                     int index = (int)(i * 0.25f);
-                    verts2[i] = m_curBaseMidPos[index];
-                    verts2[i].x = missingX * index;
-                    verts2[i].x = m_curBaseMidPos[0].x + missingX * index;
+                    vertsCrawl[i] = m_curBaseMidPos[index];
+                    vertsCrawl[i].x = missingX * index;
+                    vertsCrawl[i].x = m_curBaseMidPos[0].x + missingX * index;
                 }
 
                 for (int i = m_ceilIndexCounter * 4; i < m_length; i++)
                 {
-                    verts2[i] = m_curBaseMidPos[m_ceilIndexCounter];
-                    verts2[i].x = missingX * m_ceilIndexCounter;
-                    verts2[i].x = m_curBaseMidPos[0].x + missingX * m_ceilIndexCounter;
+                    vertsCrawl[i] = m_curBaseMidPos[m_ceilIndexCounter];
+                    vertsCrawl[i].x = missingX * m_ceilIndexCounter;
+                    vertsCrawl[i].x = m_curBaseMidPos[0].x + missingX * m_ceilIndexCounter;
                 }
 
                 for (int i = 0; i < m_length; i++)
                 {
                     if (bIsShowing)
                     {
-                        if (i % 2 == 0) { verts2[i] += m_normals[i] * 0.1f + new Vector3(0.05f, 0.05f, 0); }
-                        else { verts2[i] += m_normals[i] * 0.1f + new Vector3(-0.05f, -0.05f, 0); }
+                        if (i % 2 == 0) { vertsCrawl[i] += m_normals[i] * 0.1f + new Vector3(0.05f, 0.05f, 0); }
+                        else { vertsCrawl[i] += m_normals[i] * 0.1f + new Vector3(-0.05f, -0.05f, 0); }
                     }
                 }
 
-                m_mesh.vertices = verts2;
+                m_mesh.vertices = vertsCrawl;
                 break;
         }
     }
