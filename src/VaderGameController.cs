@@ -186,7 +186,7 @@ public class VaderGameController : MonoBehaviour
                 StartCoroutine(endOfGameCoroutine());        
                 break;
             case VaderGameState.Lose:
-                SoundManager.instance.StopSFXAlternateSource(3);
+                SoundManager.instance.StopSFXAlternateSource((int)GameSFX.SYNC3);
                 UIController.Instance.FadeScreenToColor(Color.black, 2f, 1f);
                 UIController.Instance.PreventMindwaveInput(0f, 5f);
 
@@ -331,9 +331,9 @@ public class VaderGameController : MonoBehaviour
     /// </summary>
     public void IncrementState()
     {
-        // Moves to the next enum value, clamped at 5, so calling this from the last value stays
+        // Moves to the next enum value, clamped at Lose, so calling this from the last value stays
         // there. This relies on the enum order matching the states listed above.
-        m_state = (VaderGameState) Mathf.Clamp(1 + (int)m_state, 0, 5);
+        m_state = (VaderGameState) Mathf.Clamp(1 + (int)m_state, 0, (int)VaderGameState.Lose);
         m_deflectCounter = 0;
 
         switch (m_state)
