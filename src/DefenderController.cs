@@ -150,7 +150,7 @@ public class DefenderController : MonoBehaviour
 
         m_lightsaberBlade.CreateParticles();
 
-        m_weaponTrail.MyColor = (Color)Constants.CRYSTAL_COLORS[GameData.instance.GetLightsaberColor()];
+        m_weaponTrail.MyColor = Constants.CRYSTAL_COLORS[GameData.instance.GetLightsaberColor()];
         m_weaponTrail.Deactivate();
 
         m_defenderClashState = DefenderClashState.REST;
@@ -160,25 +160,25 @@ public class DefenderController : MonoBehaviour
 
     void SetActions()
     {
-        VaderGameController.Instance.SetSetBoolFunc(SetUseForce);
+        VaderGameController.Instance.SetSetSuccess(SetUseForce);
         VaderGameController.Instance.SetDeflect(Deflect);
         VaderGameController.Instance.SetReturn(Return);
         VaderGameController.Instance.SetPreLightsaber(PreLightsaber);
         VaderGameController.Instance.SetLightsaber(Lightsaber);
         VaderGameController.Instance.SetWin(Win);
         VaderGameController.Instance.SetLose(Lose);
-        VaderGameController.Instance.SetTransitionToLightsaber(TLightsaber);
+        VaderGameController.Instance.SetTransitionToLightsaber(TransitionToLightsaber);
     }
 
-    public void SetUseForce(bool l_bUseForce)
+    public void SetUseForce(bool p_bUseForce)
     {
-        m_bUseForce = l_bUseForce;
+        m_bUseForce = p_bUseForce;
     }
 
     /// <summary>
     /// Resetting the timer is all this transition does here.
     /// </summary>
-    void TLightsaber()
+    void TransitionToLightsaber()
     {
         m_timer = 0;
 
@@ -201,10 +201,9 @@ public class DefenderController : MonoBehaviour
             // Passing 0 means the object has flown past the force point.
             if (l_dot >= 0f)
             {
-                float l_dist = 0;
                 if (!m_forceObjects[i].IsDeflected() && m_forceObjects[i].IsThrown() )
                 {
-                    if ((l_dist = Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position)) <= m_radius)
+                    if (Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position) <= m_radius)
                     {
                         if(m_bUseForce)
                         {
@@ -328,10 +327,9 @@ public class DefenderController : MonoBehaviour
 
             if (l_dot >= 0f)
             {
-                float l_dist = 0;
                 if (!m_forceObjects[i].IsDeflected() && m_forceObjects[i].IsThrown())
                 {
-                    if ((l_dist = Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position)) <= m_radius)
+                    if (Vector3.Distance(m_forceObjects[i].GetPosition(), m_tForcePosition.position) <= m_radius)
                     {
                         if (m_bUseForce)
                         {
@@ -599,9 +597,9 @@ public class DefenderController : MonoBehaviour
             case DefenderClashState.CLASHING:
                 // Picks one of the three clash poses; position and rotation share the index so
                 // they stay paired.
-                int rnd = Random.Range(0, m_clashingPositions.Length);
-                StartCoroutine(moveToPoint(m_clashingPositions[rnd], 0.5f, false));
-                StartCoroutine(rotateToAngle(m_clashingRotations[rnd], .5f));
+                int poseIndex = Random.Range(0, m_clashingPositions.Length);
+                StartCoroutine(moveToPoint(m_clashingPositions[poseIndex], 0.5f, false));
+                StartCoroutine(rotateToAngle(m_clashingRotations[poseIndex], .5f));
                 break;
 
             case DefenderClashState.CLASH_LOSE:
